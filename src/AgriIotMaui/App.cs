@@ -1,0 +1,15 @@
+using AgriIotMaui.Api;
+
+namespace AgriIotMaui
+{
+    public partial class App : Application
+    {
+        /// <summary>The client the sign-in page creates; later pages reach it here.</summary>
+        public static ApiClient ApiClient { get; set; }
+
+        protected override Window CreateWindow(IActivationState activationState)
+        {
+            return new Window(new AppShell());
+        }
+    }
+}

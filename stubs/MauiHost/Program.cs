@@ -1,0 +1,38 @@
+// Stand-in for the phone platform: runs the app in a console. It prints the page it shows; a person types commands.
+using AgriIotMaui.Host;
+
+var host = HeadlessHost.Start();
+Console.WriteLine($"服务器: {AgriIotMaui.AppSettings.BaseAddress}");
+Console.WriteLine("命令: type N 文字 | tap N | select N 序号 | back | show | quit");
+List<(Element element, string text)> outline = null;
+void Show()
+{
+    var page = host.CurrentPage;
+    Console.WriteLine($"==== {page?.GetType().Name} {page?.Title}");
+    outline = Ui.Outline(page);
+    for (int i = 0; i < outline.Count; i++) Console.WriteLine($"{i,3}: {outline[i].text}");
+}
+Show();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+    if (parts.Length == 0) continue;
+    try
+    {
+        Element Target() => outline[int.Parse(parts[1])].element;
+        switch (parts[0])
+        {
+            case "quit": return;
+            case "show": break;
+            case "back": await host.CurrentPage.Navigation.PopAsync(); break;
+            case "type": Ui.Type((InputView)Target(), parts.Length > 2 ? parts[2] : ""); break;
+            case "tap": Ui.Tap(Target()); break;
+            case "select": Ui.Select(Target(), int.Parse(parts[2])); break;
+            default: Console.WriteLine("?"); continue;
+        }
+        await Task.Delay(300);
+    }
+    catch (Exception ex) { Console.WriteLine("错误: " + ex.Message); }
+    Show();
+}

@@ -1,0 +1,146 @@
+// Stand-in for the phone platform: what a finger and a keyboard do to a page (tap, type, pick), and what the eye reads.
+using System.Collections;
+using System.Reflection;
+
+namespace AgriIotMaui.Host
+{
+    public static class Ui
+    {
+        /// <summary>Every element under root, the page's title view included.</summary>
+        public static IEnumerable<Element> Walk(Element root)
+        {
+            if (root == null) yield break;
+            yield return root;
+            if (root is Page page)
+            {
+                foreach (var tv in new[] { NavigationPage.GetTitleView(page), Shell.GetTitleView(page) })
+                    if (tv != null) foreach (var e in Walk(tv)) yield return e;
+            }
+            if (root is IVisualTreeElement vte)
+                foreach (var child in vte.GetVisualChildren().OfType<Element>().ToList())
+                    foreach (var e in Walk(child)) yield return e;
+        }
+
+        public static IEnumerable<T> All<T>(Element root) => Walk(root).OfType<T>();
+
+        static readonly MethodInfo SendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        /// <summary>Taps a button, or the nearest element (itself or an ancestor) with a tap gesture.</summary>
+        public static void Tap(Element element)
+        {
+            switch (element)
+            {
+                case Button b: b.SendClicked(); return;
+                case ImageButton ib: ib.SendClicked(); return;
+                case CheckBox cb: cb.IsChecked = !cb.IsChecked; goto default;
+                default:
+                    for (var e = element; e != null; e = e.Parent)
+                    {
+                        if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
+                        {
+                            if (tap.Command?.CanExecute(tap.CommandParameter) == true) tap.Command.Execute(tap.CommandParameter);
+                            SendTapped.Invoke(tap, new object[] { v, null });
+                            return;
+                        }
+                        if (e is Page) break;
+                    }
+                    if (element is not CheckBox) throw new InvalidOperationException($"{element.GetType().Name} can't be tapped");
+                    return;
+            }
+        }
+
+        public static void Type(InputView input, string text)
+        {
+            input.Focus();
+            input.Text = text;
+            if (input is Entry entry) entry.SendCompleted();
+        }
+
+        /// <summary>Builds the view an items view shows for one item, with the item as its binding context.</summary>
+        public static View Realize(ItemsView view, object item) => Realize(view.ItemTemplate, item, view);
+        public static View Realize(ListView view, object item) => Realize(view.ItemTemplate, item, view) is View v ? v : null;
+
+        public static View Realize(DataTemplate template, object item, Element parent)
+        {
+            if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, parent);
+            var content = template?.CreateContent() ?? new Label { Text = item?.ToString() };
+            var view = content is ViewCell cell ? cell.View : content as View;
+            if (view == null) return null;
+            view.BindingContext = item;
+            view.Parent = parent;
+            return view;
+        }
+
+        public static IList Items(Element view) => view switch
+        {
+            ItemsView iv => (iv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
+            ListView lv => (lv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
+            _ => null
+        } ?? new List<object>();
+
+        /// <summary>Selects item i of an items view, as a tap on its row would.</summary>
+        public static void Select(Element view, int index)
+        {
+            var item = Items(view)[index];
+            switch (view)
+            {
+                case CollectionView cv when cv.SelectionMode == SelectionMode.Multiple: cv.SelectedItems.Add(item); break;
+                case SelectableItemsView sv: sv.SelectedItem = item; break;
+                case ListView lv:
+                    lv.NotifyRowTapped(index, null);
+                    if (!Equals(lv.SelectedItem, item)) lv.SelectedItem = item;
+                    break;
+                case Picker p: p.SelectedIndex = index; break;
+            }
+        }
+
+        /// <summary>The texts a person reads on an element and everything under it, item rows included.</summary>
+        public static IEnumerable<string> Texts(Element root)
+        {
+            foreach (var e in Walk(root))
+            {
+                switch (e)
+                {
+                    case Label l when !string.IsNullOrEmpty(l.Text) && l.IsVisible: yield return l.Text; break;
+                    case Label l when l.FormattedText != null && l.IsVisible: yield return string.Concat(l.FormattedText.Spans.Select(s => s.Text)); break;
+                    case Button b when !string.IsNullOrEmpty(b.Text): yield return b.Text; break;
+                    case InputView i when !string.IsNullOrEmpty(i.Text): yield return i.Text; break;
+                }
+                if (e is ItemsView || e is ListView)
+                    foreach (var item in Items(e))
+                    {
+                        var row = e is ItemsView iv ? Realize(iv, item) : Realize((ListView)e, item);
+                        if (row != null) foreach (var t in Texts(row)) yield return t;
+                    }
+            }
+        }
+
+        /// <summary>A numbered outline of what a person can read and touch on the page.</summary>
+        public static List<(Element element, string text)> Outline(Page page)
+        {
+            var list = new List<(Element, string)>();
+            foreach (var e in Walk(page))
+            {
+                if (e is VisualElement ve && !ve.IsVisible) continue;
+                string text = e switch
+                {
+                    Entry x => $"输入框 [{x.Text}] ({x.Placeholder})",
+                    Editor x => $"多行输入 [{x.Text}] ({x.Placeholder})",
+                    Button x => $"按钮 {x.Text}",
+                    ImageButton => "图片按钮",
+                    Switch x => $"开关 {(x.IsToggled ? "开" : "关")}",
+                    CheckBox x => $"勾选 {(x.IsChecked ? "是" : "否")}",
+                    Picker x => $"选择 [{x.SelectedItem}]",
+                    DatePicker x => $"日期 [{x.Date:yyyy-MM-dd}]",
+                    ItemsView or ListView => $"列表 {Items(e).Count} 项: " + string.Join(" / ", Items(e).Cast<object>().Take(20).Select(i => string.Join(" ", Texts(e is ItemsView iv ? Realize(iv, i) : Realize((ListView)e, i)).Take(6)))),
+                    Label x when !string.IsNullOrEmpty(x.Text) && e is View v && v.GestureRecognizers.Count > 0 => $"可点 {x.Text}",
+                    Label x when !string.IsNullOrEmpty(x.Text) => x.Text,
+                    View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => $"可点 {v.GetType().Name}",
+                    _ => null
+                };
+                if (text != null) list.Add((e, text));
+            }
+            return list;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for the backend server: an in-memory minimal API seeded from seed.json, bound to 127.0.0.1.
+using System.Text.Json;
+using AgriIotServer.Areas;
+
+namespace AgriIotServer
+{
+    public static class ServerApp
+    {
+        /// <summary>Builds the server on the given address (e.g. http://127.0.0.1:0) with a fresh copy of the seed data.</summary>
+        public static WebApplication Build(string url = null, string[] args = null)
+        {
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions
+            {
+                Args = args ?? Array.Empty<string>(),
+                ContentRootPath = AppContext.BaseDirectory
+            });
+            if (url != null) builder.WebHost.UseUrls(url);
+            builder.Logging.SetMinimumLevel(LogLevel.Warning);
+            builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
+            var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
+            app.Use(async (ctx, next) =>
+            {
+                if (Auth.IsOpen(ctx.Request.Path) || store.UserOf(ctx) != null) { await next(); return; }
+                ctx.Response.StatusCode = 401;
+            });
+            Auth.Map(app, store);
+            ApiClientEndpoints.Map(app, store);
+            return app;
+        }
+    }
+
+    public static class Program
+    {
+        public static void Main(string[] args) => ServerApp.Build(null, args).Run();
+    }
+}

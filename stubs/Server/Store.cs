@@ -1,0 +1,50 @@
+// Stand-in for the backend server: the in-memory data, loaded from seed.json; every write changes what later reads return.
+using System.Text.Json.Nodes;
+
+namespace AgriIotServer
+{
+    public class Store
+    {
+        public JsonObject Data { get; private set; }
+        public readonly Dictionary<string, JsonObject> Tokens = new();
+        public readonly object Lock = new();
+
+        public static Store Load(string path) => new Store { Data = JsonNode.Parse(File.ReadAllText(path)).AsObject() };
+
+        /// <summary>A top-level array of the seed data (created empty when absent).</summary>
+        public JsonArray Coll(string name)
+        {
+            if (Data[name] is not JsonArray a) Data[name] = a = new JsonArray();
+            return a;
+        }
+
+        public IEnumerable<JsonObject> Items(string name) => Coll(name).OfType<JsonObject>();
+
+        public JsonObject Find(string name, object id, string key = "Id")
+            => Items(name).FirstOrDefault(o => o[key]?.ToString() == id?.ToString());
+
+        public int NextId(string name, string key = "Id")
+            => Items(name).Select(o => int.TryParse(o[key]?.ToString(), out var v) ? v : 0).DefaultIfEmpty(0).Max() + 1;
+
+        /// <summary>The signed-in user of a request: its bearer token (or access_token query) must be one the server gave.</summary>
+        public JsonObject UserOf(HttpContext ctx)
+        {
+            string token = null;
+            var header = ctx.Request.Headers.Authorization.ToString();
+            if (header.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase)) token = header.Substring(7).Trim();
+            if (string.IsNullOrEmpty(token)) token = ctx.Request.Query["access_token"];
+            if (string.IsNullOrEmpty(token)) return null;
+            lock (Lock) return Tokens.TryGetValue(token, out var user) ? user : null;
+        }
+
+        public static string Now() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+
+        public static JsonObject Ok(JsonNode result = null, string msg = "")
+            => new JsonObject { ["Status"] = 0, ["Msg"] = msg, ["Result"] = result };
+
+        public static JsonObject Fail(int status, string msg)
+            => new JsonObject { ["Status"] = status, ["Msg"] = msg };
+
+        public static JsonNode Copy(JsonNode n) => n?.DeepClone();
+    }
+}
