@@ -7,6 +7,11 @@ namespace AgriIotMaui
         /// <summary>The client the sign-in page creates; later pages reach it here.</summary>
         public static ApiClient ApiClient { get; set; }
 
+        public App()
+        {
+            // App-wide resources that pages name.
+        }
+
         protected override Window CreateWindow(IActivationState activationState)
         {
             return new Window(new AppShell());

@@ -49,9 +49,23 @@ namespace AgriIotMaui.Host
             }
         }
 
+
+        /// <summary>Gives a view the focus, as a finger on it would (its Focused event fires).</summary>
+        public static void Focus(VisualElement view)
+        {
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            view.SetValue(key, false);
+            view.SetValue(key, true);
+        }
+
+        public static void Unfocus(VisualElement view)
+        {
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            view.SetValue(key, false);
+        }
+
         public static void Type(InputView input, string text)
         {
-            input.Focus();
             input.Text = text;
             if (input is Entry entry) entry.SendCompleted();
         }

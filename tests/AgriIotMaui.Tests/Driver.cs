@@ -16,7 +16,7 @@ namespace AgriIotMaui.Tests
     /// The server stand-in on a free loopback port and the app through the host stand-in, shared by every test,
     /// with what a user does: type, tap, select, answer a dialog, wait for a page.
     /// </summary>
-    public class Driver : IDisposable
+    public partial class Driver : IDisposable
     {
         public WebApplication Server { get; }
         public Store Store { get; }
