@@ -1,3 +1,8 @@
+using AgriIotMaui.Api.Models;
+using AgriIotMaui.Models;
+using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Gateway;
+using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Statistic;
+
 namespace AgriIotMaui.Pages.Home
 {
     /// <summary>首页: the menu that opens each area of the app.</summary>
@@ -17,6 +22,18 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            var gatewayButton = new Button { Text = "网关子设备", BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
+            gatewayButton.Clicked += async (s, e) =>
+            {
+                // Pick one of the server's gateways, then open its sub-devices.
+                var gateways = (await App.ApiClient.GetGatewaysAsync("")).Result ?? new List<IotGateway>();
+                var names = gateways.Select(g => g.Name).ToArray();
+                var index = Array.IndexOf(names, await DisplayActionSheet("选择网关", "取消", null, names));
+                int.TryParse(MauiProgram.userInfos.orgId, out var companyId);
+                if (index >= 0) await Navigation.PushAsync(new GatewaySubDevicesPage(gateways[index].Id.ToString(), new UserData { Company_id = companyId }));
+            };
+            menu.Children.Add(gatewayButton);
+            Add("数据统计", () => new WaterFertilizerDataStatisticPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -27,6 +27,8 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            SubDeviceEndpoints.Map(app, store);
+            RunStatisticEndpoints.Map(app, store);
             return app;
         }
     }

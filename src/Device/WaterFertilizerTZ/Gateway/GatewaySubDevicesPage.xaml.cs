@@ -4,7 +4,6 @@ using AgriIotMaui.Models.Devices;
 using AgriIotMaui.Views;
 using Microsoft.Maui.Layouts;
 using Newtonsoft.Json;
-using Plugin.Media;
 using System.Collections.ObjectModel;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Gateway;
@@ -14,7 +13,7 @@ public partial class GatewaySubDevicesPage : ContentPage
     private readonly string gatewayId;
     private readonly UserData userdata;
     private readonly int companyid;
-    private ObservableCollection<SUBDEVICE> deviceListView;
+    private ObservableCollection<SUBDEVICE> deviceListView = new ObservableCollection<SUBDEVICE>();
     ObservableCollection<WGLY> wGLY;
 
     private ActivityIndicator indicator;
@@ -104,6 +103,20 @@ public partial class GatewaySubDevicesPage : ContentPage
             HorizontalOptions = LayoutOptions.Center
         };
         titleGrid.Add(titleLabel, 1, 0);
+
+        var addButton = new Button
+        {
+            Text = "添加",
+            FontSize = 14,
+            WidthRequest = 60,
+            HeightRequest = 36,
+            TextColor = Color.FromArgb("#32AC38"),
+            BackgroundColor = Colors.White,
+            HorizontalOptions = LayoutOptions.End,
+            VerticalOptions = LayoutOptions.Center
+        };
+        addButton.Clicked += IbtnAdd_Click;
+        titleGrid.Add(addButton, 2, 0);
 
         NavigationPage.SetTitleView(this, titleGrid);
 
@@ -443,6 +456,51 @@ public partial class GatewaySubDevicesPage : ContentPage
         Grid.SetColumnSpan(separator, 2);
     }
 
+    /// <summary>
+    /// 子设备列表行: 名称、状态、MAC、类型
+    /// </summary>
+    /// <returns></returns>
+    private object CreateDeviceItemCell()
+    {
+        var grid = new Grid
+        {
+            Padding = new Thickness(0, 5),
+            RowDefinitions = { new RowDefinition(GridLength.Star), new RowDefinition(GridLength.Star) },
+            ColumnDefinitions = { new ColumnDefinition(GridLength.Star), new ColumnDefinition(new GridLength(80)) }
+        };
+        var nameLabel = new Label { FontSize = 15, FontAttributes = FontAttributes.Bold, TextColor = Colors.Black };
+        nameLabel.SetBinding(Label.TextProperty, nameof(SUBDEVICE.name));
+        grid.Add(nameLabel, 0, 0);
+        var statusLabel = new Label { FontSize = 14, TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.End };
+        statusLabel.BindingContextChanged += (s, e) =>
+            statusLabel.Text = statusLabel.BindingContext is SUBDEVICE device ? GetDeviceStatus(device.status) : "";
+        grid.Add(statusLabel, 1, 0);
+        var macLabel = new Label { FontSize = 13, TextColor = Colors.Gray };
+        macLabel.SetBinding(Label.TextProperty, nameof(SUBDEVICE.mac), stringFormat: "MAC:{0}");
+        grid.Add(macLabel, 0, 1);
+        var typeLabel = new Label { FontSize = 13, TextColor = Colors.Gray, HorizontalTextAlignment = TextAlignment.End };
+        typeLabel.SetBinding(Label.TextProperty, nameof(SUBDEVICE.type));
+        grid.Add(typeLabel, 1, 1);
+        return new ViewCell { View = grid };
+    }
+
+    /// <summary>
+    /// 设备类型选择列表行
+    /// </summary>
+    /// <returns></returns>
+    private object CreateTypeItemCell()
+    {
+        var typeLabel = new Label
+        {
+            FontSize = 14,
+            TextColor = Colors.Black,
+            HorizontalTextAlignment = TextAlignment.Center,
+            VerticalTextAlignment = TextAlignment.Center
+        };
+        typeLabel.SetBinding(Label.TextProperty, ".");
+        return new ViewCell { View = typeLabel };
+    }
+
     #endregion
     
     #region 网关子设备列表显示及操作
@@ -643,8 +701,6 @@ public partial class GatewaySubDevicesPage : ContentPage
                             type = deviceType,
                             templetType = templetType
                         };
-                        // deviceListView is only set by a successful load; if the load failed or
-                        // returned no data this Add has no list to work on.
                         deviceListView.Add(subdevice);
                         lvw_devices.ItemsSource = new ObservableCollection<SUBDEVICE>(deviceListView);
                     }
@@ -778,6 +834,16 @@ public partial class GatewaySubDevicesPage : ContentPage
         await Application.Current.MainPage.Navigation.PopAsync();
     }
 
+    /// <summary>
+    /// 标题栏添加按钮: 打开添加子设备弹窗
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    private void IbtnAdd_Click(object sender, EventArgs e)
+    {
+        device_popview.IsVisible = true;
+    }
+
     #endregion
     
 
@@ -801,6 +867,11 @@ public partial class GatewaySubDevicesPage : ContentPage
     private void Type_Focused(object sender, FocusEventArgs e)
     {
         DisplayAlert("提示", "请输入设备类型", "确定");
+        type_listview.ItemsSource = new List<string> { "传感器", "执行器", "应用" };
+        device_popview.IsVisible = false;
+        bgStack.IsVisible = true;
+        groupView.IsVisible = true;
+        typeGroupStack.IsVisible = true;
     }
     
    /// <summary>
@@ -826,6 +897,16 @@ public partial class GatewaySubDevicesPage : ContentPage
     #region 子设备添加过程下拉列表
 
     #region 背景点击事件
+
+    /// <summary>
+    /// 类型列表返回: 关闭列表回到添加表单
+    /// </summary>
+    /// <param name="sender"></param>
+    /// <param name="e"></param>
+    private void IbtnGroupBack_Click(object sender, EventArgs e)
+    {
+        SlBackground_Tapped(sender, null);
+    }
 
     /// <summary>
     /// 隐藏点击空白背景
