@@ -10,6 +10,16 @@ namespace AgriIotMaui
         public App()
         {
             // App-wide resources that pages name.
+            Resources["FrameView"] = new Style(typeof(Frame))
+            {
+                Setters =
+                {
+                    new Setter { Property = View.MarginProperty, Value = new Thickness(10, 5) },
+                    new Setter { Property = Frame.CornerRadiusProperty, Value = 6f },
+                    new Setter { Property = Frame.HasShadowProperty, Value = false },
+                    new Setter { Property = Frame.BorderColorProperty, Value = Colors.White }
+                }
+            };
         }
 
         protected override Window CreateWindow(IActivationState activationState)
