@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -285,9 +285,13 @@ namespace AgriIotMaui.Pages.Map
             };
         }
 
+        bool groupsRequested;
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            // Closing a modal page (the loading view, a picker) makes this page appear again: the groups load once.
+            if (groupsRequested) return;
+            groupsRequested = true;
             LoadingView loadingView = new LoadingView();
             // The modal push is not awaited, so the group request starts while the loading view is
             // still animating in.
@@ -306,8 +310,6 @@ namespace AgriIotMaui.Pages.Map
                     MauiProgram.DoActionAsync(() => brivonoToast.StateHasChanged()).Wait();
                     return;
                 }
-                // listGroupDtos is appended to on every appearance of the page, so returning to it
-                // adds the same groups again.
                 foreach (var item in userGroups)
                 {
                     GroupDto groupDto = new GroupDto();
@@ -502,12 +504,11 @@ namespace AgriIotMaui.Pages.Map
 
                     // The server message is shown for both success and failure responses.
                     BrivonoToast brivonoToast = new BrivonoToast($"{response?.message}", "", "", DateTime.Now);
-                    MauiProgram.DoActionAsync(async () => { await Windows.RootWindow.Page.Navigation.PopModalAsync(); brivonoToast.StateHasChanged(); }).Wait();
+                    MauiProgram.DoActionAsync(() => brivonoToast.StateHasChanged()).Wait();
                     // After a save attempt with a response, the flow always returns to a fresh
                     // LandPage, whether or not the server reported success.
                     LandPage landPage = new LandPage();
                     landPage.Title = "地块信息";
-                    await Windows.RootWindow.Page.Navigation.PopModalAsync();
                     await Windows.RootWindow.Page.Navigation.PushAsync(landPage, false);
                 }
 

@@ -2,10 +2,7 @@ using AgriIotMaui.Business;
 using AgriIotMaui.Business.WaterFertilizerTZ;
 using AgriIotMaui.Model;
 using AgriIotMaui.Model.Response.Business.WaterFertilizerTZ;
-using AgriIotMaui.Model.SignalRm;
 using AgriIotMaui.Model.WaterFertilizerTZ;
-using AgriIotMaui.Pages.Download;
-using AgriIotMaui.Util;
 using System.Collections.Generic;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Land
@@ -33,6 +30,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Land
             // InitializeComponent builds the layout and assigns the entry_* labels, so it must run
             // before they are written here or they are still null.
             InitializeComponent();
+            land = landInfo;
 
             //设置初始化值
             entry_name.Text = landInfo.Name;
