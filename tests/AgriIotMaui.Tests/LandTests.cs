@@ -63,8 +63,9 @@ namespace AgriIotMaui.Tests
             Assert.Contains("新增地块成功", Driver.Toasts);
             await Driver.WaitFor(() => d.Texts().Contains("测试新增地块"), "the land in the list");
         }
+
         /// <summary>Opens the land named in the list through the action sheet's choice.</summary>
-        async Task OpenLand(LandPage list, string name, string choice)
+        void OpenLand(LandPage list, string name, string choice)
         {
             var view = Ui.All<CollectionView>(list).First();
             var index = Ui.Items(view).Cast<LandInfo>().ToList().FindIndex(l => l.Name == name);
@@ -82,7 +83,7 @@ namespace AgriIotMaui.Tests
                     ["PartBe"] = "2", ["PartName"] = "一号温室", ["LandType"] = "大田", ["LandColor"] = "#8B4513", ["Points"] = new JsonArray()
                 });
             var list = await OpenLands();
-            await OpenLand(list, "待编辑地块", "编辑");
+            OpenLand(list, "待编辑地块", "编辑");
             await d.WaitPage<EditLandsInfoPage>();
             Assert.Equal("大豆", ((Entry)d.Beside("作物")).Text);
 
@@ -118,7 +119,7 @@ namespace AgriIotMaui.Tests
                 valve = d.Store.Find("points", 1003)["Value"]?.ToString() == "1" ? "开" : "关";
             }
             var list = await OpenLands();
-            await OpenLand(list, "示范一号地", "详情");
+            OpenLand(list, "示范一号地", "详情");
             var page = await d.WaitPage<LandDetailPage>();
             await Driver.WaitFor(() => Ui.All<ListView>(page).First().ItemsSource != null, "the points");
             var texts = d.Texts();
