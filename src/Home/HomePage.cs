@@ -34,6 +34,7 @@ namespace AgriIotMaui.Pages.Home
             };
             menu.Children.Add(gatewayButton);
             Add("数据统计", () => new WaterFertilizerDataStatisticPage());
+            Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
 
             Content = new ScrollView { Content = menu };
         }

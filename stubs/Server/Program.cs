@@ -29,6 +29,7 @@ namespace AgriIotServer
             ApiClientEndpoints.Map(app, store);
             SubDeviceEndpoints.Map(app, store);
             RunStatisticEndpoints.Map(app, store);
+            LandEndpoints.Map(app, store);
             return app;
         }
     }
