@@ -7,18 +7,20 @@ namespace AgriIotMaui.Host
     public static class Ui
     {
         /// <summary>Every element under root, the page's title view included.</summary>
-        public static IEnumerable<Element> Walk(Element root)
+        public static IEnumerable<Element> Walk(Element root) => Walk(root, new HashSet<Element>());
+
+        static IEnumerable<Element> Walk(Element root, HashSet<Element> seen)
         {
-            if (root == null) yield break;
+            if (root == null || !seen.Add(root)) yield break;
             yield return root;
             if (root is Page page)
             {
                 foreach (var tv in new[] { NavigationPage.GetTitleView(page), Shell.GetTitleView(page) })
-                    if (tv != null) foreach (var e in Walk(tv)) yield return e;
+                    foreach (var e in Walk(tv, seen)) yield return e;
             }
             if (root is IVisualTreeElement vte)
                 foreach (var child in vte.GetVisualChildren().OfType<Element>().ToList())
-                    foreach (var e in Walk(child)) yield return e;
+                    foreach (var e in Walk(child, seen)) yield return e;
         }
 
         public static IEnumerable<T> All<T>(Element root) => Walk(root).OfType<T>();
