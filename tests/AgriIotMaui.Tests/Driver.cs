@@ -38,7 +38,13 @@ namespace AgriIotMaui.Tests
         public static async Task WaitFor(Func<bool> condition, string what, int ms = 10000)
         {
             var end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition())
+            bool Holds()
+            {
+                try { return condition(); }
+                catch (ArgumentOutOfRangeException) { return false; }
+                catch (InvalidOperationException) { return false; }
+            }
+            while (!Holds())
             {
                 if (DateTime.Now > end) throw new TimeoutException("waited for " + what);
                 await Task.Delay(50);
