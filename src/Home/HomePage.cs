@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
 
             Content = new ScrollView { Content = menu };
         }
