@@ -84,6 +84,7 @@ namespace AgriIotMaui.Tests
             Assert.Contains("135分钟", texts);
             Assert.Contains("东区轮灌组", texts);
             Assert.Contains(next.ToString("yyyy-MM-dd HH:mm:ss"), texts);
+            Assert.Contains(texts, t => Regex.IsMatch(t, @"^0[0-2]:[0-5]\d:[0-5]\d$")); // countdown, under 135 minutes
         }
 
         [Fact]
@@ -149,7 +150,7 @@ namespace AgriIotMaui.Tests
             Assert.Contains("1440分钟", texts);
             Assert.Contains("2030-01-01 06:00:00", texts);
             Assert.Contains("0/30", texts);
-            Assert.Contains(texts, t => Regex.IsMatch(t, @"^\d+:\d\d:\d\d$"));
+            Assert.Contains(texts, t => Regex.IsMatch(t, @"^\d+天\d\d:\d\d:\d\d$"));
             Assert.Equal("-", texts[texts.IndexOf("当前组") + 1]);
 
             var groups = d.All<CollectionView>().First();

@@ -68,7 +68,7 @@ public partial class RoundInfoPage : ContentPage
             Dispatcher.Dispatch(async () => await LoadAsync());
             return;
         }
-        plan.CountDownTitle = $"{(int)left.TotalHours:D2}:{left.Minutes:D2}:{left.Seconds:D2}";
+        plan.CountDownTitle = (left.Days > 0 ? left.Days + "天" : "") + left.ToString(@"hh\:mm\:ss");
     }
 
     //返回
