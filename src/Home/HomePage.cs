@@ -35,6 +35,7 @@ namespace AgriIotMaui.Pages.Home
             menu.Children.Add(gatewayButton);
             Add("数据统计", () => new WaterFertilizerDataStatisticPage());
             Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
+            Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -30,6 +30,7 @@ namespace AgriIotServer
             SubDeviceEndpoints.Map(app, store);
             RunStatisticEndpoints.Map(app, store);
             LandEndpoints.Map(app, store);
+            RotateEndpoints.Map(app, store);
             return app;
         }
     }
