@@ -13,6 +13,7 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = nameof(HomePage), Title = "首页", Content = new HomePage() });
 
             // Routes that pages open by name.
+            Items.Add(new ShellContent { Route = "TimingSetPage", Title = "定时程序", Content = new global::AgriIotMaui.Pages.System.Timing.TimingSetPage() });
         }
     }
 }

@@ -9,6 +9,7 @@ namespace AgriIotMaui
         {
             var builder = MauiApp.CreateBuilder();
             builder.UseMauiApp<App>();
+            builder.AddTimingServices();
             return builder.Build();
         }
     }

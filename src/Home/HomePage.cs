@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -27,6 +27,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            TimingEndpoints.Map(app, store);
             return app;
         }
     }

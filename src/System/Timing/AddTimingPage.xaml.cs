@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AgriIotMaui.Models;
-using AgriIotMaui.Models.Home;
-using AgriIotMaui.Models.Home.CameraBasic;
 using AgriIotMaui.Models.Irrigation;
-using AgriIotMaui.ViewModels.Home;
 using AgriIotMaui.ViewModels.Irrigation;
 using Newtonsoft.Json;
 namespace AgriIotMaui.Pages.System.Timing;
@@ -29,6 +26,8 @@ public partial class AddTimingPage : ContentPage
 	{
 		InitializeComponent();
         localpoints.ItemTapped += OnPointTapped;
+        BindingContext = timing;
+        localpoints.ItemsSource = lvw_points.ItemsSource = pointItems;
     }
 
     protected override void OnAppearing()
@@ -109,6 +108,7 @@ public partial class AddTimingPage : ContentPage
             addTiming.Address.Interval = Convert.ToInt32(entry_model.Text);
             // Throws if localpoints has no ItemsSource or holds items that are not PointItem.
             addTiming.Address.EquipmentInfoItems = localpoints.ItemsSource.Cast<PointItem>().ToList();
+            addTiming.Address.Spans = timing.Spans.ToList();
 
             await addTiming.TimingAddAsync();
             // Only a result of 1 counts as saved; any other value shows the failure alert and
@@ -117,7 +117,8 @@ public partial class AddTimingPage : ContentPage
             {
                 await Application.Current.MainPage.DisplayAlert("提示", "保存成功", "确定");
                 _cancellationTokenSource = new CancellationTokenSource();
-                 await Shell.Current.GoToAsync("TimingSetPage", new Dictionary<string, object>
+                isBackNavigation = true;
+                 await Shell.Current.GoToAsync("///TimingSetPage", new Dictionary<string, object>
                  {
                      { "Gasprotection", "active" },
                      { "Cancel",  _cancellationTokenSource.Token },
@@ -162,6 +163,7 @@ public partial class AddTimingPage : ContentPage
     async void IbtnBack_Click(object sender, TappedEventArgs e)
     {
 
+        isBackNavigation = true;
         await Shell.Current.GoToAsync("//TimingSetPage");
 
     }
@@ -171,6 +173,7 @@ public partial class AddTimingPage : ContentPage
         // OnBackButtonPressed is synchronous, so the stored value is read by blocking on the async
         // call.
         string proControl = SecureStorage.GetAsync("ProControl").GetAwaiter().GetResult();
+        isBackNavigation = true;
         if (proControl != null)
         {
 
@@ -196,8 +199,8 @@ public partial class AddTimingPage : ContentPage
         // Runs on every disappearance, including the navigation to TimingSetPage after a
         // successful save that just passed "Gasprotection" as "active".
         SecureStorage.SetAsync("Gasprotection", "inactive");
-        // While isBackNavigation stays false, leaving the page also requests a pop to the previous
-        // page.
+        // Unless the page is left through its own navigation (back or save), leaving it also
+        // requests a pop to the previous page.
         if (!isBackNavigation)
         {
             Shell.Current.GoToAsync(".."); // 使用 GoToAsync 返回到前一个页面

@@ -1,5 +1,3 @@
-using BriteLor.StandardMobile.ViewModels;
-using AgriIot.BackgroundServices.Interface;
 using AgriIotMaui.Models;
 using AgriIotMaui.Pages.Controls.Iot;
 using AgriIotMaui.Services;
@@ -8,6 +6,7 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 
 namespace AgriIotMaui.Pages.System.Timing;
+using Device = AgriIotMaui.Pages.Controls.Iot.Device;
 
 public partial class TimingEditPage : ContentPage
 {
@@ -80,7 +79,7 @@ public partial class TimingEditPage : ContentPage
         groupView.IsVisible = true;
     }
 
-    private void SlBackground_Tapped(object sender, TappedEventArgs e)
+    private void SlBackground_TappedOld(object sender, TappedEventArgs e)
     {
         bgStack.IsVisible = false;
         groupView.IsVisible = false;
@@ -124,52 +123,62 @@ public partial class TimingEditPage : ContentPage
         {
             return;
         }
+        var message = AddSpan(TimingModel.Spans, time_point, time_len);
+        if (message != null)
+        {
+            ToastService.ShowMessageAsync(message);
+            return;
+        }
+        pop_timelen_view.IsVisible = false;
+        bgStack.IsVisible = false;
+        
+    }
+
+    /// <summary>
+    /// Adds the span that the two entries give (start minute of the day, length in minutes) to spans;
+    /// returns the message that refuses it, or null once added.
+    /// </summary>
+    internal static string AddSpan(IList<TimespanModel> spans, Entry time_point, Entry time_len)
+    {
         // The start minute, the duration and their sum are each capped at 1440 minutes, one day.
         // Non-numeric text makes Convert.ToInt32 throw, because only null is checked above.
         if(Convert.ToInt32(time_point.Text) > 1440 )
         {
-            ToastService.ShowMessageAsync("时间参数超出范围");
-            return;
+            return "时间参数超出范围";
         }
         if (Convert.ToInt32(time_len.Text) > 1440)
         {
-            ToastService.ShowMessageAsync("时间参数超出范围");
-            return;
+            return "时间参数超出范围";
         }
         if ((Convert.ToInt32(time_point.Text) + Convert.ToInt32(time_len.Text)) > 1440)
         {
-            ToastService.ShowMessageAsync("参数相加超出一天时间;请重新输入开启时刻或开启时长");
-            return;
+            return "参数相加超出一天时间;请重新输入开启时刻或开启时长";
         }
-        foreach (var item in TimingModel.Spans)
+        foreach (var item in spans)
         {
             // Reads an existing span's "HH:mm" start back into minutes of the day, e.g. "07:30"
             // gives 7*60+30 = 450. The StartTime must have at least five characters with digits at
             // positions 0-1 and 3-4, or Substring/Convert throws.
             int time_1 = Convert.ToInt32(Convert.ToInt32(item.StartTime.Substring(0, 2)) * 60 + Convert.ToInt32(item.StartTime.Substring(3, 2)));
             int time_2 = Convert.ToInt32(Convert.ToInt32(time_point.Text) + Convert.ToInt32(time_len.Text));
-            // A span is rejected when the new start falls within [existing start, new end], or the
-            // existing start falls within that same range. Only the existing span's start is
-            // compared, not its end.
-            if ((Convert.ToInt32(time_point.Text) >= time_1 && Convert.ToInt32(time_point.Text) <= time_2)
+            // A span is rejected when the new start falls within the existing span [start, end], or
+            // the existing start falls within the new span [new start, new end].
+            if ((Convert.ToInt32(time_point.Text) >= time_1 && Convert.ToInt32(time_point.Text) <= time_1 + Convert.ToInt32(item.Duration))
                 ||(time_1>= Convert.ToInt32(time_point.Text)&& time_1 <= time_2))
             {
-                ToastService.ShowMessageAsync("该时段已有程序,编排失败");
-                return;
+                return "该时段已有程序,编排失败";
             }
         }
         // The start minute is passed through TimeSortHelper before formatting. The result is shown
         // as zero-padded "HH:mm", e.g. 95 gives "01:35".
         int time = TimeSortHelper.TimeSplit(Convert.ToInt32(time_point.Text));
         string str = (time / 60).ToString().PadLeft(2, '0') + ":" + (time % 60).ToString().PadLeft(2, '0');
-        TimingModel.Spans.Add(new TimespanModel
+        spans.Add(new TimespanModel
         {
             StartTime = str,
             Duration = time_len.Text,
         });
-        pop_timelen_view.IsVisible = false;
-        bgStack.IsVisible = false;
-        
+        return null;
     }
 
     private void SlBackground_Tapped(object sender, EventArgs e)

@@ -84,10 +84,10 @@ public partial class TimingInfoPage : global::Microsoft.Maui.Controls.ContentPag
         {
             var __element35 = new global::Microsoft.Maui.Controls.Grid{Padding = new global::Microsoft.Maui.Thickness(10, 0), ColumnSpacing = 0, RowSpacing = 0, BackgroundColor = global::Microsoft.Maui.Graphics.Colors.White, RowDefinitions = [new global::Microsoft.Maui.Controls.RowDefinition{Height = new global::Microsoft.Maui.GridLength(45)}, new global::Microsoft.Maui.Controls.RowDefinition{Height = new global::Microsoft.Maui.GridLength(40)}], ColumnDefinitions = [new global::Microsoft.Maui.Controls.ColumnDefinition{Width = global::Microsoft.Maui.GridLength.Star}, new global::Microsoft.Maui.Controls.ColumnDefinition{Width = global::Microsoft.Maui.GridLength.Star}, new global::Microsoft.Maui.Controls.ColumnDefinition{Width = new global::Microsoft.Maui.GridLength(60)}]};
             var __lblPoints36 = new global::Microsoft.Maui.Controls.Label{FontSize = 14, TextColor = global::Microsoft.Maui.Graphics.Colors.Black, VerticalTextAlignment = global::Microsoft.Maui.TextAlignment.Center, HorizontalTextAlignment = global::Microsoft.Maui.TextAlignment.Start};
-            __lblPoints36.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, new global::Microsoft.Maui.Controls.Binding("Points"));
+            __lblPoints36.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, new global::Microsoft.Maui.Controls.Binding("StartTime"));
             __element35.Add(__lblPoints36, 0, 0);
             var __lblDevice37 = new global::Microsoft.Maui.Controls.Label{FontSize = 14, TextColor = global::Microsoft.Maui.Graphics.Colors.Black, VerticalTextAlignment = global::Microsoft.Maui.TextAlignment.Center, HorizontalTextAlignment = global::Microsoft.Maui.TextAlignment.Start};
-            __lblDevice37.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, new global::Microsoft.Maui.Controls.Binding("Device"));
+            __lblDevice37.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, new global::Microsoft.Maui.Controls.Binding("Duration"));
             __element35.Add(__lblDevice37, 0, 1);
             var __lblPoint38 = new global::Microsoft.Maui.Controls.Label{FontSize = 14, TextColor = global::Microsoft.Maui.Graphics.Colors.Black, VerticalTextAlignment = global::Microsoft.Maui.TextAlignment.Center, HorizontalTextAlignment = global::Microsoft.Maui.TextAlignment.Start};
             __lblPoint38.SetBinding(global::Microsoft.Maui.Controls.Label.TextProperty, new global::Microsoft.Maui.Controls.Binding("Point"));
