@@ -30,7 +30,7 @@ namespace AgriIotMaui.Tests
             await d.Home();
             d.Tap("定时程序");
             var page = await d.WaitPage<TimingSetPage>();
-            await Driver.WaitFor(() => Ui.Items(page.Content).Count > 0 || Ui.Items(Ui.All<ListView>(page).First()).Count > 0, "timing list");
+            await Driver.WaitFor(() => Ui.Items(Ui.All<ListView>(page).First()).Count > 0, "timing list");
             return page;
         }
 
@@ -140,6 +140,8 @@ namespace AgriIotMaui.Tests
             Ui.Type(name, "定时测试丙改");
             page.FindByName<DatePicker>("dpEndDate").Date = new DateTime(2026, 12, 20);
             Span(page, "1200", "45");
+            var spans = page.FindByName<ListView>("lvw_timespans");
+            Ui.Tap(Ui.All<ImageButton>(Ui.Realize(spans, Ui.Items(spans)[0])).First());
             var points = page.FindByName<ListView>("lvw_points");
             Ui.Tap(Ui.All<ImageButton>(Ui.Realize(points, Ui.Items(points)[0])).First());
             d.Answers.Enqueue("灌溉控制器 灌溉时长");
@@ -151,15 +153,15 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(() => d.Texts().Contains("定时测试丙改") && d.Texts().Contains("20:00"), "info shows the change");
             var stored = Stored("定时测试丙改");
             Assert.StartsWith("2026-12-20", stored["endDate"]?.ToString());
-            Assert.Equal("08:00,20:00", string.Join(",", stored["spans"].AsArray().Select(s => s["startTime"])));
+            Assert.Equal("20:00", string.Join(",", stored["spans"].AsArray().Select(s => s["startTime"])));
             Assert.Equal("灌溉时长", stored["points"].AsArray().Single()["devCpName"]?.ToString());
         }
 
         [Fact]
-        public async Task DeleteAfterConfirmingLeavesListAndServer()
+        public async Task DeleteAfterConfirmingLeavesListAndServerFromInfoOrEditPage()
         {
             Seed("定时测试丁");
-            var info = await Open("定时测试丁");
+            await Open("定时测试丁");
             d.Answers.Enqueue("取消");
             d.Tap("删除程序");
             await d.WaitDialog(x => x.Message.Contains("定时测试丁"));
@@ -170,6 +172,15 @@ namespace AgriIotMaui.Tests
             await d.WaitPage<TimingSetPage>();
             Assert.Null(Stored("定时测试丁"));
             await Driver.WaitFor(() => d.Texts().Contains("温室早晚灌溉") && !d.Texts().Contains("定时测试丁"), "left the list");
+
+            Seed("定时测试戊");
+            await Open("定时测试戊");
+            d.Tap("编辑");
+            await d.WaitPage<TimingEditPage>();
+            d.Answers.Enqueue("确定");
+            d.Tap("删除程序");
+            await d.WaitPage<TimingSetPage>();
+            Assert.Null(Stored("定时测试戊"));
         }
     }
 }

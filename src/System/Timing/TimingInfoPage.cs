@@ -14,7 +14,7 @@ public partial class TimingInfoPage
         InitializeComponent();
         BindingContext = this.program = program;
         var edit = new Button { Text = "编辑", FontSize = 12, WidthRequest = 60, HeightRequest = 36, TextColor = Color.FromArgb("#32AC38"), BackgroundColor = Colors.White, HorizontalOptions = LayoutOptions.End };
-        edit.Clicked += async (s, e) => await Navigation.PushAsync(new TimingEditPage(program));
+        edit.Clicked += async (s, e) => await Navigation.PushAsync(new TimingEditPage(this.program));
         ((Grid)NavigationPage.GetTitleView(this)).Add(edit, 2, 0);
     }
 

@@ -34,4 +34,12 @@ public class TimingSetPage : ContentPage
         base.OnAppearing();
         list.ItemsSource = await TimingPrograms.ListAsync();
     }
+
+    /// <summary>Opened as the shell's own item (//TimingSetPage), back leads home.</summary>
+    protected override bool OnBackButtonPressed()
+    {
+        if (Navigation.NavigationStack.Count > 1) return base.OnBackButtonPressed();
+        Shell.Current.GoToAsync("///HomePage");
+        return true;
+    }
 }
