@@ -13,6 +13,7 @@ public partial class AddTimingPage
     readonly ObservableCollection<PointItem> pointItems = new();
     /// <summary>The chosen points, the list the save sends; lvw_points shows them.</summary>
     readonly ListView localpoints = new();
+    /// <summary>The result views OnPointTapped shows; this page lays out none, so they stay off screen.</summary>
     readonly View mianview = new ContentView(), ratview = new ContentView();
 
     int GetCurrentQuarter() => (DateTime.Now.Month - 1) / 3 + 1;

@@ -199,8 +199,8 @@ public partial class AddTimingPage : ContentPage
         // Runs on every disappearance, including the navigation to TimingSetPage after a
         // successful save that just passed "Gasprotection" as "active".
         SecureStorage.SetAsync("Gasprotection", "inactive");
-        // Unless the page is left through its own navigation (back or save), leaving it also
-        // requests a pop to the previous page.
+        // Until a page has been left through its own navigation (back or save), which sets the
+        // shared flag, leaving it also requests a pop to the previous page.
         if (!isBackNavigation)
         {
             Shell.Current.GoToAsync(".."); // 使用 GoToAsync 返回到前一个页面
