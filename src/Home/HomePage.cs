@@ -36,6 +36,7 @@ namespace AgriIotMaui.Pages.Home
             Add("数据统计", () => new WaterFertilizerDataStatisticPage());
             Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
             Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
+            Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
 
             Content = new ScrollView { Content = menu };
         }

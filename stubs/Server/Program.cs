@@ -31,6 +31,7 @@ namespace AgriIotServer
             RunStatisticEndpoints.Map(app, store);
             LandEndpoints.Map(app, store);
             RotateEndpoints.Map(app, store);
+            TimingEndpoints.Map(app, store);
             return app;
         }
     }
