@@ -13,6 +13,8 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = nameof(HomePage), Title = "首页", Content = new HomePage() });
 
             // Routes that pages open by name.
+            Routing.RegisterRoute(nameof(MainScanerPage), typeof(MainScanerPage));
+            Routing.RegisterRoute(nameof(ControlActionPage), typeof(ControlActionPage));
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 
 
 
-using CommunityToolkit.Maui.Behaviors;
 
 
 
@@ -10,7 +9,6 @@ using Microsoft.Maui.Controls;
 
 
 
-using Microsoft.AspNetCore.SignalR.Client;
 
 
 
@@ -37,7 +35,6 @@ using AgriIotMaui.Views;
 
 
 
-using CommunityToolkit.Mvvm.ComponentModel;
 
 
 
@@ -52,24 +49,16 @@ using System.Runtime.InteropServices;
 using AgriIotMaui.Data;
 
 
-using CommunityToolkit.Maui.Core.Extensions;
-using Plugin.DownloadManager.Abstractions;
 using AgriIotMaui.Utils;
 using System.Diagnostics;
-using System.IdentityModel.Tokens.Jwt;
 using CommunityToolkit.Maui.Views;
-using Sensor.Iot.Model.Sensor.Metadata;
 using Color = Microsoft.Maui.Graphics.Color;
 using NavigationPage = Microsoft.Maui.Controls.NavigationPage;
 using System.Net.WebSockets;
-using Sensor.Iot.Model.Sensor.Collect;
-using CommunityToolkit.Maui.Core.Primitives;
 using Newtonsoft.Json.Linq;
-using Sensor.Iot.Model.Sensor;
 
 using System;
 using System.Collections.Generic;
-using Sensor.Iot.Model.Sensor.Control;
 using AgriIotMaui.Bean;
 using SensorType = AgriIotMaui.Utils.ApiUtil.SensorType;
 
@@ -114,8 +103,8 @@ public partial class DeviceManagePage : ContentPage
 
     }
     private async void SearchDeviceByGroupAsync(string key) {
-        var thisGroup = dict_menu["this"].name;
-        var thisGroupId = dict_menu["this"].id;
+        var thisGroup = dict_menu.TryGetValue("this", out var group) ? group.name : null;
+        var thisGroupId = group?.id;
         Console.WriteLine("此处有bug33333");
         if ((device_type.ItemsSource as List<RegionRow>).Count == 0)
         {
@@ -448,7 +437,7 @@ public partial class DeviceManagePage : ContentPage
     {
         if (findRegion == null)
         {
-            var permission = await Microsoft.Maui.ApplicationModel.Permissions.RequestAsync<Microsoft.Maui.ApplicationModel.Permissions.Camera>();
+            var permission = await App.RequestCameraAsync();
             if (permission != PermissionStatus.Denied)
             {
                 await Shell.Current.GoToAsync(nameof(MainScanerPage));
@@ -470,7 +459,7 @@ public partial class DeviceManagePage : ContentPage
         }
 
 
-        var result = await Microsoft.Maui.ApplicationModel.Permissions.RequestAsync<Microsoft.Maui.ApplicationModel.Permissions.Camera>();
+        var result = await App.RequestCameraAsync();
         if (result != PermissionStatus.Granted)
         {
             await Shell.Current.GoToAsync(nameof(MainScanerPage));
@@ -795,7 +784,7 @@ public partial class DeviceManagePage : ContentPage
                     }
                     catch (Exception ex)
                     {
-                        System.Diagnostics.Debug.WriteLine(ex);
+                        global::System.Diagnostics.Debug.WriteLine(ex);
                     }
                    
 
@@ -803,7 +792,7 @@ public partial class DeviceManagePage : ContentPage
             }
             catch (Exception ex)
             {
-                System.Diagnostics.Debug.WriteLine(ex);
+                global::System.Diagnostics.Debug.WriteLine(ex);
             }
         }
     }
@@ -864,7 +853,7 @@ public partial class DeviceManagePage : ContentPage
 
                 .ContinueWith(previous =>
                 {
-                    MainThread.BeginInvokeOnMainThread(() =>
+                    Dispatcher.Dispatch(() =>
                     {
 
                         indicator.IsRunning = false;

@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("设备", () => new DeviceManagePage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -40,6 +40,9 @@ namespace AgriIotMaui.Host
             DispatcherProvider.SetCurrent(new HostDispatcherProvider());
             SetDefault(typeof(Microsoft.Maui.Storage.Preferences), new MemoryPreferences());
             SetDefault(typeof(Microsoft.Maui.Storage.SecureStorage), new MemorySecureStorage());
+            // The camera: permission granted; the code it reads is asked like a prompt (a person types it, tests queue it).
+            AgriIotMaui.App.RequestCameraAsync = () => Task.FromResult(Microsoft.Maui.ApplicationModel.PermissionStatus.Granted);
+            AgriIotMaui.App.ScanCodeAsync = () => Task.Run(() => host.Ask(new DialogRequest { Kind = "scan", Title = "扫一扫", Message = "设备二维码内容" }));
             var mauiApp = MauiProgram.CreateMauiApp();
             host.App = (Application)mauiApp.Services.GetRequiredService<IApplication>();
             var services = new ServiceCollection();
@@ -94,6 +97,7 @@ namespace AgriIotMaui.Host
             switch (request.Kind)
             {
                 case "prompt":
+                case "scan":
                     Console.Write("> 输入 (空行=取消): ");
                     var text = Console.ReadLine();
                     return string.IsNullOrEmpty(text) ? null : text;
