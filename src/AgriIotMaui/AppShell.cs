@@ -14,6 +14,8 @@ namespace AgriIotMaui
 
             // Routes that pages open by name.
             Items.Add(new ShellContent { Route = "TimingSetPage", Title = "定时程序", Content = new global::AgriIotMaui.Pages.System.Timing.TimingSetPage() });
+            Routing.RegisterRoute(nameof(MainScanerPage), typeof(MainScanerPage));
+            Routing.RegisterRoute(nameof(ControlActionPage), typeof(ControlActionPage));
         }
     }
 }

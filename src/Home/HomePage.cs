@@ -37,6 +37,7 @@ namespace AgriIotMaui.Pages.Home
             Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
             Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
             Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
+            Add("设备", () => new DeviceManagePage());
 
             Content = new ScrollView { Content = menu };
         }

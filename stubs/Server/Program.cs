@@ -32,6 +32,7 @@ namespace AgriIotServer
             LandEndpoints.Map(app, store);
             RotateEndpoints.Map(app, store);
             TimingEndpoints.Map(app, store);
+            HomeEndpoints.Map(app, store);
             return app;
         }
     }
