@@ -1,3 +1,4 @@
+using AgriIotMaui.Pages.Alarm;
 using AgriIotMaui.Pages.Home;
 using AgriIotMaui.Pages.Login;
 
@@ -13,6 +14,9 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = nameof(HomePage), Title = "首页", Content = new HomePage() });
 
             // Routes that pages open by name.
+            Routing.RegisterRoute(nameof(AlarmCategorySelectionPage), typeof(AlarmCategorySelectionPage));
+            Routing.RegisterRoute(nameof(AlarmLevelSelectionPage), typeof(AlarmLevelSelectionPage));
+            Routing.RegisterRoute(nameof(HomeDetailPage), typeof(HomeDetailPage));
         }
     }
 }

@@ -1,11 +1,9 @@
-using AgriIotMaui.Helper;
 using AgriIotMaui.Models.VO;
 using AgriIotMaui.Services;
 using CommunityToolkit.Maui.Views;
 using OxyPlot;
 using OxyPlot.Annotations;
 using OxyPlot.Axes;
-using OxyPlot.Maui.Skia;
 using OxyPlot.Series;
 using System;
 
@@ -19,9 +17,8 @@ namespace AgriIotMaui.Pages.Alarm;
 
 public partial class AlarmHistoryPage : ContentPage
 {
-    public AlarmHistoryPage()
+    private void InitCardList()
     {
-        InitializeComponent();
         BindingContext = this;
 
         _ = InitFirmwares();

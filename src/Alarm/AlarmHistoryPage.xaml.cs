@@ -1,5 +1,3 @@
-namespace AgriIotMaui.Pages.Alarm;
-
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -11,6 +9,8 @@ using AgriIotMaui.Model;
 using AgriIotMaui.Services;
 using AgriIotMaui.Views;
 using Newtonsoft.Json;
+
+namespace AgriIotMaui.Pages.Alarm;
 
 public partial class AlarmHistoryPage
 {
@@ -29,6 +29,7 @@ public partial class AlarmHistoryPage
         InitializeComponent();
 
         Reset();
+        InitCardList();
     }
 
     private void Reset()
@@ -43,6 +44,7 @@ public partial class AlarmHistoryPage
 
     private async void BtnSave_Clicked(object sender, EventArgs e)
     {
+        Reset();
         indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true;
         // The fetch runs off the UI thread; its own indicator and alert updates are sent back
         // through MainThread.
@@ -76,14 +78,14 @@ public partial class AlarmHistoryPage
                 }
                 catch (Exception ex)
                 {
-                    MainThread.BeginInvokeOnMainThread(async () =>
+                    Dispatcher.Dispatch(async () =>
                         await DisplayAlert($"{AppReportService.AppName} 提示", $"区域列表错误！{ex.Message}", "确定"));
                 }
             });
         }
         catch (Exception e)
         {
-            MainThread.BeginInvokeOnMainThread(async () => await DisplayAlert("提示", $"初始化失败！{e.Message}", "确定"));
+            Dispatcher.Dispatch(async () => await DisplayAlert("提示", $"初始化失败！{e.Message}", "确定"));
         }
     }
 
@@ -140,7 +142,7 @@ public partial class AlarmHistoryPage
         try
         {
             Action start = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true;
-            MainThread.BeginInvokeOnMainThread(start);
+            Dispatcher.Dispatch(start);
 
             DeptRecords.DeptRecord dept = DeptRecords.GetCurrentDept();
 
@@ -158,7 +160,7 @@ public partial class AlarmHistoryPage
             // added to the list.
             if (resp is not { Code: 0 })
             {
-                MainThread.BeginInvokeOnMainThread(async () => await DisplayAlert("提示", "获取数据失败 !", "确定"));
+                Dispatcher.Dispatch(async () => await DisplayAlert("提示", "获取数据失败 !", "确定"));
                 return;
             }
 
@@ -171,6 +173,7 @@ public partial class AlarmHistoryPage
             }
 
             // A null list is treated as an empty page.
+            _alarms.Clear();
             foreach (Alarms item in alarms ?? [])
             {
                 _alarms.Add(item);
@@ -179,11 +182,11 @@ public partial class AlarmHistoryPage
             BuildPaginator();
 
             Action finish = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false;
-            MainThread.BeginInvokeOnMainThread(finish);
+            Dispatcher.Dispatch(finish);
         }
         catch (Exception e)
         {
-            MainThread.BeginInvokeOnMainThread(async () => await DisplayAlert("提示", $"查询失败 {e.Message} !", "确定"));
+            Dispatcher.Dispatch(async () => await DisplayAlert("提示", $"查询失败 {e.Message} !", "确定"));
         }
     }
 
@@ -219,12 +222,6 @@ public partial class AlarmHistoryPage
 
         // 只要到了中间页，则底运都是显示向下翻页按钮
         await CreateFooter();
-
-        if (_pageIndex == 2)
-        {
-            lvw_alarms.Header = null;
-            return;
-        }
 
         await CreateHeader();
     }
@@ -307,7 +304,7 @@ public partial class AlarmHistoryPage
 
         // The group and department are passed as JSON strings because route parameters here are
         // strings; Back names the page the detail view returns to.
-        Dictionary<string, string> parameters = new Dictionary<string, string>
+        Dictionary<string, object> parameters = new Dictionary<string, object>
         {
             { "Key", deviceKey },
             { "DevMon", $"{alarms.devMon}" },
@@ -318,6 +315,7 @@ public partial class AlarmHistoryPage
             { "DeptName", JsonConvert.SerializeObject(gp) },
             { "DepartmentName", JsonConvert.SerializeObject(dp) },
             { "Back", "AlarmHistoryPage" },
+            { "Alarm", alarms },
         };
 
         await Shell.Current.GoToAsync("HomeDetailPage", parameters);

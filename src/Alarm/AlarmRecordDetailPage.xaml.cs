@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Plugin.Media.Abstractions;
 using System;
 using AgriIotMaui.Model;
 using System.Collections.Generic;
@@ -9,13 +8,11 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Media;
 using System.Net.Http.Headers;
-using AgriIotMaui.Tools;
 using Microsoft.Maui.Graphics;
 using Image = Microsoft.Maui.Controls.Image;
 using Microsoft.Maui.Storage;
 using Microsoft.Maui.Hosting;
 using Microsoft.Maui.Layouts;
-using CommunityToolkit.Maui.Layouts;
 
 
 namespace AgriIotMaui.Pages.Alarm;

@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("历史报警", () => new AgriIotMaui.Pages.Alarm.AlarmHistoryPage());
 
             Content = new ScrollView { Content = menu };
         }

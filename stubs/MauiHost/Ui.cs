@@ -38,7 +38,6 @@ namespace AgriIotMaui.Host
                     {
                         if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                         {
-                            if (tap.Command?.CanExecute(tap.CommandParameter) == true) tap.Command.Execute(tap.CommandParameter);
                             SendTapped.Invoke(tap, new object[] { v, null });
                             return;
                         }
@@ -53,14 +52,14 @@ namespace AgriIotMaui.Host
         /// <summary>Gives a view the focus, as a finger on it would (its Focused event fires).</summary>
         public static void Focus(VisualElement view)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             view.SetValue(key, false);
             view.SetValue(key, true);
         }
 
         public static void Unfocus(VisualElement view)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             view.SetValue(key, false);
         }
 

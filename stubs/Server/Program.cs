@@ -27,6 +27,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            AlarmEndpoints.Map(app, store);
             return app;
         }
     }
