@@ -47,7 +47,7 @@ public partial class AlarmHistoryPage
         Reset();
         indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true;
         // The fetch runs off the UI thread; its own indicator and alert updates are sent back
-        // through MainThread.
+        // through the page's Dispatcher.
         await Task.Run(async () => await GetAlarmDataAsync());
         indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false;
     }

@@ -28,7 +28,7 @@ namespace AgriIotMaui.Pages.Home
             string name = query.TryGetValue("Name", out var n) ? $"{n}" : "";
             lbl_name.Text = name;
             alarm = query.TryGetValue("Alarm", out var a) ? a as Alarms : null;
-            btn_alarm.IsVisible = alarm != null && $"{query["Alert"]}" == "true";
+            btn_alarm.IsVisible = alarm != null && query.TryGetValue("Alert", out var alert) && $"{alert}" == "true";
             var res = await App.ApiClient.GetPointAsync(name);
             if (res.Status != 0)
             {

@@ -93,6 +93,12 @@ namespace AgriIotMaui.Tests
             d.Tap("查询");
             await d.WaitDialog(x => x.Message == "获取数据失败 !");
             Assert.Empty(Ui.Items(List));
+
+            // A category typed by hand that is neither a known name nor a number fails the query.
+            dates[0].Date = new DateTime(2026, 12, 1);
+            d.All<CustomEntry>().First().Text = "某类";
+            d.Tap("查询");
+            await d.WaitDialog(x => x.Message.StartsWith("查询失败 "));
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace AgriIotMaui.Model
         public string nm { get; set; }
     }
 
-    /// <summary>The group the user works in and the department chosen in it (none: the whole group).</summary>
+    /// <summary>The group the signed-in user works in; no department is chosen, so queries cover the whole group.</summary>
     public static class DeptRecords
     {
         public class DeptRecord
@@ -93,13 +93,11 @@ namespace AgriIotMaui.Model
             public Groups CurrentDepartment { get; set; }
         }
 
-        public static Groups CurrentDepartment { get; set; }
-
         public static DeptRecord GetCurrentDept()
         {
             var user = MauiProgram.userInfos;
             long.TryParse(user?.orgId, out var orgId);
-            return new DeptRecord { Group = new Groups { id = orgId, name = user?.orgName }, CurrentDepartment = CurrentDepartment };
+            return new DeptRecord { Group = new Groups { id = orgId, name = user?.orgName } };
         }
     }
 
