@@ -1,3 +1,4 @@
+using AgriIotMaui.Pages.Alarm;
 using AgriIotMaui.Pages.Home;
 using AgriIotMaui.Pages.Login;
 
@@ -16,6 +17,9 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = "TimingSetPage", Title = "定时程序", Content = new global::AgriIotMaui.Pages.System.Timing.TimingSetPage() });
             Routing.RegisterRoute(nameof(MainScanerPage), typeof(MainScanerPage));
             Routing.RegisterRoute(nameof(ControlActionPage), typeof(ControlActionPage));
+            Routing.RegisterRoute(nameof(AlarmCategorySelectionPage), typeof(AlarmCategorySelectionPage));
+            Routing.RegisterRoute(nameof(AlarmLevelSelectionPage), typeof(AlarmLevelSelectionPage));
+            Routing.RegisterRoute(nameof(HomeDetailPage), typeof(HomeDetailPage));
         }
     }
 }

@@ -38,6 +38,7 @@ namespace AgriIotMaui.Pages.Home
             Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
             Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
             Add("设备", () => new DeviceManagePage());
+            Add("历史报警", () => new AgriIotMaui.Pages.Alarm.AlarmHistoryPage());
 
             Content = new ScrollView { Content = menu };
         }

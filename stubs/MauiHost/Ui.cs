@@ -40,7 +40,6 @@ namespace AgriIotMaui.Host
                     {
                         if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer tap)
                         {
-                            if (tap.Command?.CanExecute(tap.CommandParameter) == true) tap.Command.Execute(tap.CommandParameter);
                             SendTapped.Invoke(tap, new object[] { v, null });
                             return;
                         }

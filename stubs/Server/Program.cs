@@ -33,6 +33,7 @@ namespace AgriIotServer
             RotateEndpoints.Map(app, store);
             TimingEndpoints.Map(app, store);
             HomeEndpoints.Map(app, store);
+            AlarmEndpoints.Map(app, store);
             return app;
         }
     }
