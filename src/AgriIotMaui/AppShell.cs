@@ -13,6 +13,14 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = nameof(HomePage), Title = "首页", Content = new HomePage() });
 
             // Routes that pages open by name.
+            Routing.RegisterRoute(nameof(Pages.Device.NumericalPage), typeof(Pages.Device.NumericalPage));
+            Routing.RegisterRoute(nameof(Pages.Device.StateNewSetting), typeof(Pages.Device.StateNewSetting));
+            Routing.RegisterRoute(nameof(Pages.Device.RunningState_WaterPressureController), typeof(Pages.Device.RunningState_WaterPressureController));
+            Routing.RegisterRoute(nameof(Pages.Device.DataCollection), typeof(Pages.Device.DataCollection));
+            Routing.RegisterRoute(nameof(Pages.Device.RunningState_DripCent), typeof(Pages.Device.RunningState_DripCent));
+            Routing.RegisterRoute(nameof(Pages.Device.ProSetPage), typeof(Pages.Device.ProSetPage));
+            Routing.RegisterRoute(nameof(Pages.Device.State2Setting), typeof(Pages.Device.State2Setting)); // hook (issue 8): program list, point at ProgramSetingPage when it lands
+            Routing.RegisterRoute(nameof(Pages.Device.DataReports), typeof(Pages.Device.DataReports)); // hook (issue 8): statistics, point at WaterFertilizerDataStatisticPage when it lands
         }
     }
 }

@@ -17,6 +17,7 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("水肥设备", () => new AgriIotMaui.Pages.Device.WaterFertilizerTZ.DeviceControlPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -27,6 +27,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            WaterFertilizerEndpoints.Map(app, store);
             return app;
         }
     }

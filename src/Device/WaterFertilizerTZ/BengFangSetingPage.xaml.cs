@@ -1,7 +1,4 @@
-using AgriIotMaui.Models;
-using AgriIotMaui.Services;
 using AgriIotMaui.Views;
-using CommunityToolkit.Maui.Extensions;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Platform;
@@ -298,7 +295,7 @@ public partial class BengFangSetingPage : ContentPage
     /// <param name="e"></param>
     private void LvwPoints_ItemSelected(object sender, SelectionChangedEventArgs e)
     {
-
+        ShowInput(e.CurrentSelection.FirstOrDefault() as BengFangSetingModel);
     }
 
     /// <summary>
@@ -312,6 +309,7 @@ public partial class BengFangSetingPage : ContentPage
 
     private void Button_Clicked(object sender, EventArgs e)
     {
+        if (sender == Entry_Confirm) _ = SavePointAsync();
 
         // With all proportional flags, a zero-size rect at (0.5, 0.3) starts the box as a point
         // centred horizontally, 30% of the way down the free space.
@@ -401,8 +399,9 @@ public partial class BengFangSetingPage : ContentPage
             Console.WriteLine("OnSelectTemplate");
             if (item is BengFangSetingModel info)
             {
-
-                return this.NoStoreTemplate;
+                if (info.Value == null) return this.NoStoreTemplate;
+                if (info.SignalType == 0) return info.RwMode == 1 ? this.DigitalWriteTemplate : info.Value == "1" ? this.GreenImgTemplate : this.GrayImgTemplate;
+                return info.RwMode == 1 ? this.AnalogWriteTemplate : this.AnalogReadTemplate;
             }
             return this.NoStoreTemplate;
         }

@@ -7,7 +7,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 
 public partial class DeviceControlPage : ContentPage
 {
-    private sealed class DeviceItemTemplate
+    private sealed partial class FourTempDampItemTemplate
     {
         internal object LoadDataTemplate()
         {

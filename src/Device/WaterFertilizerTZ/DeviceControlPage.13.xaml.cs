@@ -1,19 +1,6 @@
-using AgriIotMaui.Helpers;
-using AgriIotMaui.Helpers.Device;
-using AgriIotMaui.Helpers.Member;
 using System.Text.Json;
-using AgriIotMaui.Helpers.Map;
-using static AgriIotMaui.Constants.Variables;
-using static AgriIotMaui.Constants.MemberVariables;
-using static AgriIotMaui.Constants.ConstantStyle;
-using AgriIotMaui.Constants;
-using AgriIotMaui.Class;
-using FFImageLoading.Maui;
-using FFImageLoading;
 using System.Diagnostics;
-using AgriIotMaui.Interface;
 using Newtonsoft.Json;
-using FFImageLoading.Svg.Forms;
 using Microsoft.Maui;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
@@ -21,17 +8,9 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 public partial class DeviceControlPage : ContentPage
 {
     /// <summary>
-    /// 建構 "Device Control Page"
-    /// </summary>
-    public DeviceControlPage()
-    {
-        InitializeComponent();
-    }
-
-    /// <summary>
     /// 設備項目樣板
     /// </summary>
-    private DataTemplate CreateDeviceItemTemplate()
+    private DataTemplate CreateStateFanKuiTemplate()
     {
         // The factory runs once for each item view the list creates. Every item gets its own
         // element tree, with bindings resolved against that item's BindingContext.

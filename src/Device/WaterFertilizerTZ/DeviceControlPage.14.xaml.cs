@@ -3,7 +3,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 public partial class DeviceControlPage : ContentPage
 {
 
-    private sealed partial class DeviceItemTemplate
+    private sealed partial class YaliFankuiDDFItemTemplate
     {
         /// <summary>
         /// Builds the visual tree for one device row. Every binding below is by property name

@@ -1,17 +1,5 @@
-using AgriIotMaui.Helpers;
-using AgriIotMaui.Model;
-using AgriIotMaui.Model.Dasktop;
-using AgriIotMaui.Pages.Other;
-using AgriIotMaui.Service;
-using CommunityToolkit.Mvvm.ComponentModel;
-using CommunityToolkit.Mvvm.Input;
-using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Maui.Controls;
 using Newtonsoft.Json;
-using Plugin.Media;
-using Plugin.Permissions.Abstractions;
-using AgriIotMaui.Helpers;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ
 {

@@ -9,7 +9,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 public partial class DeviceControlPage : ContentPage
 {
     // 设备列表项模板
-    private static DataTemplate CreateDeviceItemTemplate()
+    private static DataTemplate CreateCjTypeCGLTemplate()
     {
         // The factory runs once for every row the list shows, so each row gets its own views. The
         // string paths below resolve against that row's item, and a misspelled path leaves the

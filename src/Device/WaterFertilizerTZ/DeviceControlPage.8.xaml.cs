@@ -8,18 +8,13 @@ using AgriIotMaui.Model.Menus;
 using AgriIotMaui.Model.MonitorData;
 using AgriIotMaui.Pages.Device;
 using AgriIotMaui.Utils;
-using AgriIotMaui.ViewModel;
-using AgriIotMaui.ViewModelPage;
-using Microsoft.AspNetCore.Components.WebView;
-using Microsoft.AspNetCore.Components.WebView.Maui;
-using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 using static AgriIotMaui.Pages.Device.DeviceControlPage;
 using Color = Microsoft.Maui.Graphics.Color;
 
 
-namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
+namespace AgriIotMaui.Pages.Device;
 public partial class DeviceControlPage : ContentPage
 {
     // 数据缓存
@@ -85,10 +80,11 @@ public partial class DeviceControlPage : ContentPage
 
             // 检查登录状态
             if (!await LoadLoginInfoAsync())
-                return;
+            { Loading.IsVisible = false; return; }
 
             // 可连网时加载数据
             _isPageInitialized = await LoadDataAsync();
+            if (_isPageInitialized) ShowDevice();
 
             // 根据数据加载结果更新页面提示
             PmpImage.Source = _isPageInitialized ? ImgUrlConfig.Combine("PmpImage.png") : ImgUrlConfig.Combine("offline.png");
@@ -101,6 +97,7 @@ public partial class DeviceControlPage : ContentPage
         }
         catch (Exception ex)
         {
+            Loading.IsVisible = false;
             await DisplayAlert("初始化错误", $"页面加载失败：{ex.Message}", "确定");
             Console.WriteLine($"[Debug_DeviceControlPage]{ex}");
         }
@@ -419,6 +416,9 @@ public partial class DeviceControlPage : ContentPage
         $"卡物联号码：{_device?.DevCode ?? "加载中..."}",
         $"卡所属人员：{_user?.Uiame ?? "加载中..."}"
     };
+        foreach (var text in equipmentTexts) StackSensor.Add(new Label { Text = text, FontSize = 13, TextColor = Colors.Black });
+        StackSensor.Add(new Label { Text = $"湿度(%)：{_humidity0} / {_humidity20} / {_humidity40} / {_humidity60} / {_humidity80} / {_humidity100}", FontSize = 13, TextColor = Colors.Black });
+        StackSensor.Add(new Label { Text = $"温度(℃)：{_temperature0} / {_temperature10} / {_temperature20} / {_temperature40} / {_temperature60} / {_temperature80}", FontSize = 13, TextColor = Colors.Black });
 
         // 创建基础信息面板
         StackBase.Add(new LoadDataTemplate(
@@ -503,6 +503,7 @@ public partial class DeviceControlPage : ContentPage
         statusAreaGrid.Children.Add(StatusLabel);
         statusAreaGrid.Children.Add(new Grid { Children = { SignalImage } });
         statusAreaGrid.Children.Add(SignalLabel);
+        for (int i = 0; i < 4; i++) Grid.SetColumn((BindableObject)statusAreaGrid.Children[i], i);
         equipmentGrid.Children.Add(statusAreaGrid);
         Grid.SetRow(statusAreaGrid, 2);
         Grid.SetColumn(statusAreaGrid, 1);
@@ -832,7 +833,7 @@ public partial class DeviceControlPage : ContentPage
         if (_device!.DevCode.Substring(0, 3) == "305" && model.ActionAlias == "DevMode")
         {
             DevIsAuto.IsToggled = !DevIsAuto.IsToggled;
-            var cmdId = "0001";
+            var cmdId = DevIsAuto.IsToggled ? "0003" : "0004";
             await NewCmdSendAsync(cmdId);
         }
         else
@@ -918,8 +919,7 @@ public partial class DeviceControlPage : ContentPage
                         var cmdName = DevIsAuto.IsToggled ? "手动" : "自动";
                         var result = await DisplayAlert("提示", $"确定设置 {cmdName} 模式吗？", "确定", "取消");
                         if (!result) { DevIsAuto.IsToggled = !DevIsAuto.IsToggled; return; }
-                        // Start, stop and both mode paths all send the same cmdId, "0001".
-                        var cmdId = "0001";
+                        var cmdId = DevIsAuto.IsToggled ? "0003" : "0004";
                         await NewCmdSendAsync(cmdId);
                         break;
                     }
@@ -978,7 +978,7 @@ public partial class DeviceControlPage : ContentPage
         if (_device!.DevCode.Substring(0, 3) == "305") { cmdName = "休眠"; }
         var result = await DisplayAlert("提示", "确定" + cmdName + "吗？", "确定", "取消");
         if (!result) { return; }
-        var cmdId = "0001";
+        var cmdId = "0002";
         await NewCmdSendAsync(cmdId);
     }
 
@@ -1002,9 +1002,8 @@ public partial class DeviceControlPage : ContentPage
             Loading.IsVisible = false;
         }
         // This is reached only after a successful send, because the error branch returns first. It
-        // also clears _user and _childDeviceMenus, so the page holds no menu list until
-        // OnAppearing loads again.
-        ClearDeviceStates();
+        // loads the machine again, so the page shows its new state.
+        OnAppearing();
     }
 
     #endregion

@@ -1,23 +1,11 @@
-using AgriIotMaui.Data;
-using AgriIotMaui.Helpers;
-using AgriIotMaui.Helpers.DevType;
-using AgriIotMaui.Helpers.DisplayHelpers;
-using AgriIotMaui.Helpers.Event;
-using AgriIotMaui.Helpers.Event.Heartbeat;
-using AgriIotMaui.Helpers.Event.Heartbeat.WaterFertilizerTZ;
-using AgriIotMaui.Helpers.Event.TransmitDatas.WaterFertilizerTZ;
 using AgriIotMaui.Helpers.Extensions;
-using AgriIotMaui.Helpers.Responses;
-using AgriIotMaui.LocalHelper.LocalDataHelpers;
 using AgriIotMaui.LocalHelper.LocalDataHelpers.Tables;
 using Microsoft.Maui.Controls;
-using static AgriIotMaui.Helpers.Constants.LoginData;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 
 public partial class DeviceControlPage : ContentPage
 {
-    AppDatabase DBCon;
 
 
     public DeviceControlPage()
@@ -160,7 +148,7 @@ public partial class DeviceControlPage : ContentPage
                                 HorizontalOptions = LayoutOptions.EndAndExpand, VerticalOptions = LayoutOptions.Center,
                                 ThumbColor = new Color(176,196,222,255),
                                 OnColor = new Color(50,172,56,255),
-                                Scale = DeviceInfo.Platform == DevicePlatform.Android ? 1.4 : 1
+                                Scale = Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.Android ? 1.4 : 1
                             }.Bind(Switch.IsToggledProperty, nameof(Equipment.BooleanValue))
                              .Column(0),
                             new Frame
@@ -173,7 +161,7 @@ public partial class DeviceControlPage : ContentPage
                              {
                                  Color = new Color(50,172,56,255),
                                  BackgroundColor = new Color(0f,0f,0f,0f) ,
-                                 Scale = DeviceInfo.Platform == DevicePlatform.WinUI ? 2.0 : 1.5
+                                 Scale = Microsoft.Maui.Devices.DeviceInfo.Platform == DevicePlatform.WinUI ? 2.0 : 1.5
                              }.Column(0).Bind(ActivityIndicator.IsVisibleProperty, nameof(Equipment.Switching1)
                              ).Bind(ActivityIndicator.IsRunningProperty, nameof(Equipment.Switching1)),
                         },

@@ -9,7 +9,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ {
     /// DeviceControlPage
     /// </summary>
     public partial class DeviceControlPage : global::Microsoft.Maui.Controls.ContentPage {
-        private object LoadShuangKongYaliFankuiDDFTemplate() {
+        private object LoadShuangkongyalifankuiDDFTemplate() {
             var switchThumbColor = Color.FromArgb("#B0C4DE");
             var switchOnColor = Color.FromArgb("#32AC38");
             var dividerColor = Color.FromArgb("#EAEBEB");
@@ -190,8 +190,8 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ {
                 BackgroundColor = Colors.Transparent
             };
             Grid.SetColumn(indicator, 0);
-            indicator.SetBinding(VisualElement.IsVisibleProperty, "Switching");
-            indicator.SetBinding(ActivityIndicator.IsRunningProperty, "Switching");
+            indicator.SetBinding(VisualElement.IsVisibleProperty, "Switching1");
+            indicator.SetBinding(ActivityIndicator.IsRunningProperty, "Switching1");
             switchGrid.Children.Add(indicator);
             leftGrid.Children.Add(switchGrid);
 

@@ -1,0 +1,138 @@
+using System.Text.Json.Nodes;
+using AgriIotMaui.DataLogic;
+using AgriIotMaui.Host;
+using AgriIotMaui.LocalHelper.LocalDataHelpers.Tables;
+using AgriIotMaui.Pages.Device.WaterFertilizerTZ;
+using OperationPage = AgriIotMaui.Pages.Device.DeviceControlPage;
+
+namespace AgriIotMaui.Tests
+{
+    [Collection("app")]
+    public class WaterFertilizerTests
+    {
+        readonly Driver d;
+        public WaterFertilizerTests(Driver driver) => d = driver;
+
+        JsonObject Device(int id) { lock (d.Store.Lock) return d.Store.Find("wfDevices", id); }
+        bool Field(int id, string name) { lock (d.Store.Lock) return Device(id)[name]?.GetValue<bool>() == true; }
+
+        async Task<CollectionView> OpenList()
+        {
+            await d.Home();
+            d.Tap("水肥设备");
+            var page = await d.WaitPage<DeviceControlPage>();
+            var list = Ui.All<CollectionView>(page).Last();
+            await Driver.WaitFor(() => Ui.Items(list).Count > 0, "devices of the first land");
+            return list;
+        }
+
+        async Task<OperationPage> OpenMachine(string name)
+        {
+            var list = await OpenList();
+            Ui.Select(list, Ui.Items(list).Cast<Equipment>().ToList().FindIndex(e => e.Name == name));
+            var page = await d.WaitPage<OperationPage>();
+            await Driver.WaitFor(() => d.Texts().Contains("加载成功"), "machine loaded");
+            return page;
+        }
+
+        [Fact]
+        public async Task DeviceListShowsCardsPerTypeSwitchesAValveAndRefreshes()
+        {
+            var list = await OpenList();
+            var lands = Ui.All<CollectionView>(d.Page).First();
+            Assert.Equal(new[] { "一号地块", "二号地块" }, Ui.Texts(lands).ToArray());
+
+            var items = Ui.Items(list).Cast<Equipment>().ToList();
+            Assert.IsType<ShuangkongDCFItemView>(Ui.Realize(list, items.First(i => i.Name == "双控电磁阀")));
+            var valve = items.OfType<DeviceTypeModel>().First(i => i.Name == "一号电磁阀");
+            var row = Ui.Realize(list, valve);
+            Assert.Contains("DCF0001", Ui.Texts(row));
+            Assert.False(Ui.All<Switch>(row).Single().IsToggled);
+
+            var spinnerShown = false;
+            valve.PropertyChanged += (s, e) => spinnerShown |= e.PropertyName == "Switching1" && valve.Switching1;
+            d.TapSwitch(row, 0);
+            await Driver.WaitFor(() => valve.BooleanValue && !valve.Switching1, "valve opened");
+            Assert.True(spinnerShown);
+            Assert.True(Field(1, "BooleanValue"));
+            Assert.True(Ui.All<Switch>(row).Single().IsToggled);
+
+            Ui.Select(lands, 1);
+            await Driver.WaitFor(() => Ui.Items(list).Cast<Equipment>().Any(e => e.Name == "温湿度站"), "second land's devices");
+            lock (d.Store.Lock) Device(7)["FullValue"] = "19.9℃";
+            await Driver.WaitFor(() => Ui.Texts(list).Contains("19.9℃"), "the list's refresh loop", 12000);
+        }
+
+        [Fact]
+        public async Task OperationPageShowsTheMachineStartsStopsAndSwitchesMode()
+        {
+            await OpenMachine("一号水肥机");
+            var texts = d.Texts();
+            Assert.Contains("设备ID：4", texts);
+            Assert.Contains("0.0m³/h", texts);
+            Assert.Contains("信号强度：26", texts);
+            Assert.Contains("湿度(%)：35.2 / 38.4 / 40.1 /  /  / ", texts);
+
+            d.Answers.Enqueue("确定");
+            d.Tap("启动");
+            await d.WaitDialog(x => x.Message == "指令已下发");
+            Assert.Contains(d.Dialogs, x => x.Message == "确定启动吗？");
+            Assert.True(Field(4, "IsRunning"));
+            d.Tap("关闭");
+            await Driver.WaitFor(() => !Field(4, "IsRunning"), "stop command");
+
+            await Driver.WaitFor(() => d.Texts().Contains("加载成功"), "reload");
+            var mode = d.All<Switch>().Single();
+            mode.IsToggled = true;
+            await d.WaitDialog(x => x.Message == "确定设置 手动 模式吗？");
+            await Driver.WaitFor(() => Field(4, "ADMode"), "manual mode on the server");
+            await Driver.WaitFor(() => d.Texts().Contains("加载成功") && d.All<Switch>().Single().IsToggled, "reload");
+            d.All<Switch>().Single().IsToggled = false;
+            await Driver.WaitFor(() => !Field(4, "ADMode"), "auto mode again");
+
+            await Driver.WaitFor(() => d.Texts().Contains("统计"), "menu");
+            d.Tap("统计");
+            var report = await d.WaitPage<AgriIotMaui.Pages.Device.DataReports>();
+            Assert.Equal("统计", report.Title);
+            Assert.Contains("一号水肥机", d.Texts());
+        }
+
+        [Fact]
+        public async Task ManualModeRefusesStartAndAFailedCommandIsShown()
+        {
+            await OpenMachine("二号水肥机");
+            d.Tap("启动");
+            await d.WaitDialog(x => x.Message == "当前模式为手动，请先切换到自动模式");
+            lock (d.Store.Lock) Assert.DoesNotContain(d.Store.Items("wfCommands"), c => c["DevCode"]?.ToString() == "1010002");
+
+            var page = await OpenMachine("三号水肥机");
+            d.Tap("启动");
+            var error = await d.WaitDialog(x => x.Title == "错误");
+            Assert.Equal("设备离线，指令下发失败", error.Message);
+            Assert.False(Field(6, "IsRunning"));
+            await Driver.WaitFor(() => !Ui.All<ActivityIndicator>(page).Single().IsVisible, "spinner hidden");
+        }
+
+        [Fact]
+        public async Task PumpSettingsListPointsAndWriteAWritableOne()
+        {
+            await OpenMachine("一号水肥机");
+            d.Tap("配置");
+            var page = await d.WaitPage<AgriIotMaui.Pages.Device.ProSetPage>();
+            var list = Ui.All<CollectionView>(page).Single();
+            await Driver.WaitFor(() => Ui.Items(list).Count == 2, "point groups");
+            var points = Ui.Items(list).Cast<List<BengFangSetingModel>>().SelectMany(g => g).ToList();
+            Assert.Contains("0.32MPa", Ui.Texts(Ui.Realize(list, points.First(p => p.Name == "出口压力"))));
+
+            list.SelectedItem = points.First(p => p.Name == "出口压力");
+            Assert.DoesNotContain(d.All<Entry>(), e => e.Placeholder == "出口压力");
+
+            list.SelectedItem = points.First(p => p.Name == "压力设定");
+            d.Type("压力设定", "0.35");
+            d.Tap("确定");
+            await d.WaitDialog(x => x.Message == "设置成功");
+            lock (d.Store.Lock) Assert.Equal("0.35", d.Store.Find("wfPumpPoints", 3)["Value"]?.ToString());
+            await Driver.WaitFor(() => Ui.Items(list).Cast<List<BengFangSetingModel>>().SelectMany(g => g).Any(p => p.Value == "0.35"), "reloaded points");
+        }
+    }
+}
