@@ -82,11 +82,16 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(() => !Field(4, "IsRunning"), "stop command");
 
             await Driver.WaitFor(() => d.Texts().Contains("加载成功"), "reload");
-            var mode = d.All<Switch>().Single();
-            mode.IsToggled = true;
+            d.Tap("手自动");
             await d.WaitDialog(x => x.Message == "确定设置 手动 模式吗？");
             await Driver.WaitFor(() => Field(4, "ADMode"), "manual mode on the server");
             await Driver.WaitFor(() => d.Texts().Contains("加载成功") && d.All<Switch>().Single().IsToggled, "reload");
+            d.Answers.Enqueue("取消");
+            d.All<Switch>().Single().IsToggled = false;
+            await d.WaitDialog(x => x.Message == "确定设置 自动 模式吗？");
+            await Driver.WaitFor(() => d.All<Switch>().Single().IsToggled, "switch back after cancel");
+            Assert.True(Field(4, "ADMode"));
+            await Task.Delay(100); // the handler finishes right after the switch turns back
             d.All<Switch>().Single().IsToggled = false;
             await Driver.WaitFor(() => !Field(4, "ADMode"), "auto mode again");
 

@@ -914,6 +914,8 @@ public partial class DeviceControlPage : ContentPage
                     }
                 case "DevMode":
                     {
+                        // From the menu button: turn the switch, whose handler asks and sends.
+                        if (!_modeBusy) { DevIsAuto.IsToggled = !DevIsAuto.IsToggled; break; }
                         // The prompt names "手动" while the switch is on and "自动" while it is off.
                         // On cancel the switch is inverted and nothing is sent.
                         var cmdName = DevIsAuto.IsToggled ? "手动" : "自动";
