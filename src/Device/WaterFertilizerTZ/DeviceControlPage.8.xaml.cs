@@ -832,7 +832,8 @@ public partial class DeviceControlPage : ContentPage
         // general DevMode case asks for.
         if (_device!.DevCode.Substring(0, 3) == "305" && model.ActionAlias == "DevMode")
         {
-            DevIsAuto.IsToggled = !DevIsAuto.IsToggled;
+            // From the menu button: turn the switch, whose handler comes back here to send.
+            if (!_modeBusy) { DevIsAuto.IsToggled = !DevIsAuto.IsToggled; return; }
             var cmdId = DevIsAuto.IsToggled ? "0003" : "0004";
             await NewCmdSendAsync(cmdId);
         }
