@@ -39,6 +39,7 @@ namespace AgriIotMaui.Pages.Home
             Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
             Add("设备", () => new DeviceManagePage());
             Add("历史报警", () => new AgriIotMaui.Pages.Alarm.AlarmHistoryPage());
+            Add("水肥设备", () => new AgriIotMaui.Pages.Device.WaterFertilizerTZ.DeviceControlPage());
 
             Content = new ScrollView { Content = menu };
         }

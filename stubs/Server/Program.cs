@@ -34,6 +34,7 @@ namespace AgriIotServer
             TimingEndpoints.Map(app, store);
             HomeEndpoints.Map(app, store);
             AlarmEndpoints.Map(app, store);
+            WaterFertilizerEndpoints.Map(app, store);
             return app;
         }
     }
