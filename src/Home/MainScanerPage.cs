@@ -29,6 +29,7 @@ namespace AgriIotMaui.Pages.Home
             scanned = true;
             var code = App.ScanCodeAsync == null ? null : await App.ScanCodeAsync();
             var stack = Navigation.NavigationStack;
+            if (stack.LastOrDefault() != this) return;
             var below = stack.Count > 1 ? stack[stack.Count - 2] : null;
             await Navigation.PopAsync();
             if (string.IsNullOrWhiteSpace(code) || below == null) return;

@@ -98,7 +98,7 @@ namespace AgriIotMaui.Tests
             dates[0].Date = new DateTime(2026, 12, 1);
             d.All<CustomEntry>().First().Text = "某类";
             d.Tap("查询");
-            await d.WaitDialog(x => x.Message.StartsWith("查询失败 "));
+            await d.WaitDialog(x => x.Message?.StartsWith("查询失败 ") == true);
         }
 
         [Fact]

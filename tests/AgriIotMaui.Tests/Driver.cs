@@ -96,7 +96,7 @@ namespace AgriIotMaui.Tests
         public async Task<DialogRequest> WaitDialog(Func<DialogRequest, bool> match, int ms = 10000)
         {
             DialogRequest found = null;
-            await WaitFor(() => (found = Host.Dialogs.ToList().LastOrDefault(match)) != null, "dialog", ms);
+            await WaitFor(() => (found = Host.Dialogs.ToList().LastOrDefault(x => { try { return match(x); } catch (NullReferenceException) { return false; } })) != null, "dialog", ms);
             return found;
         }
 
