@@ -2,6 +2,7 @@
 using AgriIotMaui.Host;
 
 var host = HeadlessHost.Start();
+CommunityToolkit.Maui.Alerts.Toast.Showing += text => Console.WriteLine("[提示] " + text);
 Console.WriteLine($"服务器: {AgriIotMaui.AppSettings.BaseAddress}");
 Console.WriteLine("命令: type N 文字 | tap N | select N 序号 | back | show | quit");
 List<(Element element, string text)> outline = null;

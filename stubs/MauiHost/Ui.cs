@@ -85,8 +85,10 @@ namespace AgriIotMaui.Host
             return view;
         }
 
+        /// <summary>The rows of an items view (a grouped one's rows, group after group).</summary>
         public static IList Items(Element view) => view switch
         {
+            GroupableItemsView { IsGrouped: true } gv => (gv.ItemsSource as IEnumerable)?.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()).ToList(),
             ItemsView iv => (iv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
             ListView lv => (lv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
             _ => null

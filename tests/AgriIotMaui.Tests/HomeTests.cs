@@ -20,7 +20,7 @@ namespace AgriIotMaui.Tests
             d.Tap("设备");
             await d.WaitPage<DeviceManagePage>();
             var types = d.All<CollectionView>().First();
-            await Driver.WaitFor(() => Driver.GroupedItems(types).Any(), "device type tiles");
+            await Driver.WaitFor(() => Ui.Items(types).Count > 0, "device type tiles");
             return types;
         }
 
@@ -33,7 +33,7 @@ namespace AgriIotMaui.Tests
             d.Tap(group);
             d.Tap("确定");
             await Driver.WaitFor(() => d.Page is DeviceManagePage && d.Texts().Contains(group)
-                && Driver.GroupedItems(types).OfType<CollectionRow>().Any(r => r.type == type), "group tiles");
+                && Ui.Items(types).OfType<CollectionRow>().Any(r => r.type == type), "group tiles");
             Driver.Pick<CollectionRow>(types, r => r.type == type);
             await d.WaitPage<FlyoutBase>();
             return d.All<CollectionView>().First();
@@ -86,10 +86,10 @@ namespace AgriIotMaui.Tests
         {
             var list = await OpenList("一号温室", "灌溉设备");
             await Driver.WaitFor(() => Devices(list).Any(x => x.name == "灌溉控制器"), "device list");
-            Ui.Select(list, Devices(list).FindIndex(x => x.name == "灌溉控制器"));
+            Driver.Pick<BaseDevice>(list, x => x.name == "灌溉控制器");
             await d.WaitPage<DeviceInfoPage>();
             var points = d.All<CollectionView>().First();
-            await Driver.WaitFor(() => Driver.GroupedTexts(points).Contains("灌溉时长"), "points");
+            await Driver.WaitFor(() => Ui.Texts(points).ToList().Contains("灌溉时长"), "points");
 
             Driver.Pick<Api.Models.IotDevicePoint>(points, p => p.Name == "灌溉时长");
             var entry = d.All<CustomEntry>().First();
@@ -100,7 +100,7 @@ namespace AgriIotMaui.Tests
 
             Ui.Type(entry, "47");
             d.Tap("确定");
-            await Driver.WaitFor(() => Driver.GroupedTexts(points).Contains("47"), "new value");
+            await Driver.WaitFor(() => Ui.Texts(points).ToList().Contains("47"), "new value");
             lock (d.Store.Lock) Assert.Equal("47", d.Store.Find("points", 1004)["Value"].ToString());
 
             Driver.Pick<Api.Models.IotDevicePoint>(points, p => p.Name == "运行模式");
