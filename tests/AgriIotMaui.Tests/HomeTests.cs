@@ -71,13 +71,14 @@ namespace AgriIotMaui.Tests
         {
             SettingUtil.SelectedGroup = null;
             var types = await OpenDevices();
+            int toasts = Driver.Toasts.Count, dialogs = d.Dialogs.Count;
             d.Answers.Enqueue("站");
             d.Tap("设备名称/编码");
-            await Driver.WaitFor(() => Driver.Toasts.Contains("请先选择设备类型"), "toast");
+            await d.WaitToast(toasts, "请先选择设备类型");
             Assert.IsType<DeviceManagePage>(d.Page);
 
             Driver.Pick<CollectionRow>(types, r => r.type == "采集箱");
-            await d.WaitDialog(x => x.Message == "请先选择一个分组！");
+            await d.WaitDialogAfter(dialogs, "请先选择一个分组！");
             Assert.IsType<DeviceManagePage>(d.Page);
         }
 
@@ -94,9 +95,10 @@ namespace AgriIotMaui.Tests
             Driver.Pick<Api.Models.IotDevicePoint>(points, p => p.Name == "灌溉时长");
             var entry = d.All<CustomEntry>().First();
             Assert.True(entry.IsVisible && ((View)entry.Parent.Parent).IsVisible);
+            var dialogs = d.Dialogs.Count;
             Ui.Type(entry, "");
             d.Tap("确定");
-            await d.WaitDialog(x => x.Message == "请确认当前所选择数值无误再进行操作");
+            await d.WaitDialogAfter(dialogs, "请确认当前所选择数值无误再进行操作");
 
             Ui.Type(entry, "47");
             d.Tap("确定");
@@ -125,8 +127,9 @@ namespace AgriIotMaui.Tests
             d.Answers.Enqueue("二号大田");
             Ui.Tap(d.All<Frame>().First());
             await Driver.WaitFor(() => d.Texts().Contains("二号大田"), "group chosen");
+            var toasts = Driver.Toasts.Count;
             d.TapImage("pop_confirm.png");
-            await Driver.WaitFor(() => Driver.Toasts.Contains("添加成功"), "registered");
+            await d.WaitToast(toasts, "添加成功");
             lock (d.Store.Lock) Assert.Equal("/1/3/", d.Store.Find("devices", "SCAN-H3-001", "ComCode")["GroupPath"].ToString());
 
             var list = await OpenList("二号大田", "采集箱");
