@@ -20,7 +20,7 @@ namespace AgriIotMaui.Tests
             d.Tap("设备");
             await d.WaitPage<DeviceManagePage>();
             var types = d.All<CollectionView>().First();
-            await Driver.WaitFor(() => Driver.GroupedItems(types).Any(), "device type tiles");
+            await Driver.WaitFor(() => Ui.Items(types).Count > 0, "device type tiles");
             return types;
         }
 
@@ -33,7 +33,7 @@ namespace AgriIotMaui.Tests
             d.Tap(group);
             d.Tap("确定");
             await Driver.WaitFor(() => d.Page is DeviceManagePage && d.Texts().Contains(group)
-                && Driver.GroupedItems(types).OfType<CollectionRow>().Any(r => r.type == type), "group tiles");
+                && Ui.Items(types).OfType<CollectionRow>().Any(r => r.type == type), "group tiles");
             Driver.Pick<CollectionRow>(types, r => r.type == type);
             await d.WaitPage<FlyoutBase>();
             return d.All<CollectionView>().First();
@@ -71,13 +71,14 @@ namespace AgriIotMaui.Tests
         {
             SettingUtil.SelectedGroup = null;
             var types = await OpenDevices();
+            int toasts = Driver.Toasts.Count, dialogs = d.Dialogs.Count;
             d.Answers.Enqueue("站");
             d.Tap("设备名称/编码");
-            await Driver.WaitFor(() => Driver.Toasts.Contains("请先选择设备类型"), "toast");
+            await d.WaitToast(toasts, "请先选择设备类型");
             Assert.IsType<DeviceManagePage>(d.Page);
 
             Driver.Pick<CollectionRow>(types, r => r.type == "采集箱");
-            await d.WaitDialog(x => x.Message == "请先选择一个分组！");
+            await d.WaitDialogAfter(dialogs, "请先选择一个分组！");
             Assert.IsType<DeviceManagePage>(d.Page);
         }
 
@@ -86,21 +87,22 @@ namespace AgriIotMaui.Tests
         {
             var list = await OpenList("一号温室", "灌溉设备");
             await Driver.WaitFor(() => Devices(list).Any(x => x.name == "灌溉控制器"), "device list");
-            Ui.Select(list, Devices(list).FindIndex(x => x.name == "灌溉控制器"));
+            Driver.Pick<BaseDevice>(list, x => x.name == "灌溉控制器");
             await d.WaitPage<DeviceInfoPage>();
             var points = d.All<CollectionView>().First();
-            await Driver.WaitFor(() => Driver.GroupedTexts(points).Contains("灌溉时长"), "points");
+            await Driver.WaitFor(() => Ui.Texts(points).ToList().Contains("灌溉时长"), "points");
 
             Driver.Pick<Api.Models.IotDevicePoint>(points, p => p.Name == "灌溉时长");
             var entry = d.All<CustomEntry>().First();
             Assert.True(entry.IsVisible && ((View)entry.Parent.Parent).IsVisible);
+            var dialogs = d.Dialogs.Count;
             Ui.Type(entry, "");
             d.Tap("确定");
-            await d.WaitDialog(x => x.Message == "请确认当前所选择数值无误再进行操作");
+            await d.WaitDialogAfter(dialogs, "请确认当前所选择数值无误再进行操作");
 
             Ui.Type(entry, "47");
             d.Tap("确定");
-            await Driver.WaitFor(() => Driver.GroupedTexts(points).Contains("47"), "new value");
+            await Driver.WaitFor(() => Ui.Texts(points).ToList().Contains("47"), "new value");
             lock (d.Store.Lock) Assert.Equal("47", d.Store.Find("points", 1004)["Value"].ToString());
 
             Driver.Pick<Api.Models.IotDevicePoint>(points, p => p.Name == "运行模式");
@@ -125,8 +127,9 @@ namespace AgriIotMaui.Tests
             d.Answers.Enqueue("二号大田");
             Ui.Tap(d.All<Frame>().First());
             await Driver.WaitFor(() => d.Texts().Contains("二号大田"), "group chosen");
+            var toasts = Driver.Toasts.Count;
             d.TapImage("pop_confirm.png");
-            await Driver.WaitFor(() => Driver.Toasts.Contains("添加成功"), "registered");
+            await d.WaitToast(toasts, "添加成功");
             lock (d.Store.Lock) Assert.Equal("/1/3/", d.Store.Find("devices", "SCAN-H3-001", "ComCode")["GroupPath"].ToString());
 
             var list = await OpenList("二号大田", "采集箱");
