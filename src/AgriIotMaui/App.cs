@@ -10,6 +10,7 @@ namespace AgriIotMaui
         public App()
         {
             // App-wide resources that pages name.
+            Resources["PointTypeEnumConverter"] = new Converters.PointTypeEnumConverter();
         }
 
         protected override Window CreateWindow(IActivationState activationState)

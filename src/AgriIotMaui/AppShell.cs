@@ -13,6 +13,7 @@ namespace AgriIotMaui
             Items.Add(new ShellContent { Route = nameof(HomePage), Title = "首页", Content = new HomePage() });
 
             // Routes that pages open by name.
+            Routing.RegisterRoute(nameof(Pages.System.Linkage.OneMoreInfoEditPage), typeof(Pages.System.Linkage.OneMoreInfoEditPage));
         }
     }
 }

@@ -17,6 +17,8 @@ namespace AgriIotMaui.Pages.Home
             }
 
             // Each area adds its entry here.
+            Add("预警设置", () => new AgriIotMaui.Pages.System.Trigger.TriggerListPage());
+            Add("联动控制", () => new AgriIotMaui.Pages.System.Linkage.LinkageListPage());
 
             Content = new ScrollView { Content = menu };
         }

@@ -27,6 +27,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            TriggerLinkageEndpoints.Map(app, store);
             return app;
         }
     }

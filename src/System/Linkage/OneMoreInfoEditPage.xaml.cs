@@ -1,5 +1,4 @@
 using AgriIotMaui.Models;
-using AgriIotMaui.Popup;
 using AgriIotMaui.Utils;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Core;

@@ -1,10 +1,7 @@
 using AgriIotMaui.Entity;
 using AgriIotMaui.Pages.Home;
-using AgriIotMaui.Pages.System.Role;
 using AgriIotMaui.Service;
 using AgriIotMaui.Views;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 
 namespace AgriIotMaui.Pages.System.Trigger;
 
@@ -55,7 +52,7 @@ public partial class AddTriggerPage : ContentPage
                     // Labels run A, B, C… by row index; once a device point is picked, its id is
                     // shown in brackets, e.g. "A=[12]". A label built before the point is chosen
                     // keeps the bare "=" form.
-                    var _label = new Label() { Text = ConvertToUpperLetter(i + 1) + ("" == lbl_DevicePoint.StyleId ? "=" : "=[" + lbl_DevicePoint.StyleId + "]"), TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignmentHelper.GetTextAlignment(0), };
+                    var _label = new Label() { Text = ConvertToUpperLetter(i + 1) + (string.IsNullOrEmpty(lbl_DevicePoint.StyleId) ? "=" : "=[" + lbl_DevicePoint.StyleId + "]"), TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignmentHelper.GetTextAlignment(0), };
                     var _clearEntry = new ClearEntry { IsVisible = false, Placeholder = "请输入值", HorizontalTextAlignment = TextAlignment.Center, Margin = new Thickness(0, 5), FontSize = 12, PlaceholderColor = Colors.LightGray, TextColor = Colors.Black, VerticalOptions = LayoutOptions.Center };
                     // Only the third row (index 2) gets a visible entry: it is prefixed ",时间" and
                     // takes numeric input. The other rows' entries stay hidden.
@@ -80,6 +77,7 @@ public partial class AddTriggerPage : ContentPage
                     grid.SetValue(Grid.RowProperty, grid.Children.Count / 3);
                     grid.Children.Add(_label);
                     grid.Children.Add(_clearEntry);
+                    Grid.SetColumn(_clearEntry, 1);
                     stack_value.Children.Add(grid);
                 }
             }
@@ -190,13 +188,13 @@ public partial class AddTriggerPage : ContentPage
     private async void BtnSave_Clicked(object sender, EventArgs e)
 	{
         // The picker labels keep the selected ids in StyleId, and the shown names are kept in
-        // Text. An unset StyleId or name is not guarded here before ToString.
+        // Text; an unset one goes as null and the check below refuses it.
         List<CommandParam> commandParams = new List<CommandParam>() {
-                CommandParam.Create("Org_ID", drapdownControl.StyleId.ToString()),
-                CommandParam.Create("Name", lbl_entryName.Text.ToString()),
-                CommandParam.Create("Type", lbl_Condition.StyleId.ToString()),
-                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId.ToString()),
-                CommandParam.Create("Exec_Level", lbl_Level.StyleId.ToString()),
+                CommandParam.Create("Org_ID", drapdownControl.StyleId?.ToString()),
+                CommandParam.Create("Name", lbl_entryName.Text?.ToString()),
+                CommandParam.Create("Type", lbl_Condition.StyleId?.ToString()),
+                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId?.ToString()),
+                CommandParam.Create("Exec_Level", lbl_Level.StyleId?.ToString()),
                 CommandParam.Create("Describe",lbl_alert_content.Text),
                 CommandParam.Create("Message",check_mesg.IsChecked)
         };

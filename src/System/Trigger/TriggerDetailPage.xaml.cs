@@ -28,6 +28,8 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// <param name="rule"></param>
         public void InitData(Rule rule)
         {
+            this.rule = rule;
+            BindingContext = rule;
             this.lbl_entryName.Text = rule.Name; //名称
             this.lbl_condition.Text = rule.StrCondition; //大于
             this.entry_a.Text = rule.ParamA.ToString();
@@ -139,7 +141,7 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void btnSave_Clicked(object sender, EventArgs e)
+        private async void btnSave_Clicked(object sender, EventArgs e)
         {
             // Checks run in order: name, then condition, then level. Only the first empty field
             // gets a popup, and nothing is saved.
@@ -212,9 +214,10 @@ namespace AgriIotMaui.Pages.System.Trigger
                 this.ShowPopup(loadingPopup);
                 return;
             }
-            // SaveData only updates the rule object in memory; no data-source call is made here.
+            // SaveData updates the rule object in memory; the data source then stores it on the server.
             SaveData();
-            base.OnBackButtonPressed();
+            await new BasicDataSource().CELLsaveRuleSingle(this.rule);
+            OnBackButtonPressed();
         }
 
         StackLayout labelStackLayout;
@@ -287,7 +290,7 @@ namespace AgriIotMaui.Pages.System.Trigger
             // message.
             if (value == 1)
             {
-                base.OnBackButtonPressed();
+                OnBackButtonPressed();
             }
         }
         #region back
@@ -323,9 +326,8 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// <param name="e"></param>
         void IbtnBack_Click(object sender, TappedEventArgs e)
         {
-            // Calls the base implementation directly, not the override above, so no "selector"
-            // query is passed from here.
-            base.OnBackButtonPressed();
+            // Goes back the same way as the hardware back button, passing the "selector" query.
+            OnBackButtonPressed();
         }
         #endregion
     }
