@@ -68,5 +68,57 @@ namespace AgriIotMaui.Tests
             Assert.Equal("湿度超限", rule["Message"].ToString());
             Assert.True((bool)rule["BMessage"]);
         }
+
+        /// <summary>Puts one item of this test's own into the server's data.</summary>
+        void Seed(string coll, JsonObject item)
+        {
+            lock (d.Store.Lock) d.Store.Coll(coll).Add(item);
+        }
+
+        async Task OpenRow(string name)
+        {
+            var list = d.All<ListView>().First();
+            await Driver.WaitFor(() => Ui.Items(list).Cast<object>().Any(i => Ui.Texts(Ui.Realize(list, i)).Contains(name)), "row " + name);
+            Ui.Select(list, Ui.Items(list).Cast<object>().ToList().FindIndex(i => Ui.Texts(Ui.Realize(list, i)).Contains(name)));
+        }
+
+        [Fact]
+        public async Task TriggerDetailsChangeLevelAndValueThenDelete()
+        {
+            Seed("triggers", new JsonObject
+            {
+                ["ID"] = 901, ["OrgId"] = "2", ["Name"] = "详情预警乙", ["Condition"] = 5, ["StrCondition"] = "介于", ["ParamA"] = 10, ["ParamB"] = 20,
+                ["Message"] = "旧内容", ["Level"] = 2, ["BMessage"] = false, ["PointId"] = "1001", ["DeviceName"] = "土壤墒情站", ["DeviceCode"] = "101", ["PointName"] = "土壤温度"
+            });
+            await Open<TriggerListPage>("预警设置");
+            await OpenRow("详情预警乙");
+            await d.WaitPage<TriggerDetailPage>();
+            Assert.Equal("重要", Named<Label>("lbl_Level").Text);
+            Assert.Contains("土壤墒情站[101]土壤温度", d.Texts());
+
+            Ui.Type(Named<Entry>("lbl_entryName"), "");
+            d.Tap("保存");
+            await Driver.WaitFor(() => d.Texts().Contains("请输入预警策略名称"), "name popup");
+            await d.Page.Navigation.PopModalAsync(false);
+
+            Ui.Type(Named<Entry>("lbl_entryName"), "详情预警乙");
+            await Pick("lbl_Level", "紧急");
+            Ui.Type(Named<Entry>("entry_a"), "12.5");
+            Ui.Type(Named<Editor>("lbl_alert_content"), "新内容");
+            d.Tap("保存");
+            await d.WaitPage<TriggerListPage>();
+            var rule = Find("triggers", "ID", "901");
+            Assert.Equal(3, (int)rule["Level"]);
+            Assert.Equal(12.5, (double)rule["ParamA"]);
+            Assert.Equal("新内容", rule["Message"].ToString());
+
+            await OpenRow("详情预警乙");
+            await d.WaitPage<TriggerDetailPage>();
+            d.Tap("删除预警");
+            await Driver.WaitFor(() => d.Texts().Contains("确定删除吗？"), "confirm popup");
+            d.Tap("删除");
+            await d.WaitPage<TriggerListPage>();
+            Assert.Null(Find("triggers", "ID", "901"));
+        }
     }
 }
