@@ -43,19 +43,19 @@ namespace AgriIotMaui.Tests
             d.Tap("添加");
             await d.WaitPage<AddTriggerPage>();
             await WaitSaveEnabled();
+            await Pick("drapdownControl", "一号温室");
+            d.Type("输入名称", "测试预警甲");
+            await Pick("lbl_DevicePoint", "土壤墒情站-土壤湿度");
+            await Pick("lbl_Level", "紧急");
+            d.Type("输入报警内容", "湿度超限");
+            Ui.Tap(Named<CheckBox>("check_mesg"));
             d.Tap("保存");
             await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "当前预警无报警条件，请设置", "no-condition toast");
             Assert.IsType<AddTriggerPage>(d.Page);
 
-            await Pick("drapdownControl", "一号温室");
-            d.Type("输入名称", "测试预警甲");
-            await Pick("lbl_DevicePoint", "土壤墒情站-土壤湿度");
             await Pick("lbl_Condition", "超限持续时间");
             Assert.Contains(",时间C=[1002]", d.Texts());
             Ui.Type(d.All<Entry>().First(e => e.Placeholder == "请输入值" && e.IsVisible), "15");
-            await Pick("lbl_Level", "紧急");
-            d.Type("输入报警内容", "湿度超限");
-            Ui.Tap(Named<CheckBox>("check_mesg"));
             d.Tap("保存");
             await d.WaitPage<TriggerListPage>();
             await Driver.WaitFor(() => d.Texts().Contains("测试预警甲"), "listed");
@@ -119,6 +119,49 @@ namespace AgriIotMaui.Tests
             d.Tap("删除");
             await d.WaitPage<TriggerListPage>();
             Assert.Null(Find("triggers", "ID", "901"));
+        }
+
+        /// <summary>Taps the + in the point list's header and picks the given point.</summary>
+        async Task AddPoint(string choice)
+        {
+            var shown = d.Dialogs.Count;
+            d.Answers.Enqueue(choice);
+            Ui.Tap(Ui.All<ImageButton>((Element)Named<CollectionView>("listview_points").Header).First());
+            await Driver.WaitFor(() => d.Dialogs.Count > shown, "point picker");
+            await Task.Delay(100);
+        }
+
+        [Fact]
+        public async Task AddLinkageProgramIsSavedAndListed()
+        {
+            await Open<LinkageListPage>("联动控制");
+            d.Tap("添加");
+            await d.WaitPage<AddOneMorePage>();
+            await WaitSaveEnabled();
+            d.Tap("保存");
+            await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "请选择所属组织", "org toast");
+
+            await Pick("drapdownControl", "二号大田");
+            d.Type("输入名称", "联动程序丙");
+            await Pick("lbl_Linkage", "介于");
+            await Pick("lbl_DeviePoint", "土壤墒情站-土壤温度");
+            d.Type("输入A", "10");
+            d.Tap("保存");
+            await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "参数B不能为空,请填充", "B toast");
+            d.Type("输入B", "20");
+            d.Tap("保存");
+            await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "为空保存记录,请填充", "points toast");
+            await AddPoint("灌溉控制器-一号阀门");
+            await AddPoint("灌溉控制器-灌溉时长");
+            d.Tap("保存");
+            await d.WaitPage<LinkageListPage>();
+            await Driver.WaitFor(() => d.Texts().Contains("联动程序丙"), "listed");
+            var program = Find("linkages", "Name", "联动程序丙");
+            Assert.Equal("3", program["OrgId"].ToString());
+            Assert.Equal("介于", program["StrLinkageLogic"].ToString());
+            Assert.Equal(1001, (int)program["ReferenceId"]);
+            Assert.Equal("20", program["ParamB"].ToString());
+            Assert.Equal(new[] { 1003, 1004 }, ((JsonArray)program["LinkagePoints"]).Select(p => (int)p["ReferenceId"]));
         }
     }
 }

@@ -32,14 +32,14 @@ namespace AgriIotMaui.Service
 
     public static class CommonUtils
     {
-        /// <summary>True when a field is unfilled: an entry without text, a picker label without a chosen id.
+        /// <summary>True when a field is unfilled: an entry without text, a picker label showing nothing chosen.
         /// With onlyVisible, hidden fields are not checked.</summary>
         public static bool ValidateParams(bool onlyVisible, params View[] views)
         {
             foreach (var view in views)
             {
                 if (onlyVisible && !view.IsVisible) continue;
-                var value = view is InputView input ? input.Text : view.StyleId;
+                var value = view is InputView input ? input.Text : (view as Label)?.Text is string text && text != "请选择" ? text : null;
                 if (string.IsNullOrWhiteSpace(value)) return true;
             }
             return false;

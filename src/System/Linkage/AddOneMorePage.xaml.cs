@@ -95,7 +95,7 @@ public partial class AddOneMorePage : ContentPage
     private async void BtnSave_Clicked(object sender, EventArgs e)
     {
         bool between = lbl_Linkage.Text == "介于";
-        string message = string.IsNullOrEmpty(drapdownControl.StyleId) ? "请选择所属组织"
+        string message = CommonUtils.ValidateParams(false, drapdownControl) ? "请选择所属组织"
             : string.IsNullOrWhiteSpace(lbl_entryName.Text) ? "请输入程序名称"
             : string.IsNullOrEmpty(lbl_Linkage.Text) ? "请选择联动逻辑"
             : triggerPoint == null ? "请选择触发设备"

@@ -52,7 +52,7 @@ public partial class AddTriggerPage : ContentPage
                     // Labels run A, B, C… by row index; once a device point is picked, its id is
                     // shown in brackets, e.g. "A=[12]". A label built before the point is chosen
                     // keeps the bare "=" form.
-                    var _label = new Label() { Text = ConvertToUpperLetter(i + 1) + (string.IsNullOrEmpty(lbl_DevicePoint.StyleId) ? "=" : "=[" + lbl_DevicePoint.StyleId + "]"), TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignmentHelper.GetTextAlignment(0), };
+                    var _label = new Label() { Text = ConvertToUpperLetter(i + 1) + (string.IsNullOrEmpty(lbl_DevicePoint.Text) ? "=" : "=[" + lbl_DevicePoint.StyleId + "]"), TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignmentHelper.GetTextAlignment(0), };
                     var _clearEntry = new ClearEntry { IsVisible = false, Placeholder = "请输入值", HorizontalTextAlignment = TextAlignment.Center, Margin = new Thickness(0, 5), FontSize = 12, PlaceholderColor = Colors.LightGray, TextColor = Colors.Black, VerticalOptions = LayoutOptions.Center };
                     // Only the third row (index 2) gets a visible entry: it is prefixed ",时间" and
                     // takes numeric input. The other rows' entries stay hidden.
