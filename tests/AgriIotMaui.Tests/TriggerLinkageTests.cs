@@ -163,5 +163,51 @@ namespace AgriIotMaui.Tests
             Assert.Equal("20", program["ParamB"].ToString());
             Assert.Equal(new[] { 1003, 1004 }, ((JsonArray)program["LinkagePoints"]).Select(p => (int)p["ReferenceId"]));
         }
+
+        [Fact]
+        public async Task EditLinkageProgramSendsCommandRefusesEmptyAThenDeletes()
+        {
+            Seed("linkages", JsonNode.Parse("""
+                { "Sid": 902, "Name": "编辑程序丁", "OrgId": "2", "StrLinkageLogic": ">", "ReferenceId": 1002, "DeviceName": "土壤墒情站", "DeviceCode": "101",
+                  "PointName": "土壤湿度", "ParamA": "5", "ParamB": "", "MeasureType": 1,
+                  "LinkagePoints": [ { "ReferenceId": 1003, "DeviceId": "灌溉控制器-一号阀门", "PointName": "一号阀门", "ParamA": "5", "MeasureType": 1 } ] }
+                """).AsObject());
+            await Open<LinkageListPage>("联动控制");
+            await OpenRow("编辑程序丁");
+            await d.WaitPage<OneMoreInfoEditPage>();
+            Assert.Equal("编辑程序丁", Named<Entry>("entry_entryName").Text);
+            Assert.True(Named<Entry>("entry_a").IsVisible);
+            Assert.Equal("5", Named<Entry>("entry_a").Text);
+
+            Ui.Type(Named<Entry>("entry_entryName"), "编辑程序丁改");
+            Ui.Type(Named<Entry>("entry_a"), "");
+            d.Tap("保存");
+            await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "参数A不能为空,请填充", "A toast");
+            Ui.Type(Named<Entry>("entry_a"), "8");
+
+            Ui.Tap(Named<Label>("lbl_deviceName"));
+            var points = Named<ListView>("more_point_listview");
+            Assert.True(points.IsVisible);
+            var item = Ui.Items(points).Cast<AgriIotMaui.Models.EditPageConditionMetroItem>().First(p => p.Id == 1004);
+            Ui.Tap(Ui.All<Button>(Ui.Realize(points, item)).First(b => b.Text == "选中"));
+            d.Tap("确定");
+            var add = Ui.All<ImageButton>((Element)Named<CollectionView>("listview_points").Header).First();
+            Ui.Tap(add);
+            Ui.Tap(add);
+            Assert.Equal("此测点灌溉时长已经添加,请重新选择", Driver.Toasts.Last());
+            d.Tap("保存");
+            await d.WaitPage<LinkageListPage>();
+            var program = Find("linkages", "Sid", "902");
+            Assert.Equal("编辑程序丁改", program["Name"].ToString());
+            Assert.Equal("8", program["ParamA"].ToString());
+            Assert.Equal(new[] { 1003, 1004 }, ((JsonArray)program["LinkagePoints"]).Select(p => (int)p["ReferenceId"]));
+            Assert.Equal(18, (int)Find("linkageCommands", "Sid", "902")["ControlType"]);
+
+            await OpenRow("编辑程序丁改");
+            await d.WaitPage<OneMoreInfoEditPage>();
+            d.Tap("删除程序");
+            await d.WaitPage<LinkageListPage>();
+            Assert.Null(Find("linkages", "Sid", "902"));
+        }
     }
 }

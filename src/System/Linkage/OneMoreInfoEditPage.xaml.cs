@@ -56,13 +56,16 @@ public partial class OneMoreInfoEditPage : ContentPage
         // Set before anything else so the page counts as running for the rest of this appearance.
         PageIsRuning = true;
         // This must run before EditPkgBodys is built. It indexes LinkagePoints by sItem.Index, so
-        // LinkagePoints must already hold an entry at that index.
+        // LinkagePoints holds the program's points.
+        LinkagePoints = sItem.LinkagePoints;
         CacheTableData();
-        entry_entryName.Text = "程序一";
+        entry_entryName.Text = sItem.Name;
         EditPkgBodys = new EditPageCondition()
         {
-            Name = "程序一",
+            Name = sItem.Name, Sid = sItem.Sid, StrLinkageLogic = sItem.StrLinkageLogic, ParamA = sItem.ParamA, ParamB = sItem.ParamB,
+            DeviceName = sItem.DeviceName, DeviceCode = sItem.DeviceCode, PointName = sItem.PointName,
             LinkagePoints = LinkagePoints,
+            DevicePointData = LinkagePoints[sItem.Index].DevicePointData,
         };
         
 
@@ -85,6 +88,7 @@ public partial class OneMoreInfoEditPage : ContentPage
             lbl_entry_b.IsVisible= true;
             entry_b.IsVisible= true;
         }
+        entry_a.IsVisible = true;
     }
 
     protected override void OnDisappearing()
@@ -182,7 +186,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         // Reads the point data cached as JSON under "UpDataDevicePointData". The empty default is
         // used when nothing has been stored yet.
         string DevicePointDatastr = Preferences.Get("UpDataDevicePointData", "");
-        DevicePointPopupData devicePointData = JsonConvert.DeserializeObject<DevicePointPopupData>(DevicePointDatastr);
+        DevicePointPopupData devicePointData = JsonConvert.DeserializeObject<DevicePointPopupData>(DevicePointDatastr) ?? new DevicePointPopupData();
         foreach (var item in devicePointData.SettiinRuleList.MetroItem)
         {
             // Marks the cached point that the current rule entry already references, so the picker
@@ -230,13 +234,14 @@ public partial class OneMoreInfoEditPage : ContentPage
                 return;
             }
 
-            EditPkgBodys.ReferenceId = deviceModel.Id;
-            EditPkgBodys.PointType = deviceModel.PointType;
-            EditPkgBodys.MeasureType = deviceModel.MeasureType;
-            EditPkgBodys.DataLength = deviceModel.DataLength;
-            EditPkgBodys.CollectionType = 1;
+            var point = new EditPageCondition { DeviceId = deviceModel.DeviceName + "-" + deviceModel.PointName, DeviceName = deviceModel.DeviceName, DeviceCode = deviceModel.DeviceCode, PointName = deviceModel.PointName };
+            point.ReferenceId = deviceModel.Id;
+            point.PointType = deviceModel.PointType;
+            point.MeasureType = deviceModel.MeasureType;
+            point.DataLength = deviceModel.DataLength;
+            point.CollectionType = 1;
             //表示是完整的采集测点信息
-            LinkagePoints.Add(EditPkgBodys);
+            LinkagePoints.Add(point);
         }
         else
         {
@@ -318,7 +323,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         }
     }
 
-    private void btnSave_Clicked(object sender, EventArgs e)
+    private async void btnSave_Clicked(object sender, EventArgs e)
     {
         //验证数据已经填充 规则表达式+条件1 +条件2+删除自测点
         IList<SeriaLinkageCmdView> list = listview_points.ItemsSource as IList<SeriaLinkageCmdView>;
@@ -359,7 +364,11 @@ public partial class OneMoreInfoEditPage : ContentPage
         editModel.ControlType = 18;
         editModel.Sid = sItem.Sid;//规则Id
         editModel.LinkagePoints = sItem.LinkagePoints;
+        editModel.Name = EditPkgBodys.Name;
         var senddata = SendCommandHelper.CreateDataOperationSendStr(editModel);
+        var result = await SendCommandHelper.Send(senddata);
+        Toast.Make(result.Msg, ToastDuration.Long).Show();
+        if (result.Status == "1") await Shell.Current.GoToAsync("..");
 
     }
 
@@ -387,10 +396,9 @@ public partial class OneMoreInfoEditPage : ContentPage
                 EditPkgBodys.DevicePointData.SelectPoint = item.Index;
                 EditPkgBodys.DevicePointData.DeviceCode = item.DeviceCode;
 
-                // Both entries are hidden on every pick. Only the B label's visibility depends on
-                // the measuring type.
-                entry_a.IsVisible = false;
-                entry_b.IsVisible = false;
+                // A is shown on every pick; B and its label only for two-parameter points.
+                entry_a.IsVisible = true;
+                entry_b.IsVisible = item.MeasuringType != 1;
                 if (item.MeasuringType == 1)
                 {
                     arrow = arrow3;
