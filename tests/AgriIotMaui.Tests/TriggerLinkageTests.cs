@@ -15,11 +15,9 @@ namespace AgriIotMaui.Tests
         /// <summary>Opens a picker by tapping its label and picks the given entry from the list it offers.</summary>
         async Task Pick(string label, string choice)
         {
-            var shown = d.Dialogs.Count;
             d.Answers.Enqueue(choice);
             Ui.Tap(Named<Label>(label));
-            await Driver.WaitFor(() => d.Dialogs.Count > shown, "picker " + label);
-            await Task.Delay(100);
+            await Driver.WaitFor(() => Named<Label>(label).Text == choice, "picked " + choice);
         }
 
         JsonObject Find(string coll, string key, string value)
@@ -55,6 +53,7 @@ namespace AgriIotMaui.Tests
 
             await Pick("lbl_Condition", "超限持续时间");
             Assert.Contains(",时间C=[1002]", d.Texts());
+            Assert.Contains("张三  13800000001  zhangsan@example.com", d.Texts());
             Ui.Type(d.All<Entry>().First(e => e.Placeholder == "请输入值" && e.IsVisible), "15");
             d.Tap("保存");
             await d.WaitPage<TriggerListPage>();
@@ -95,6 +94,10 @@ namespace AgriIotMaui.Tests
             await d.WaitPage<TriggerDetailPage>();
             Assert.Equal("重要", Named<Label>("lbl_Level").Text);
             Assert.Contains("土壤墒情站[101]土壤温度", d.Texts());
+            Ui.Tap(Ui.All<Frame>(NavigationPage.GetTitleView(d.Page)).First());
+            await d.WaitPage<TriggerListPage>();
+            await OpenRow("详情预警乙");
+            await d.WaitPage<TriggerDetailPage>();
 
             Ui.Type(Named<Entry>("lbl_entryName"), "");
             d.Tap("保存");
@@ -124,11 +127,11 @@ namespace AgriIotMaui.Tests
         /// <summary>Taps the + in the point list's header and picks the given point.</summary>
         async Task AddPoint(string choice)
         {
-            var shown = d.Dialogs.Count;
+            var list = Named<CollectionView>("listview_points");
+            var count = Ui.Items(list).Count;
             d.Answers.Enqueue(choice);
-            Ui.Tap(Ui.All<ImageButton>((Element)Named<CollectionView>("listview_points").Header).First());
-            await Driver.WaitFor(() => d.Dialogs.Count > shown, "point picker");
-            await Task.Delay(100);
+            Ui.Tap(Ui.All<ImageButton>((Element)list.Header).First());
+            await Driver.WaitFor(() => Ui.Items(list).Count > count, "point added");
         }
 
         [Fact]
