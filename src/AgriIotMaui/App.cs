@@ -10,6 +10,7 @@ namespace AgriIotMaui
         public App()
         {
             // App-wide resources that pages name.
+<<<<<<< HEAD
             Resources["FrameView"] = new Style(typeof(Frame))
             {
                 Setters =
@@ -20,6 +21,9 @@ namespace AgriIotMaui
                     new Setter { Property = Frame.BorderColorProperty, Value = Colors.White }
                 }
             };
+=======
+            Resources["PointTypeEnumConverter"] = new Converters.PointTypeEnumConverter();
+>>>>>>> issue12
         }
 
         protected override Window CreateWindow(IActivationState activationState)

@@ -28,6 +28,7 @@ namespace AgriIotMaui
             Routing.RegisterRoute(nameof(Pages.Device.ProSetPage), typeof(Pages.Device.ProSetPage));
             Routing.RegisterRoute(nameof(Pages.Device.State2Setting), typeof(Pages.Device.State2Setting)); // hook (issue 8): program list, point at ProgramSetingPage when it lands
             Routing.RegisterRoute(nameof(Pages.Device.DataReports), typeof(Pages.Device.DataReports)); // hook (issue 8): statistics, point at WaterFertilizerDataStatisticPage when it lands
+            Routing.RegisterRoute(nameof(Pages.System.Linkage.OneMoreInfoEditPage), typeof(Pages.System.Linkage.OneMoreInfoEditPage));
         }
     }
 }

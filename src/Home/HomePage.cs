@@ -40,6 +40,8 @@ namespace AgriIotMaui.Pages.Home
             Add("设备", () => new DeviceManagePage());
             Add("历史报警", () => new AgriIotMaui.Pages.Alarm.AlarmHistoryPage());
             Add("水肥设备", () => new AgriIotMaui.Pages.Device.WaterFertilizerTZ.DeviceControlPage());
+            Add("预警设置", () => new AgriIotMaui.Pages.System.Trigger.TriggerListPage());
+            Add("联动控制", () => new AgriIotMaui.Pages.System.Linkage.LinkageListPage());
 
             Content = new ScrollView { Content = menu };
         }

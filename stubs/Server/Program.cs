@@ -35,6 +35,7 @@ namespace AgriIotServer
             HomeEndpoints.Map(app, store);
             AlarmEndpoints.Map(app, store);
             WaterFertilizerEndpoints.Map(app, store);
+            TriggerLinkageEndpoints.Map(app, store);
             return app;
         }
     }
