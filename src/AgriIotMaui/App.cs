@@ -10,7 +10,6 @@ namespace AgriIotMaui
         public App()
         {
             // App-wide resources that pages name.
-<<<<<<< HEAD
             Resources["FrameView"] = new Style(typeof(Frame))
             {
                 Setters =
@@ -21,9 +20,7 @@ namespace AgriIotMaui
                     new Setter { Property = Frame.BorderColorProperty, Value = Colors.White }
                 }
             };
-=======
             Resources["PointTypeEnumConverter"] = new Converters.PointTypeEnumConverter();
->>>>>>> issue12
         }
 
         protected override Window CreateWindow(IActivationState activationState)
