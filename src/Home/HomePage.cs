@@ -16,7 +16,15 @@ namespace AgriIotMaui.Pages.Home
                 menu.Children.Add(button);
             }
 
+            void AddAction(string text, Func<Page, Task> act)
+            {
+                var button = new Button { Text = text, BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
+                button.Clicked += async (s, e) => await act(this);
+                menu.Children.Add(button);
+            }
+
             // Each area adds its entry here.
+            AddAction("程序管理", global::AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program.ProgramSetingPage.OpenForMachineAsync);
 
             Content = new ScrollView { Content = menu };
         }

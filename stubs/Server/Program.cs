@@ -27,6 +27,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            SfjProgramEndpoints.Map(app, store);
             return app;
         }
     }

@@ -7,7 +7,7 @@ using Microsoft.Maui.Graphics;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program
 {
-	public partial class AddCommonProgramPage : ContentPage
+	public partial class AddCommonProgramPage : CommonProgramFormPage
 	{
 		/// <summary>
 		/// Builds the page in code; every named field is assigned before use, so the MemberNotNull

@@ -11,7 +11,7 @@ public partial class AddRoundProgramPage : ContentPage
     public string RequestToken;
     public int GroupNo;
 
-    private System.Timers.Timer timer;//定时器
+    private global::System.Timers.Timer timer;//定时器
     public List<RoundProgramDPointCustomModel> roundPointList;
 
     public AddRoundProgramPage(string DeviceNo,string SecretId, string SecretOpenId, string RequestToken, int GroupNo)
@@ -48,7 +48,7 @@ public partial class AddRoundProgramPage : ContentPage
         this.GroupNo = GroupNo;
 
         //获取该分组下的点位
-        timer = new System.Timers.Timer();
+        timer = new global::System.Timers.Timer();
 
         // The timer is never stopped here, so the points are fetched again every second, with an
         // alert on each failed request.
@@ -219,7 +219,7 @@ public partial class AddRoundProgramPage : ContentPage
     //选择配方
     private async void drapdownPeiFang_openPickerEvent(object sender, TappedEventArgs e)
     {
-        var builder = new System.Text.StringBuilder();
+        var builder = new global::System.Text.StringBuilder();
         builder.Append("m1:加料桶1\n");
         builder.Append("m2:加料桶2\n");
         builder.Append("m3:加料桶3\n");
@@ -242,9 +242,9 @@ public partial class AddRoundProgramPage : ContentPage
     /// Called every second by the timer on a worker thread. The fetch is posted to the main thread
     /// because it sets ItemsSource and may show alerts, and both must run on the UI thread.
     /// </summary>
-    private async void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+    private async void Timer_Elapsed(object sender, global::System.Timers.ElapsedEventArgs e)
     {
-        MainThread.BeginInvokeOnMainThread(() =>
+        Dispatcher.Dispatch(() =>
         {
             //获取控制点位
             GetRoundProgramCtrlpointCmdAysnc();

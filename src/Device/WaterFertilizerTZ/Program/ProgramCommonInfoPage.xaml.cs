@@ -4,7 +4,7 @@ using Plugin.Maui.SegmentedControl;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 
-public partial class ProgramCommonInfoPage : ContentPage, IDataReturnBack
+public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnBack
 {
     private Label lbl_title;
     private ClearEntry entry_name;

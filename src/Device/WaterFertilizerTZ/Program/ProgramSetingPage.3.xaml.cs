@@ -7,7 +7,6 @@ using Font = Microsoft.Maui.Font;
 using Color = Color;
 using Colors = Colors;
 using HorizontalAlignment = HorizontalAlignment;
-using KeyboardType = KeyboardType;
 using VerticalAlignment = VerticalAlignment;
 
 /// <summary>

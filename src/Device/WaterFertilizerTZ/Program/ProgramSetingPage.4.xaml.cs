@@ -1,6 +1,4 @@
-using AgriIotMaui.Model;
 using AgriIotMaui.Model.DropData;
-using AgriIotMaui.Service;
 using AgriIotMaui.Services;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program

@@ -1,7 +1,5 @@
 using AgriIotMaui.Common;
 using AgriIotMaui.Models.ProgramControlModels;
-using AgriIotMaui.Pages.AI.StudyManager;
-using AgriIotMaui.Pages.Device.WaterFertilizerTZ.OperationRecord;
 using AgriIotMaui.Services;
 using AgriIotMaui.Views;
 using Plugin.Maui.SegmentedControl;
@@ -11,8 +9,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using CommunityToolkit.Maui.Core;
-using AgriIotMaui.Common.Extensions;
-using SkiaSharp;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 
@@ -28,6 +24,7 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
     public ProgramSetingPage(string deviceId, string deviceType)
     {
         InitializeComponent();
+        ((ProgramDataTemplateSelector)Resources["programDataTemplateSelector"]).CommonLinkDataTemplate = new DataTemplate(CreateProgramItemView);
         Header.SetHeaderInfo(this, $"程序设置");
 
         _deviceId = deviceId;
@@ -111,8 +108,14 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
         }
     }
 
-    private void LvwDevices_ItemTapped(object sender, SelectionChangedEventArgs e)
+    private async void LvwDevices_ItemTapped(object sender, SelectionChangedEventArgs e)
     {
+        if (e.CurrentSelection.FirstOrDefault() is SfjProgramModel program)
+        {
+            lvw_program.SelectedItem = null;
+            await OpenProgramAsync(program);
+            return;
+        }
         // Clearing the selection lets the same row be tapped again and raise SelectionChanged.
         // Setting null raises the event once more, but it changes nothing, so there is no loop.
         lvw_program.SelectedItem = null;

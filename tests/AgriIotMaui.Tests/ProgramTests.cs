@@ -1,0 +1,96 @@
+using System.Text.Json.Nodes;
+using AgriIotMaui.Models.ProgramControlModels;
+using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
+
+namespace AgriIotMaui.Tests
+{
+    [Collection("app")]
+    public class ProgramTests
+    {
+        readonly Driver d;
+        public ProgramTests(Driver driver) => d = driver;
+
+        async Task<ProgramSetingPage> OpenList()
+        {
+            await d.Home();
+            d.Answers.Enqueue("一号水肥机");
+            d.Tap("程序管理");
+            var page = await d.WaitPage<ProgramSetingPage>();
+            await Driver.WaitFor(() => Ui.Items(List(page)).Count > 0, "programs");
+            return page;
+        }
+
+        static CollectionView List(Page page) => Ui.All<CollectionView>(page).First(c => c.StyleId == "lvw_program" || c.ItemTemplate is ProgramDataTemplateSelector);
+
+        JsonObject Program(string name)
+        {
+            lock (d.Store.Lock) return (JsonObject)d.Store.Items("sfjPrograms").FirstOrDefault(p => p["Name"]?.ToString() == name)?.DeepClone();
+        }
+
+        [Fact]
+        public async Task ListFiltersByTabAndStatusTapStartsAndStops()
+        {
+            var page = await OpenList();
+            var tabs = Ui.All<Plugin.Maui.SegmentedControl.SegmentedControl>(page).Single();
+            Ui.Tap(Ui.All<Label>(tabs).First(l => l.Text == "轮灌程序"));
+            Assert.All(Ui.Items(List(page)).Cast<SfjProgramModel>(), p => Assert.Equal(0, p.ProgramType));
+            Ui.Tap(Ui.All<Label>(tabs).First(l => l.Text == "普通程序"));
+            var program = Ui.Items(List(page)).Cast<SfjProgramModel>().Single(p => p.Name == "早间灌溉");
+            Assert.Contains("已停止", Ui.Texts(Ui.Realize(List(page), program)));
+
+            var row = Ui.Realize(List(page), program);
+            Ui.Tap(Ui.Walk(row).OfType<View>().Last(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()));
+            await Driver.WaitFor(() => Program("早间灌溉")["Running"].GetValue<bool>(), "program started");
+            await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>().Single(p => p.Name == "早间灌溉").Running, "list shows it running");
+        }
+
+        [Fact]
+        public async Task CommonProgramIsAddedEditedAndDeleted()
+        {
+            var page = await OpenList();
+            d.Tap("轮灌程序");
+            d.Tap("普通程序");
+            Ui.Tap(Ui.All<Frame>(page).Last());
+            var add = await d.WaitPage<AddProgramPageTz>();
+            d.Type("请输入启动值", "25");
+            Ui.Type(Ui.All<Entry>(add).First(), "夜间滴灌");
+            d.Answers.Enqueue("保存");
+            Ui.Tap(Ui.All<Button>(add).First(b => b.Text == "保存"));
+            await d.WaitDialog(x => x.Message == "请添加关联测点!");
+
+            d.Answers.Enqueue("灌溉控制器-灌溉时长");
+            Ui.Tap(Ui.All<ImageButton>(add).ElementAt(1));
+            await Driver.WaitFor(() => d.Texts().Contains("灌溉时长"), "point added");
+            d.Answers.Enqueue("18:30");
+            Ui.Tap(Ui.All<ImageButton>(add).ElementAt(2));
+            await Driver.WaitFor(() => d.Texts().Contains("18:30"), "time added");
+            d.Answers.Enqueue("15");
+            d.Tap("运行时长设置");
+            await Driver.WaitFor(() => d.Texts().Contains("15分钟"), "duration set");
+            d.Answers.Enqueue("通用配方");
+            d.Tap("请选择配方");
+            await Driver.WaitFor(() => d.Texts().Contains("通用配方"), "recipe chosen");
+            Ui.Tap(Ui.All<Button>(add).First(b => b.Text == "保存"));
+            await d.WaitPage<ProgramSetingPage>();
+            var saved = Program("夜间滴灌");
+            Assert.Equal("18:30", saved["Times"][0].ToString());
+            Assert.Equal(15, saved["Points"][0]["Duration"].GetValue<int>());
+            Assert.Equal("通用配方", saved["Recipe"].ToString());
+            await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>().Any(p => p.Name == "夜间滴灌"), "list shows the new program");
+
+            Ui.Select(List(page), Ui.Items(List(page)).IndexOf(Ui.Items(List(page)).Cast<SfjProgramModel>().Single(p => p.Name == "夜间滴灌")));
+            var info = await d.WaitPage<ProgramCommonInfoPage>();
+            Ui.Type(Ui.All<Entry>(info).First(), "夜间滴灌二");
+            Ui.Tap(Ui.All<Button>(info).First(b => b.Text == "保存"));
+            await d.WaitPage<ProgramSetingPage>();
+            Assert.NotNull(Program("夜间滴灌二"));
+
+            Ui.Select(List(page), Ui.Items(List(page)).IndexOf(Ui.Items(List(page)).Cast<SfjProgramModel>().Single(p => p.Name == "夜间滴灌二")));
+            info = await d.WaitPage<ProgramCommonInfoPage>();
+            d.Answers.Enqueue("删除");
+            d.Tap("删除程序");
+            await d.WaitPage<ProgramSetingPage>();
+            Assert.Null(Program("夜间滴灌二"));
+        }
+    }
+}
