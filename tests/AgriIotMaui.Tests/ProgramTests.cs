@@ -92,5 +92,47 @@ namespace AgriIotMaui.Tests
             await d.WaitPage<ProgramSetingPage>();
             Assert.Null(Program("夜间滴灌二"));
         }
+    
+        [Fact]
+        public async Task RotationProgramIsAddedWithRecipeAndPoints()
+        {
+            var page = await OpenList();
+            d.Tap("轮灌程序");
+            Ui.Tap(Ui.All<Frame>(page).Last());
+            var add = await d.WaitPage<AddTurnIrrigationWaterProgramPageTz>();
+            Ui.Type(Ui.All<Entry>(add).First(), "轮灌二区");
+            d.Type("请输入启动值", "");
+            d.Tap("保存");
+            await d.WaitDialog(x => x.Message == "请选择关联到的配方!(请确认配方是否订阅到该设备)");
+
+            d.Answers.Enqueue("m1");
+            Ui.Tap(Ui.All<Label>(add).First(l => l.StyleId == "lbl_PeiFang"));
+            var recipes = await d.WaitPage<FunctionWater20ProgramPlanCheckRelationPage>();
+            await Driver.WaitFor(() => Ui.Items(Ui.All<CollectionView>(recipes).Single()).Count == 2, "recipes");
+            Ui.Select(Ui.All<CollectionView>(recipes).Single(), 0);
+            await d.WaitPage<AddTurnIrrigationWaterProgramPageTz>();
+            Assert.Contains("番茄配方", d.Texts());
+
+            Ui.Tap(Ui.All<ImageButton>(add).First(b => b.Source.ToString().Contains("add_green")));
+            var pool = await d.WaitPage<FunctionP2020GroupPoolsPage>();
+            await Driver.WaitFor(() => Ui.Items(Ui.All<CollectionView>(pool).Single()).Count == 3, "control points");
+            Ui.Select(Ui.All<CollectionView>(pool).Single(), 1);
+            await d.WaitPage<AddTurnIrrigationWaterProgramPageTz>();
+            var points = Ui.All<ListView>(add).Single();
+            await Driver.WaitFor(() => Ui.Items(points).Count == 1, "point list refreshed");
+
+            d.Tap("保存");
+            await d.WaitDialog(x => x.Message == "开启的间隔时间必须大于0分钟!");
+            d.Type("请输入启动值", "40");
+            d.Tap("保存");
+            await d.WaitDialog(x => x.Message == "保存成功");
+            var saved = Program("轮灌二区");
+            Assert.Equal(0, saved["ProgramType"].GetValue<int>());
+            Assert.Equal("番茄配方", saved["Recipe"].ToString());
+            Assert.Equal("M2", saved["PointMarks"][0]["PointMark"].ToString());
+
+            await add.Navigation.PopAsync();
+            await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>().Any(p => p.Name == "轮灌二区"), "list shows it");
+        }
     }
 }

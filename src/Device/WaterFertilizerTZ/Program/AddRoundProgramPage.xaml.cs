@@ -66,17 +66,16 @@ public partial class AddRoundProgramPage : ContentPage
             return;
         }
 
-        if (string.IsNullOrEmpty(this.lbl_PeiFang.Text))
+        if (string.IsNullOrWhiteSpace(this.lbl_PeiFang.Text))
         {
             await DisplayAlert("提示", "请选择关联到的配方!(请确认配方是否订阅到该设备)", "Cancel");
             return;
         }
 
-        // In timed mode an empty interval skips the positive check. A filled one must parse to a
-        // number above 0.
-        if (this.grig_start_stop.IsVisible && !string.IsNullOrEmpty(this.entry_open.Text))
+        // In timed mode the interval must parse to a number above 0.
+        if (this.grig_start_stop.IsVisible)
         {
-            if (Convert.ToInt32( entry_open.Text) <= 0)
+            if (!int.TryParse(entry_open.Text, out var interval) || interval <= 0)
             {
                 await DisplayAlert("提示", "开启的间隔时间必须大于0分钟!", "Cancel");
                 return;
