@@ -21,6 +21,13 @@ namespace AgriIotMaui.Pages.Home
                 menu.Children.Add(button);
             }
 
+            void AddAction(string text, Func<Page, Task> act)
+            {
+                var button = new Button { Text = text, BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
+                button.Clicked += async (s, e) => await act(this);
+                menu.Children.Add(button);
+            }
+
             // Each area adds its entry here.
             var gatewayButton = new Button { Text = "网关子设备", BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
             gatewayButton.Clicked += async (s, e) =>
@@ -42,6 +49,7 @@ namespace AgriIotMaui.Pages.Home
             Add("水肥设备", () => new AgriIotMaui.Pages.Device.WaterFertilizerTZ.DeviceControlPage());
             Add("预警设置", () => new AgriIotMaui.Pages.System.Trigger.TriggerListPage());
             Add("联动控制", () => new AgriIotMaui.Pages.System.Linkage.LinkageListPage());
+            AddAction("程序管理", global::AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program.ProgramSetingPage.OpenForMachineAsync);
 
             Content = new ScrollView { Content = menu };
         }

@@ -36,6 +36,7 @@ namespace AgriIotServer
             AlarmEndpoints.Map(app, store);
             WaterFertilizerEndpoints.Map(app, store);
             TriggerLinkageEndpoints.Map(app, store);
+            SfjProgramEndpoints.Map(app, store);
             return app;
         }
     }
