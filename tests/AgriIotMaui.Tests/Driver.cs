@@ -62,6 +62,7 @@ namespace AgriIotMaui.Tests
         {
             foreach (var _ in Host.Window.Navigation.ModalStack.ToList()) await Host.Window.Navigation.PopModalAsync(false);
             Answers.Clear();
+            lock (Host.Dialogs) Host.Dialogs.Clear();
             if (MauiProgram.userInfos?.token == null)
             {
                 await WaitPage<LoginPage>();

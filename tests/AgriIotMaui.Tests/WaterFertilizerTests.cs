@@ -125,8 +125,8 @@ namespace AgriIotMaui.Tests
             d.Tap("配置");
             var page = await d.WaitPage<AgriIotMaui.Pages.Device.ProSetPage>();
             var list = Ui.All<CollectionView>(page).Single();
-            await Driver.WaitFor(() => Ui.Items(list).Count == 2, "point groups");
-            var points = Ui.Items(list).Cast<List<BengFangSetingModel>>().SelectMany(g => g).ToList();
+            await Driver.WaitFor(() => (list.ItemsSource as System.Collections.IEnumerable)?.Cast<object>().Count() == 2, "point groups");
+            var points = Ui.Items(list).Cast<BengFangSetingModel>().ToList();
             Assert.Contains("0.32MPa", Ui.Texts(Ui.Realize(list, points.First(p => p.Name == "出口压力"))));
 
             list.SelectedItem = points.First(p => p.Name == "出口压力");
@@ -137,7 +137,7 @@ namespace AgriIotMaui.Tests
             d.Tap("确定");
             await d.WaitDialog(x => x.Message == "设置成功");
             lock (d.Store.Lock) Assert.Equal("0.35", d.Store.Find("wfPumpPoints", 3)["Value"]?.ToString());
-            await Driver.WaitFor(() => Ui.Items(list).Cast<List<BengFangSetingModel>>().SelectMany(g => g).Any(p => p.Value == "0.35"), "reloaded points");
+            await Driver.WaitFor(() => Ui.Items(list).Cast<BengFangSetingModel>().Any(p => p.Value == "0.35"), "reloaded points");
         }
     }
 }
