@@ -26,8 +26,8 @@ namespace AgriIotMaui
             Routing.RegisterRoute(nameof(Pages.Device.DataCollection), typeof(Pages.Device.DataCollection));
             Routing.RegisterRoute(nameof(Pages.Device.RunningState_DripCent), typeof(Pages.Device.RunningState_DripCent));
             Routing.RegisterRoute(nameof(Pages.Device.ProSetPage), typeof(Pages.Device.ProSetPage));
-            Routing.RegisterRoute(nameof(Pages.Device.State2Setting), typeof(Pages.Device.State2Setting)); // hook (issue 8): program list, point at ProgramSetingPage when it lands
-            Routing.RegisterRoute(nameof(Pages.Device.DataReports), typeof(Pages.Device.DataReports)); // hook (issue 8): statistics, point at WaterFertilizerDataStatisticPage when it lands
+            Routing.RegisterRoute(nameof(Pages.Device.State2Setting), typeof(Pages.Device.WaterFertilizerTZ.Program.ProgramSetingPage));
+            Routing.RegisterRoute(nameof(Pages.Device.DataReports), typeof(Pages.Device.WaterFertilizerTZ.Statistic.WaterFertilizerDataStatisticPage));
             Routing.RegisterRoute(nameof(Pages.System.Linkage.OneMoreInfoEditPage), typeof(Pages.System.Linkage.OneMoreInfoEditPage));
         }
     }

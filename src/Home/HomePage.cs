@@ -1,7 +1,6 @@
 using AgriIotMaui.Api.Models;
 using AgriIotMaui.Models;
 using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Gateway;
-using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Statistic;
 
 namespace AgriIotMaui.Pages.Home
 {
@@ -21,13 +20,6 @@ namespace AgriIotMaui.Pages.Home
                 menu.Children.Add(button);
             }
 
-            void AddAction(string text, Func<Page, Task> act)
-            {
-                var button = new Button { Text = text, BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
-                button.Clicked += async (s, e) => await act(this);
-                menu.Children.Add(button);
-            }
-
             // Each area adds its entry here.
             var gatewayButton = new Button { Text = "网关子设备", BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
             gatewayButton.Clicked += async (s, e) =>
@@ -40,7 +32,6 @@ namespace AgriIotMaui.Pages.Home
                 if (index >= 0) await Navigation.PushAsync(new GatewaySubDevicesPage(gateways[index].Id.ToString(), new UserData { Company_id = companyId }));
             };
             menu.Children.Add(gatewayButton);
-            Add("数据统计", () => new WaterFertilizerDataStatisticPage());
             Add("地块", () => new AgriIotMaui.Pages.Map.LandPage());
             Add("云端轮灌", () => new AgriIotMaui.Pages.System.RotateProgram.RotateProgramListPage());
             Add("定时程序", () => new global::AgriIotMaui.Pages.System.Timing.TimingSetPage());
@@ -49,7 +40,6 @@ namespace AgriIotMaui.Pages.Home
             Add("水肥设备", () => new AgriIotMaui.Pages.Device.WaterFertilizerTZ.DeviceControlPage());
             Add("预警设置", () => new AgriIotMaui.Pages.System.Trigger.TriggerListPage());
             Add("联动控制", () => new AgriIotMaui.Pages.System.Linkage.LinkageListPage());
-            AddAction("程序管理", global::AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program.ProgramSetingPage.OpenForMachineAsync);
 
             Content = new ScrollView { Content = menu };
         }

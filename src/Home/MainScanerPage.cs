@@ -31,7 +31,15 @@ namespace AgriIotMaui.Pages.Home
             var stack = Navigation.NavigationStack;
             if (stack.LastOrDefault() != this) return;
             var below = stack.Count > 1 ? stack[stack.Count - 2] : null;
-            await Navigation.PopAsync();
+            try
+            {
+                await Navigation.PopAsync();
+            }
+            catch (ArgumentException)
+            {
+                // The user already left the scanner (the stack changed while the camera was open).
+                return;
+            }
             if (string.IsNullOrWhiteSpace(code) || below == null) return;
             var model = code.TrimStart().StartsWith("{") ? JsonUtil.Current.DeserializeObject<IotDeviceScanModel>(code) : new IotDeviceScanModel { ComCode = code.Trim() };
             popup = new BottomAddScanPopup(model, Register, ChooseGroup);

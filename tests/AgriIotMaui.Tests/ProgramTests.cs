@@ -12,9 +12,8 @@ namespace AgriIotMaui.Tests
 
         async Task<ProgramSetingPage> OpenList()
         {
-            await d.Home();
-            d.Answers.Enqueue("一号水肥机");
-            d.Tap("程序管理");
+            await d.OpenMachine("一号水肥机");
+            d.Tap("定时灌溉");
             var page = await d.WaitPage<ProgramSetingPage>();
             await Driver.WaitFor(() => Ui.Items(List(page)).Count > 0, "programs");
             return page;

@@ -26,14 +26,7 @@ namespace AgriIotMaui.Tests
             return list;
         }
 
-        async Task<OperationPage> OpenMachine(string name)
-        {
-            var list = await OpenList();
-            Ui.Select(list, Ui.Items(list).Cast<Equipment>().ToList().FindIndex(e => e.Name == name));
-            var page = await d.WaitPage<OperationPage>();
-            await Driver.WaitFor(() => d.Texts().Contains("加载成功"), "machine loaded");
-            return page;
-        }
+        Task<OperationPage> OpenMachine(string name) => d.OpenMachine(name);
 
         [Fact]
         public async Task DeviceListShowsCardsPerTypeSwitchesAValveAndRefreshes()
@@ -97,9 +90,8 @@ namespace AgriIotMaui.Tests
 
             await Driver.WaitFor(() => d.Texts().Contains("统计"), "menu");
             d.Tap("统计");
-            var report = await d.WaitPage<AgriIotMaui.Pages.Device.DataReports>();
-            Assert.Equal("统计", report.Title);
-            Assert.Contains("一号水肥机", d.Texts());
+            await d.WaitPage<AgriIotMaui.Pages.Device.WaterFertilizerTZ.Statistic.WaterFertilizerDataStatisticPage>();
+            Assert.Contains("查询", d.Texts());
         }
 
         [Fact]

@@ -11,8 +11,8 @@ namespace AgriIotMaui.Tests
         [Fact]
         public async Task QueryListsRunsOfTypeInRangeWithTotal()
         {
-            await d.Home();
-            d.Tap("数据统计");
+            await d.OpenMachine("一号水肥机");
+            d.Tap("统计");
             var page = await d.WaitPage<WaterFertilizerDataStatisticPage>();
 
             d.Tap("查询");

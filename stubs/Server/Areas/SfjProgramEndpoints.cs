@@ -11,7 +11,6 @@ namespace AgriIotServer.Areas
         public static void Map(WebApplication app, Store store)
         {
             var L = store.Lock;
-            app.MapGet("/api/sfj/devices", () => { lock (L) return Results.Json(store.Coll("sfjDevices").DeepClone()); });
             app.MapGet("/api/sfj/programs", (string deviceId) =>
             {
                 lock (L) return Results.Json(new JsonArray(store.Items("sfjPrograms").Where(p => p["DeviceId"]?.ToString() == deviceId).Select(p => p.DeepClone()).ToArray()));

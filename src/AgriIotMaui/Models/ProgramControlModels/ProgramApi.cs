@@ -9,13 +9,6 @@ namespace AgriIotMaui.Models.ProgramControlModels
     {
     }
 
-    /// <summary>A water-fertilizer machine.</summary>
-    public class SfjMachine
-    {
-        public string Code { get; set; }
-        public string Name { get; set; }
-    }
-
     /// <summary>A recipe (配方) a machine can run with a program.</summary>
     public class SfjRecipe
     {
@@ -72,12 +65,6 @@ namespace AgriIotMaui.Models.ProgramControlModels
         {
             using var client = Client();
             return (await client.PostAsync($"api/sfj/programs/{id}/status", Json(new { Running = running }))).IsSuccessStatusCode;
-        }
-
-        public async Task<List<SfjMachine>> GetMachinesAsync()
-        {
-            using var client = Client();
-            return await Read<List<SfjMachine>>(await client.GetAsync("api/sfj/devices"));
         }
 
         public async Task<List<SfjRecipe>> GetRecipesAsync(string deviceId)

@@ -1,19 +1,22 @@
 using AgriIotMaui.Common;
+using AgriIotMaui.Model.MonitorData;
 using AgriIotMaui.Models.ProgramControlModels;
 using AgriIotMaui.Services;
 using Microsoft.Maui.Controls;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 
-public partial class ProgramSetingPage : ContentPage, IDataUpdatable
+public partial class ProgramSetingPage : ContentPage, IDataUpdatable, IQueryAttributable
 {
-    /// <summary>Asks which water-fertilizer machine, then opens its program list.</summary>
-    public static async Task OpenForMachineAsync(Page from)
+    /// <summary>Opened by the route a machine's operation page names, for that machine.</summary>
+    public ProgramSetingPage() : this(null, null)
     {
-        var machines = await new ProgramApi(DeviceType.SFJ.ToString()).GetMachinesAsync();
-        var names = machines.Select(m => m.Name).ToArray();
-        var index = Array.IndexOf(names, await from.DisplayActionSheet("选择水肥机", "取消", null, names));
-        if (index >= 0) await from.Navigation.PushAsync(new ProgramSetingPage(machines[index].Code, DeviceType.SFJ.ToString()));
+    }
+
+    public void ApplyQueryAttributes(IDictionary<string, object> query)
+    {
+        if (query.TryGetValue(nameof(DataMonitorDevices), out var device) && device is DataMonitorDevices machine)
+            _deviceId = machine.DevCode;
     }
 
     /// <summary>A row's status tap starts a stopped program and stops a running one.</summary>

@@ -15,7 +15,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class ProgramSetingPage : ContentPage, IDataUpdatable
 {
-    private readonly string _deviceId;
+    private string _deviceId;
     private readonly string _programType;
     private readonly DeviceType? _deviceType = DeviceType.SFJ;
     private readonly ProgramApi _programApi;
