@@ -21,6 +21,8 @@ namespace AgriIotMaui
                 }
             };
             Resources["PointTypeEnumConverter"] = new Converters.PointTypeEnumConverter();
+            Resources["Gray900"] = Color.FromArgb("#212121");
+            Resources["White"] = Colors.White;
         }
 
         protected override Window CreateWindow(IActivationState activationState)

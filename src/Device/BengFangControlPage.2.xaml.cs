@@ -1,15 +1,15 @@
-namespace AgriIotMaui.Pages.Device;
-
 using AgriIotMaui.Models;
 using AgriIotMaui.Models.Service.Http;
 using AgriIotMaui.Models.Service.Websocket.Messages;
 using AgriIotMaui.Models.Service.Websocket.Types;
-using AgriIotMaui.Models.Location;
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Threading.Tasks;
+using CommunityToolkit.Maui.Views;
+
+namespace AgriIotMaui.Pages.Device;
 
 public partial class BengFangControlPage : ContentPage
 {
@@ -34,7 +34,6 @@ public partial class BengFangControlPage : ContentPage
     public BengFangControlPage(HttpDataTreeResponse device)
     {
         InitializeComponent();
-        this.BindingContext = this;
         NavigationPage.SetHasBackButton(this, false);
         _httpService = new HttpService();
         
@@ -63,6 +62,7 @@ public partial class BengFangControlPage : ContentPage
             BooleanValue = false,
             Indicator = indicator_2
         };
+        this.BindingContext = this;
        
         // With a null device, OnAppearing does nothing, and the page neither subscribes nor fills
         // its list.
@@ -82,6 +82,7 @@ public partial class BengFangControlPage : ContentPage
             var data = JsonSerializer.Deserialize<BengFangReceiveMessage>(content);
 
             var deviceData = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(content);
+            _lastUpdateTime = DateTimeOffset.Now.ToUnixTimeSeconds();
  
             // 更新开关状态
             bool litem_1 = data!.Litemlist.Length >= 1 ? data.Litemlist[0] : false;
@@ -142,6 +143,7 @@ public partial class BengFangControlPage : ContentPage
             _twoElecCloseModel.PropName = _bengfangDevice.Props[6].Attributes["RegisterCode"];
             
            // 添加开关到集合中
+            bengFangModel.Clear();
             bengFangModel.Add(_oneElecOpenModel);
             bengFangModel.Add(_oneElecCloseModel);
             bengFangModel.Add(_twoElecOpenModel);
@@ -166,8 +168,11 @@ public partial class BengFangControlPage : ContentPage
     {
         if (sender is Grid grid)
         {
-            if (grid.BindingContext is BengFangControlModel model)
+            var model = grid == sw_open_1 ? _oneElecOpenModel : grid == sw_close_1 ? _oneElecCloseModel : grid == sw_open_2 ? _twoElecOpenModel
+                : grid == sw_close_2 ? _twoElecCloseModel : grid.BindingContext as BengFangControlModel;
+            if (model?.Indicator != null)
             {
+                model.BooleanValue = !model.BooleanValue;
                 // 先亮起灯(转圈)
                 model.Indicator!.IsRunning = true;
                 // 如果开的开关打开了, 则找到对应的关的开关, 给它关闭
@@ -193,17 +198,15 @@ public partial class BengFangControlPage : ContentPage
                     case "一号电机开":
                     case "一号电机关":
                     {
-                        // Both the open and the close switch of motor 1 send under the open
-                        // model's PropName. The value comes from the tapped model's BooleanValue.
-                        await SendBengFangControlCommandAsync(_oneElecOpenModel!.PropName!, _oneElecOpenModel!, model.BooleanValue);
+                        // Each switch of motor 1 sends its own register with its new value.
+                        await SendBengFangControlCommandAsync(model.PropName!, model, model.BooleanValue);
                         break;
                     }
                     case "二号电机开":
                     case "二号电机关":
                     {
-                        // Motor 2 follows the same rule, using the open model's PropName for both
-                        // of its switches.
-                        await SendBengFangControlCommandAsync(_twoElecOpenModel!.PropName!, _twoElecOpenModel!, model.BooleanValue);
+                        // Motor 2 follows the same rule.
+                        await SendBengFangControlCommandAsync(model.PropName!, model, model.BooleanValue);
                         break;
                     }
                 }

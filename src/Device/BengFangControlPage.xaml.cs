@@ -1,6 +1,3 @@
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Core;
-
 namespace AgriIotMaui.Pages.Device;
 
 public class BengFangControlDataTemplateSelector : DataTemplateSelector

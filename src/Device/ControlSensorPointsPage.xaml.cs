@@ -1,13 +1,12 @@
 using System.Diagnostics;
 using AgriIotMaui.Data.Models;
 using AgriIotMaui.Pages.BasePage;
-using AgriIotMaui.Utilities;
 using AgriIotMaui.Viewmodels.Device;
-using FFImageLoading.Helpers;
-using Controls = Microsoft.Maui.Controls;
 
 
 namespace AgriIotMaui.Pages.Device;
+
+using Controls = Microsoft.Maui.Controls;
 
 public partial class ControlSensorPointsPage
 {

@@ -1,6 +1,5 @@
 using AgriIotMaui.Pages.Home;
 using AgriIotMaui.Pages.Home.Device;
-using AgriIotMaui.Platforms.Android.Utils;
 using AgriIotMaui.Utils;
 using AgriIotMaui.ViewModels;
 using AgriIotMaui.Views;

@@ -1,5 +1,9 @@
 using AgriIotMaui.Bean;
+using AgriIotMaui.DataLogic;
+using AgriIotMaui.Pages.Device;
 using AgriIotMaui.Pages.Home.Basic;
+using AgriIotMaui.ViewModels;
+using AgriIotMaui.Viewmodels.Device;
 
 namespace AgriIotMaui.Pages.Home
 {
@@ -11,6 +15,11 @@ namespace AgriIotMaui.Pages.Home
             switch (device.collectionType)
             {
                 // A device type with a page of its own adds one line here: case "类型": return new ItsPage(...);
+                case "控制测点": return new ControlSensorPointsPage { BindingContext = new DeviceInfoViewModel(device) };
+                case "公共厕所": return new PublicToiletPage(new DeviceBaseModel { Id = device.id, Name = device.name, Status = device.online ? DevStatusEnum.Online : DevStatusEnum.Offline });
+                case "单通道水肥机": return new SingleChannelSFJPage { BindingContext = new SingleChannelSFJViewModel(device) };
+                case "泵房控制器": Preferences.Default.Set("Device_Code", device.sn); return new BengFangControlPage(new Models.Service.Http.HttpService().GetDataTreeAsync(device.sn).GetAwaiter().GetResult());
+                case "农场传感测点": return new FarmSensorPointsPage();
                 default: return new DeviceInfoPage(device);
             }
         }

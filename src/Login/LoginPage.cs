@@ -69,6 +69,7 @@ namespace AgriIotMaui.Pages.Login
                 MauiProgram.userInfos = user;
                 App.ApiClient = new ApiClient(this, res.Result.Token);
                 await App.ApiClient.GetUserAsync();
+                _ = App.ConnectRealtimeAsync();
                 entry_password.Text = string.Empty;
                 await Shell.Current.GoToAsync("///HomePage");
             }

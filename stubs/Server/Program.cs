@@ -19,6 +19,7 @@ namespace AgriIotServer
             builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"));
             builder.Services.AddSingleton(store);
+            builder.Services.AddSignalR();
             var app = builder.Build();
             app.Use(async (ctx, next) =>
             {
@@ -27,6 +28,7 @@ namespace AgriIotServer
             });
             Auth.Map(app, store);
             ApiClientEndpoints.Map(app, store);
+            DeviceEndpoints.Map(app, store);
             SubDeviceEndpoints.Map(app, store);
             RunStatisticEndpoints.Map(app, store);
             LandEndpoints.Map(app, store);

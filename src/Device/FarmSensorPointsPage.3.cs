@@ -2,13 +2,8 @@ using AgriIotMaui.Model;
 
 namespace AgriIotMaui.Pages.Device
 {
-    public partial class ControlSensorPointsPage : ContentPage
+    public partial class FarmSensorPointsPage : ContentPage
     {
-        public ControlSensorPointsPage()
-        {
-           
-        }
-
         private DataTemplate CreateSensorPointTemplate()
         {
             // The factory runs once per row, so each row gets its own views and its own tap

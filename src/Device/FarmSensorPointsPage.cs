@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace AgriIotMaui.Pages.Device;
 
-public partial class ControlSensorPointsPage : ContentPage
+public partial class FarmSensorPointsPage : ContentPage
 {
     /// <summary>
     /// 记录是否有进行条件选择的操作
@@ -44,7 +44,7 @@ public partial class ControlSensorPointsPage : ContentPage
     /// </summary>
     private ObservableRangeCollection<IrriExecutesModel> _irriExecutes;
 
-    public ControlSensorPointsPage()
+    public FarmSensorPointsPage()
     {
         InitializeComponent();
 

@@ -2,13 +2,12 @@ using AgriIotMaui.Common;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
-using System.Diagnostics;
 
 namespace AgriIotMaui.Pages.Device
 {
-    public partial class ControlSensorPointsPage : ContentPage
+    public partial class FarmSensorPointsPage : ContentPage
     {
-        private Grid CreateDeviceItemTemplate()
+        private Grid CreateDeviceItemGrid()
         {
             // Builds one device row: four rows of 30, 25, 25 and 11 units (91 in all, RowSpacing
             // 0) and three columns: a fixed 60-unit picture column, a star column for text and an
