@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using AgriIotMaui.Api;
 using AgriIotMaui.Bean;
 using AgriIotMaui.Data.Models;
@@ -7,9 +8,18 @@ using AgriIotMaui.Utils;
 namespace AgriIotMaui.Viewmodels.Device
 {
     /// <summary>A device and its points from the server, for the control points page.</summary>
-    public class DeviceInfoViewModel
+    public class DeviceInfoViewModel : INotifyPropertyChanged
     {
         readonly BaseDevice device;
+        bool isBusy = true;
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>True while the points load.</summary>
+        public bool IsBusy
+        {
+            get => isBusy;
+            private set { isBusy = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(IsBusy))); }
+        }
 
         /// <summary>The client the point pages read and write values with.</summary>
         public ApiClient ALMEVOApiHelper => App.ApiClient;
@@ -26,6 +36,7 @@ namespace AgriIotMaui.Viewmodels.Device
         public async Task LoadAsync()
         {
             var res = await ALMEVOApiHelper.GetPointAsync(device.name);
+            IsBusy = false;
             if (res.Status != 0)
             {
                 ToastUtil.Message(string.IsNullOrEmpty(res.Msg) ? "测点加载失败" : res.Msg);

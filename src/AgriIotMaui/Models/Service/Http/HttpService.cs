@@ -23,8 +23,7 @@ namespace AgriIotMaui.Models.Service.Http
         /// <summary>Sends a command ({commandType, content}) for the server to pass on.</summary>
         public async Task SendBengFangControlCommand(Dictionary<string, object> data)
         {
-            var msg = await client.PostAsJsonAsync("api/device/command", data);
-            msg.EnsureSuccessStatusCode();
+            await client.PostAsJsonAsync("api/device/command", data);
         }
     }
 
