@@ -133,5 +133,124 @@ namespace AgriIotMaui.Tests
             await add.Navigation.PopAsync();
             await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>().Any(p => p.Name == "轮灌二区"), "list shows it");
         }
+
+        async Task<ProgramRoundInfoPage> OpenRound(string name)
+        {
+            var page = await OpenList();
+            d.Tap("轮灌程序");
+            Ui.Select(List(page), Ui.Items(List(page)).IndexOf(Ui.Items(List(page)).Cast<SfjProgramModel>().Single(p => p.Name == name)));
+            var info = await d.WaitPage<ProgramRoundInfoPage>();
+            await Driver.WaitFor(() => Ui.Items(Lvw(info, "lvwDevices")).Count > 0, "details loaded");
+            return info;
+        }
+
+        static CollectionView Lvw(Page page, string id) => Ui.All<CollectionView>(page).Single(c => c.StyleId == id);
+
+        JsonObject Valve(string address)
+        {
+            lock (d.Store.Lock) return (JsonObject)d.Store.Items("sfjValveState").Single(v => v["SerialNumber"].ToString() == "B1C2D3E4F5A6" && v["PointAddress"].ToString() == address).DeepClone();
+        }
+
+        [Fact]
+        public async Task RotationProgramDetailsSendValveCommandsForPointAndGroup()
+        {
+            var info = await OpenRound("轮灌一区");
+            var texts = d.Texts();
+            Assert.Contains("通用配方", texts);
+            Assert.Contains("07:30", texts);
+            Assert.Contains("一区电磁阀", texts);
+            Assert.Contains("600秒", texts);
+
+            Ui.Select(Lvw(info, "lvwPoint"), 0);
+            await Driver.WaitFor(() => d.Texts().Any(t => t.StartsWith("02_06_00330001 写入1 成功")), "point results");
+            Assert.Equal(6, d.Texts().Single(t => t.StartsWith("02_06_00330001")).Split('\n', StringSplitOptions.RemoveEmptyEntries).Length);
+            Assert.Equal("2", Valve("02_06_00330008")["Value"].ToString());
+            Assert.Equal("2026-12-01 07:30:00", Valve("02_06_00330001")["CurrentTime"].ToString());
+
+            Ui.Select(Lvw(info, "lvwDevices"), 1);
+            await Driver.WaitFor(() => d.Texts().Any(t => t.StartsWith("01_06_00330001 写入1 成功")), "group results");
+            await Task.Delay(200);
+            Assert.Contains(d.Texts(), t => t.Contains("01_06_00330009 遥控2 成功"));
+            Assert.Equal("1", Valve("01_06_00330008")["Value"].ToString());
+        }
+
+        async Task<ProgramRoundInfoEditPage> Modify(ProgramRoundInfoPage info, string password)
+        {
+            // The machine's row stays selected: this user's device menus don't open a page for it.
+            Ui.Select(Lvw(info, "lvwDevices"), 0);
+            d.Answers.Enqueue("是");
+            d.Answers.Enqueue(password);
+            Ui.Tap(Ui.All<Label>(info).Single(l => l.GestureRecognizers.Count > 0 && l.TextColor == Colors.Red));
+            if (password != "ADMIN_PASSWORD_PLACEHOLDER") return null;
+            return await d.WaitPage<ModifyRoundsIrrigationPage>();
+        }
+
+        [Fact]
+        public async Task RotationProgramIsEditedBehindThePasswordThenDeleted()
+        {
+            var info = await OpenRound("轮灌三区");
+            await Modify(info, "123");
+            await d.WaitDialog(x => x.Message == "密码错误！");
+            var edit = await Modify(info, "ADMIN_PASSWORD_PLACEHOLDER");
+
+            var name = Ui.All<Entry>(edit).First();
+            Ui.Type(name, "");
+            d.Tap("保存");
+            await d.WaitDialog(x => x.Message == "请输入程序的名称!");
+            Ui.Type(name, "轮灌三区改");
+            d.Answers.Enqueue("19:15");
+            d.Tap("18:00");
+            await Driver.WaitFor(() => d.Texts().Contains("19:15"), "start time");
+            d.Answers.Enqueue("二区电磁阀");
+            Ui.Tap(Ui.All<ImageButton>((Element)Lvw(edit, "lvwPoint").Header).Single());
+            await Driver.WaitFor(() => Ui.Items(Lvw(edit, "lvwPoint")).Count == 2, "point added");
+            Ui.Select(Lvw(edit, "lvwPoint"), 0);
+            await Driver.WaitFor(() => d.Page != edit, "row menu");
+            d.Tap("删除");
+            await Driver.WaitFor(() => d.Page == edit && Ui.Items(Lvw(edit, "lvwPoint")).Count == 1, "point removed");
+            d.Answers.Enqueue("三区二组");
+            d.Answers.Enqueue("300");
+            d.Answers.Enqueue("0.25");
+            Ui.Tap(Ui.All<ImageButton>((Element)Lvw(edit, "lvwDevices").Header).Single());
+            await Driver.WaitFor(() => Ui.Items(Lvw(edit, "lvwDevices")).Count == 2, "group added");
+            d.Tap("保存");
+            await d.WaitDialog(x => x.Message == "保存成功");
+            await d.WaitPage<ProgramRoundInfoPage>();
+            var saved = Program("轮灌三区改");
+            Assert.Equal("19:15", saved["StrStartTime"].ToString());
+            Assert.Equal("M2", saved["PointMarks"].AsArray().Single()["PointMark"].ToString());
+            Assert.Equal(300, saved["Groups"][1]["TimeGroupSecond"].GetValue<int>());
+            await Driver.WaitFor(() => d.Texts().Contains("二区电磁阀") && d.Texts().Contains("三区二组"), "details show the changes");
+
+            edit = await Modify(info, "ADMIN_PASSWORD_PLACEHOLDER");
+            d.Answers.Enqueue("删除");
+            d.Tap("删除程序");
+            await d.WaitPage<ProgramSetingPage>();
+            Assert.Null(Program("轮灌三区改"));
+        }
+
+        [Fact]
+        public async Task RotationProgramEditNeedsTheRight()
+        {
+            JsonNode granted;
+            lock (d.Store.Lock)
+            {
+                var rights = d.Store.Find("sfjUserRights", "admin", "UserName");
+                granted = rights["Permissions"].DeepClone();
+                rights["Permissions"] = new JsonArray();
+            }
+            try
+            {
+                var info = await OpenRound("轮灌一区");
+                Ui.Tap(Ui.All<Label>(info).Single(l => l.GestureRecognizers.Count > 0 && l.TextColor == Colors.Red));
+                await d.WaitDialog(x => x.Message == "无操作权限");
+                Assert.DoesNotContain(d.Dialogs, x => x.Message == "管理员密码");
+                Assert.Same(info, d.Page);
+            }
+            finally
+            {
+                lock (d.Store.Lock) d.Store.Find("sfjUserRights", "admin", "UserName")["Permissions"] = granted;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the backend server: water-fertilizer machines' irrigation programs, recipes and the message-queue
-// commands ("Dalrirel/...") that add rotation programs and their control points.
+// commands ("Dalrirel/...") that add rotation programs and their control points, the users' rights, and the valve
+// commands of a rotation program's details page.
 using System.Text.Json.Nodes;
 
 namespace AgriIotServer.Areas
@@ -14,6 +15,58 @@ namespace AgriIotServer.Areas
             app.MapGet("/api/sfj/programs", (string deviceId) =>
             {
                 lock (L) return Results.Json(new JsonArray(store.Items("sfjPrograms").Where(p => p["DeviceId"]?.ToString() == deviceId).Select(p => p.DeepClone()).ToArray()));
+            });
+            // One program with its control points (from the machine's pool) and its machine's name.
+            app.MapGet("/api/sfj/programs/{id:int}", (int id) =>
+            {
+                lock (L)
+                {
+                    var p = store.Find("sfjPrograms", id);
+                    if (p == null) return Results.NotFound("程序不存在");
+                    var copy = (JsonObject)p.DeepClone();
+                    var deviceNo = p["DeviceId"]?.ToString();
+                    copy["DevType"] = "SFJ";
+                    copy["DeviceName"] = store.Find("wfDevices", deviceNo, "ComCode")?["Name"]?.ToString();
+                    var pool = store.Items("sfjCtrlpointPool").Where(c => c["DeviceNo"]?.ToString() == deviceNo).ToList();
+                    copy["RoundPoints"] = new JsonArray((p["PointMarks"] as JsonArray ?? new JsonArray()).Select(m => pool.FirstOrDefault(c => c["PointMark"]?.ToString() == m?["PointMark"]?.ToString()))
+                        .Where(c => c != null).Select(c => { var row = (JsonObject)c.DeepClone(); row["PointName"] = c["Name"]?.ToString(); row["tXDI"] = c["PointMark"]?.ToString(); return (JsonNode)row; }).ToArray());
+                    return Results.Json(copy);
+                }
+            });
+            // The signed-in user's rights and device menus.
+            app.MapGet("/api/sfj/rights", (HttpContext ctx) =>
+            {
+                var user = store.UserOf(ctx)?["UserName"]?.ToString();
+                lock (L)
+                {
+                    var rights = store.Find("sfjUserRights", user, "UserName");
+                    return Results.Json(new JsonObject { ["Permissions"] = rights?["Permissions"]?.DeepClone() ?? new JsonArray(), ["Menus"] = rights?["Menus"]?.DeepClone() ?? new JsonArray() });
+                }
+            });
+            app.MapGet("/api/sfj/deviceconfigs", () => { lock (L) return Results.Json(store.Coll("sfjDeviceConfigs").DeepClone()); });
+            // Device commands, run in order on the valves' state; one result (Key ok, Value message) per command.
+            app.MapPost("/api/sfj/commands", (JsonArray commands) =>
+            {
+                lock (L)
+                {
+                    var results = new JsonArray();
+                    foreach (var c in commands.OfType<JsonObject>())
+                    {
+                        var (sn, address, value) = (c["SerialNumber"]?.ToString(), c["PointAddress"]?.ToString(), c["Value"]?.ToString());
+                        if (store.Find("sfjDeviceConfigs", sn, "SerialNumber") == null)
+                        {
+                            results.Add(new JsonObject { ["Key"] = false, ["Value"] = $"{address} 设备{sn}不存在" });
+                            continue;
+                        }
+                        var state = store.Items("sfjValveState").FirstOrDefault(v => v["SerialNumber"]?.ToString() == sn && v["PointAddress"]?.ToString() == address);
+                        if (state == null) store.Coll("sfjValveState").Add(state = new JsonObject { ["SerialNumber"] = sn, ["PointAddress"] = address });
+                        state["Value"] = value;
+                        state["CurrentTime"] = c["CurrentTime"]?.ToString();
+                        state["Volume"] = c["Volume"]?.DeepClone();
+                        results.Add(new JsonObject { ["Key"] = true, ["Value"] = c["CommandType"]?.ToString() == "cmd_24" ? $"{address} 遥控{value} 成功" : $"{address} 写入{value} 成功" });
+                    }
+                    return Results.Json(results);
+                }
             });
             app.MapPost("/api/sfj/programs", (JsonObject body) =>
             {

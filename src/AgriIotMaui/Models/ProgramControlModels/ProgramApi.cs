@@ -40,6 +40,13 @@ namespace AgriIotMaui.Models.ProgramControlModels
 
         static StringContent Json(object body) => new StringContent(JsonConvert.SerializeObject(body), System.Text.Encoding.UTF8, "application/json");
 
+        /// <summary>Reads what the server keeps at a path (throws HttpRequestException when it answers with an error).</summary>
+        public async Task<T> GetAsync<T>(string path)
+        {
+            using var client = Client();
+            return await Read<T>(await client.GetAsync(path));
+        }
+
         public async Task<List<SfjProgramModel>> GetSfjProgramListFromDb(string deviceId, DeviceType? type)
         {
             using var client = Client();

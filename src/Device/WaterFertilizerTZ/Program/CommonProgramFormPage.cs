@@ -132,7 +132,7 @@ public abstract class CommonProgramFormPage : ContentPage
         }
         ProgramModel.TakeForm();
         ProgramModel.DeviceId = DeviceId;
-        ProgramModel.ProgramType = (int)Common.WaterFertilizerIns.ProgramType.CommonProgram;
+        ProgramModel.ProgramType = (int)AgriIotMaui.Common.WaterFertilizerIns.ProgramType.CommonProgram;
         var error = await Api.SaveProgramAsync(ProgramModel);
         if (error != null)
         {

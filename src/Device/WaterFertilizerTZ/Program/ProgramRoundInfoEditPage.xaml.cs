@@ -1,7 +1,5 @@
 using AgriIotMaui.Common;
-using AgriIotMaui.HttpServices;
 using AgriIotMaui.Models;
-using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Model;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 

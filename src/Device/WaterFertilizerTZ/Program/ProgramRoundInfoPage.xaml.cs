@@ -1,6 +1,5 @@
 using AgriIotMaui.Extensions;
 using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Common;
-using AgriIotMaui.Pages.Device.WaterFertilizerTZ.Strategy;
 using AgriIotMaui.Services;
 using AgriIotMaui.ViewModels;
 using AgriIotMaui.Views;
@@ -13,7 +12,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using static AgriIotMaui.Extensions.CommonExtension;
-using static AgriIotMaui.Pages.Device.WaterFertilizerTZ.Common.WaterFertilizerCommon;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 
@@ -262,6 +260,8 @@ public partial class ProgramRoundInfoPage : ContentPage
         try
         {
             var selectedIndex = ((CollectionView)sender).SelectedItem;
+            // Clearing the selection raises this event again with nothing selected: that must not wipe the results.
+            if (selectedIndex == null) return;
             // Rows that are DeviceProgramControl open a device menu page instead of sending valve
             // commands. The other two lists are told apart by StyleId.
             if (selectedIndex is DeviceProgramControl)
@@ -368,17 +368,17 @@ public partial class ProgramRoundInfoPage : ContentPage
                         // second part feeds the remote-adjust mode.
                         var equipment_backward_valve = eventName.Equals("主机启动滞后") ? DevicesConfig.DeviceConfigInfos.Where(a => a.SerialNumber == valve_dev_sn).Select(a => a.HostsBackwardValve).FirstOrDefault() : DevicesConfig.DeviceConfigInfos.Where(a => a.SerialNumber == valve_dev_sn).Select(a => a.FertBackwardValve).FirstOrDefault();
                         //自动模式
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //开阀到最大开阀率
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //开阀
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //遥调方式
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //telecontrolmodeset
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //toremote
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         // BatchCommand is awaited nowhere and returns one result per command. Each
                         // result's text becomes one line of the red result label.
                         List<KeyValuePair<bool, string>> dicBatch = Common.CommandCommonModel.BatchCommand(command);
@@ -424,17 +424,17 @@ public partial class ProgramRoundInfoPage : ContentPage
                     // from DevicesConfig as in the point list.
                     var equipment_backward_valve = eventName.Equals("主机启动滞后") ? ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).BackwardValve : ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).FertBackwardValve;
                     //自动模式
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //开阀到最大开阀率
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString("00"), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString("00"), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //开阀
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //遥调方式
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //此时telecontrolmodeset值为0，如果modeset=1,telecontrolmodeset=1,此时telecontrolmodeset执行单次遥控
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //此时telecontrolmodeset值为2
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", start_label.Text)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //遍历指令
                     List<KeyValuePair<bool, string>> dicBatch = Common.CommandCommonModel.BatchCommand(command);
                     lbl_command.Text = "";
@@ -472,8 +472,8 @@ public partial class ProgramRoundInfoPage : ContentPage
                 // A cancelled prompt returns null and is treated the same as a wrong password.
                 if (!string.IsNullOrEmpty(value) && string.Equals(value, "ADMIN_PASSWORD_PLACEHOLDER"))
                 {
-                    // Editing targets the group row currently selected in lvwDevices. Tapping a
-                    // row there also sends its commands and clears the selection.
+                    // Editing targets the machine's row (DeviceProgramControl) currently selected in
+                    // lvwDevices. Tapping a group row there sends its commands and clears the selection.
                     var selectedIndex = lvwDevices.SelectedItem;
                     if (selectedIndex is not null)
                     {

@@ -34,7 +34,11 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable, IQueryAttr
     /// <summary>Opens a program's page: a common program's form, or a rotation program's details.</summary>
     private async Task OpenProgramAsync(SfjProgramModel program)
     {
-        if (program.ProgramType == (int)WaterFertilizerIns.ProgramType.TurnIrrigationWaterProgram) return;
+        if (program.ProgramType == (int)WaterFertilizerIns.ProgramType.TurnIrrigationWaterProgram)
+        {
+            await Navigation.PushAsync(new ProgramRoundInfoPage { BindingContext = program });
+            return;
+        }
         await Navigation.PushAsync(new ProgramCommonInfoPage(_deviceId, program));
     }
 }
