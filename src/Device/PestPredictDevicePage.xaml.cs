@@ -1,6 +1,6 @@
 using AgriIotMaui.Model.Api;
 using AgriIotMaui.Utils;
-using AgriIotMaui.Utils.ApiUtil;
+using static AgriIotMaui.Utils.ApiUtil;
 using AgriIotMaui.ViewModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Debug = System.Diagnostics.Debug;
@@ -31,6 +31,7 @@ public partial class PestPredictDevicePage : ContentPage
         {
             if (responseText != "")
             {
+                CvwPoints.ItemsSource = devicePageViewModel.PestRows(responseText);
             }
         }
         else

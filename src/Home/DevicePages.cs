@@ -1,6 +1,7 @@
 using AgriIotMaui.Bean;
 using AgriIotMaui.DataLogic;
 using AgriIotMaui.Pages.Device;
+using AgriIotMaui.Pages.Device.DeviceInfo;
 using AgriIotMaui.Pages.Home.Basic;
 using AgriIotMaui.ViewModels;
 using AgriIotMaui.Viewmodels.Device;
@@ -20,6 +21,9 @@ namespace AgriIotMaui.Pages.Home
                 case "单通道水肥机": return new SingleChannelSFJPage { BindingContext = new SingleChannelSFJViewModel(device) };
                 case "泵房控制器": Preferences.Default.Set("Device_Code", device.sn); return new BengFangControlPage(new Models.Service.Http.HttpService().GetDataTreeAsync(device.sn).GetAwaiter().GetResult());
                 case "农场传感测点": return new FarmSensorPointsPage();
+                case "杀虫灯": return new KillLampInfoPage(device);
+                case "滑阀": return new SlideValveInfoPage { BindingContext = device };
+                case "虫情预测": return new PestPredictDevicePage(new DevicePageViewModel(device));
                 default: return new DeviceInfoPage(device);
             }
         }

@@ -39,6 +39,7 @@ namespace AgriIotServer
             WaterFertilizerEndpoints.Map(app, store);
             TriggerLinkageEndpoints.Map(app, store);
             SfjProgramEndpoints.Map(app, store);
+            DeviceInfoEndpoints.Map(app, store);
             return app;
         }
     }

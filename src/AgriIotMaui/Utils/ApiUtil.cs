@@ -23,6 +23,12 @@ namespace AgriIotMaui.Utils
             public static readonly SensorType[] All = { COLLECT_WXT1, GAS_ASAIR_WM1810, BOX_COLLECT, WEIGHT_SENSER, CLOTH_TURNING, IRRIGATION, BLACK_DATA_BOX, SQ_FAYLJ, SQ_GZCGQ, SQ_KZQ };
         }
 
+        /// <summary>The server's address, without the trailing slash.</summary>
+        public static class ApiAddress
+        {
+            public static string RemoteAddress => AppSettings.BaseAddress.TrimEnd('/');
+        }
+
         /// <summary>The type of that code; a shown name is also accepted, since devices carry the shown name.</summary>
         public static SensorType GetSensorByName(string name)
             => SensorType.All.FirstOrDefault(s => s.Name == name) ?? SensorType.All.FirstOrDefault(s => s.Value == name) ?? new SensorType(name, name);

@@ -140,9 +140,11 @@ public partial class KillLampInfoPage : ContentPage
             var nameGrid = new Grid();
             nameGrid.SetValue(View.MarginProperty, new Thickness(0, 0, 0, 8));
             nameGrid.SetValue(View.HorizontalOptionsProperty, LayoutOptions.Center);
-            nameGrid.Add(new Label { StyleId = "NameLabel" });
+            var nameLabel = new Label { StyleId = "NameLabel" };
+            nameLabel.SetBinding(Label.TextProperty, "Name");
+            nameGrid.Add(nameLabel);
             var valueLabel = new Label();
-            valueLabel.SetBinding(Label.TextProperty, new Binding("SelectedItem.Name", source: this.lvwPoints));
+            valueLabel.SetBinding(Label.TextProperty, "FullValue");
             valueLabel.SetValue(VisualElement.WidthRequestProperty, 310d);
             valueLabel.SetValue(Label.TextColorProperty, Colors.Black);
             valueLabel.SetValue(Label.FontSizeProperty, 16d);
@@ -167,25 +169,29 @@ public partial class KillLampInfoPage : ContentPage
             element.Add(nameGrid);
             var buttonFrame = new Frame();
             buttonFrame.SetValue(Grid.RowProperty, 1);
-            buttonFrame.SetValue(Frame.CornerRadiusProperty, 5f);
+            buttonFrame.SetValue(Microsoft.Maui.Controls.Frame.CornerRadiusProperty, 5f);
             var openButton = new Button { StyleId = "OpenButton", BackgroundColor = new Color(0f, 0.8745098f, 0.4392157f, 1f), Text = "开启", TextColor = new Color(1f, 1f, 1f, 0.8f), CornerRadius = 0 };
             openButton.Clicked += BButton_Click;
             var closeButton = new Button { StyleId = "CloseButton", BackgroundColor = new Color(0f, 0.8745098f, 0.4392157f, 1f), CornerRadius = 0, Text = "关闭", TextColor = new Color(1f, 1f, 1f, 0.8f) };
             closeButton.Clicked += BButton_Click;
             var stopButton = new Button { StyleId = "StopButton", BackgroundColor = new Color(0.972549021f, 0.6392157f, 0.2784314f, 1f), CornerRadius = 0, Text = "停止", TextColor = new Color(1f, 1f, 1f, 0.8f) };
             stopButton.Clicked += BButton_Click;
-            buttonFrame.Content = new Grid { Children = { openButton, closeButton, stopButton } };
+            Grid.SetColumn(closeButton, 1);
+            Grid.SetColumn(stopButton, 2);
+            buttonFrame.Content = new Grid { ColumnDefinitions = { new ColumnDefinition(), new ColumnDefinition(), new ColumnDefinition() }, Children = { openButton, closeButton, stopButton } };
             element.Add(buttonFrame);
             return element;
         });
         this.Resources.Add("boolTemplate", boolTemplate);
 
         var timeItems = new[] { "00", "01", "02", "03", "04", "05", "06", "07", "08", "09", "10", "11", "12", "13", "14", "15", "16", "17", "18", "19", "20", "21", "22", "23" };
+        var minuteItems = Enumerable.Range(0, 60).Select(m => m.ToString("00")).ToArray();
         Picker CreateTimePicker(string styleId, int column)
         {
             var picker = new Picker { StyleId = styleId };
-            foreach (var item in timeItems)
+            foreach (var item in styleId.EndsWith("MM") ? minuteItems : timeItems)
                 picker.Items.Add(item);
+            picker.SetBinding(Picker.SelectedItemProperty, styleId, BindingMode.TwoWay);
             Grid.SetColumn(picker, column);
             return picker;
         }
@@ -261,8 +267,8 @@ public partial class KillLampInfoPage : ContentPage
         lvwPoints.ItemTemplate = new DataTemplate(() =>
         {
             var element = new PointItem();
-            element.SetBinding(PointItem.pointIdProperty, new Binding("SelectedItem.No", source: this.CvwPoints));
-            element.SetBinding(PointItem.pointProperty, new Binding("SelectedItem.Name", source: this.CvwPoints));
+            element.SetBinding(PointItem.pointIdProperty, "Id");
+            element.SetBinding(PointItem.pointProperty, "Name");
             return element;
         });
         listStack.Children.Add(lvwPoints);
@@ -299,7 +305,7 @@ public partial class KillLampInfoPage : ContentPage
         rootLayout.Children.Add(groupView);
 
         pop_view.SetValue(VisualElement.IsVisibleProperty, false);
-        pop_view.SetValue(Layout.PaddingProperty, new Thickness(0, 10, 0, 10));
+        pop_view.SetValue(Microsoft.Maui.Controls.Layout.PaddingProperty, new Thickness(0, 10, 0, 10));
         pop_view.SetValue(VisualElement.BackgroundColorProperty, Colors.White);
         pop_view.SetValue(AbsoluteLayout.LayoutBoundsProperty, new Rect(0.5, 0.3, 0.8, 0.3));
         pop_view.SetValue(AbsoluteLayout.LayoutFlagsProperty, AbsoluteLayoutFlags.All);

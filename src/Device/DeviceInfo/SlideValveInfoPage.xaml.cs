@@ -101,6 +101,7 @@ public partial class SlideValveInfoPage : ContentPage
                         }
                         else
                         {
+                            selecks = point;
                             switch (point.PointType)
                             {
                                 case 2:
@@ -230,6 +231,12 @@ public partial class SlideValveInfoPage : ContentPage
         try
         {
             List<MyButton> buttons = pop_view.Children.OfType<MyButton>().ToList();
+            // Cancel closes the popup and writes nothing.
+            if (sender == Entry_Cancel)
+            {
+                groupView.IsVisible = pop_view.IsVisible = bgStack.IsVisible = false;
+                return;
+            }
             // An empty entry stops here before anything is written, and the popup stays open for
             // correction.
             if (string.IsNullOrEmpty(Entry_Number.Text))

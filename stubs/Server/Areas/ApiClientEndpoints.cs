@@ -184,7 +184,9 @@ namespace AgriIotServer.Areas
                     if (p["RwMode"]?.GetValue<int>() != 1) return Results.Json(Store.Fail(1, "该测点不可写"));
                     if (p["PointType"]?.GetValue<int>() == 2 && !store.Items("enumMembers").Any(m => m["PointId"]?.GetValue<long>() == id && m["Value"]?.ToString() == value))
                         return Results.Json(Store.Fail(1, "枚举值无效"));
-                    if (p["PointType"]?.GetValue<int>() != 2 && !double.TryParse(value, out _)) return Results.Json(Store.Fail(1, "数值无效"));
+                    var isNumber = double.TryParse(value, out var number);
+                    if (p["PointType"]?.GetValue<int>() != 2 && !isNumber) return Results.Json(Store.Fail(1, "数值无效"));
+                    if (p["PointType"]?.GetValue<int>() == 0 && (number < p["Min"].GetValue<double>() || number > p["Max"].GetValue<double>())) return Results.Json(Store.Fail(1, "数值超出范围"));
                     var now = Store.Now();
                     p["Value"] = value; p["Time"] = now;
                     store.Coll("pointHistory").Add(new JsonObject { ["PointId"] = id, ["Value"] = value, ["Time"] = now });

@@ -1,5 +1,5 @@
-// Stand-in for the backend server: the device pages' paths (a device's data tree, commands to the pump room, a farm's
-// sensor points and their batch on/off) and the realtime hub that pushes a device's status to the app.
+// Stand-in for the backend server: the device pages' paths (a device's data tree, commands to the pump room and the
+// kill lamp, a farm's sensor points and their batch on/off) and the realtime hub that pushes a device's status to the app.
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
 
@@ -34,6 +34,7 @@ namespace AgriIotServer.Areas
             {
                 JsonNode content;
                 try { content = JsonNode.Parse(S(body?["content"]) ?? ""); } catch (System.Text.Json.JsonException) { return Results.BadRequest(); }
+                if (S(body["commandType"]) == "KillLampControl") return KillLamp(content);
                 var prop = S(content?["PropName"]);
                 JsonObject message;
                 lock (L)
@@ -56,6 +57,28 @@ namespace AgriIotServer.Areas
                 await hub.Clients.All.SendAsync("NormalClientReceive", message);
                 return Results.Json(Store.Ok());
             });
+
+            // A kill lamp command {DeviceCode, Command 开启/关闭/停止, StartTime, StopTime "HH:mm"}: the lamp's state point
+            // takes the command and the device keeps the time window.
+            IResult KillLamp(JsonNode content)
+            {
+                var command = S(content?["Command"]);
+                if (command is not ("开启" or "关闭" or "停止")) return Results.Json(Store.Fail(1, "命令无效"));
+                var window = new[] { S(content["StartTime"]), S(content["StopTime"]) };
+                if (window.Any(t => !TimeOnly.TryParseExact(t ?? "", "HH:mm", out _))) return Results.Json(Store.Fail(1, "时间无效"));
+                lock (L)
+                {
+                    var d = store.Items("devices").FirstOrDefault(x => S(x["ComCode"]) == S(content["DeviceCode"]) && S(x["collectionType"]) == "杀虫灯");
+                    if (d == null) return Results.Json(Store.Fail(1, "设备不存在"));
+                    var props = d["Props"].AsArray();
+                    props[0]["Attributes"]["Value"] = window[0];
+                    props[1]["Attributes"]["Value"] = window[1];
+                    var state = store.Items("points").First(p => p["DeviceId"]?.GetValue<int>() == d["Id"].GetValue<int>() && S(p["Name"]) == "灯状态");
+                    state["Value"] = command;
+                    state["Time"] = Store.Now();
+                    return Results.Json(Store.Ok());
+                }
+            }
 
             JsonObject Farm(string code) => store.Find("groups", code);
             IEnumerable<JsonObject> FarmPoints(JsonObject farm) => store.Items("devices")

@@ -132,6 +132,8 @@ namespace AgriIotMaui.Api.Models
         public int PointType { get; set; }
         public double Min { get; set; }
         public double Max { get; set; }
+        /// <summary>The control status its last write was made under.</summary>
+        public string ControlStatus { get; set; }
     }
 
     public class DeviceGroup

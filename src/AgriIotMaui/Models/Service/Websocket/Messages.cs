@@ -14,5 +14,6 @@ namespace AgriIotMaui.Models.Service.Websocket.Types
     public static class CommandType
     {
         public const string BengFangControl = "BengFangControl";
+        public const string KillLampControl = "KillLampControl";
     }
 }
