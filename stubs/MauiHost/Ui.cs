@@ -79,6 +79,8 @@ namespace AgriIotMaui.Host
         {
             if (template is DataTemplateSelector selector) template = selector.SelectTemplate(item, parent);
             var content = template?.CreateContent() ?? new Label { Text = item?.ToString() };
+            // A list binds its cell to the item, as the platform does; the cell passes it to its view.
+            if (content is Cell boundCell) boundCell.BindingContext = item;
             var view = content is ViewCell cell ? cell.View : content as View;
             if (view == null) return null;
             view.BindingContext = item;

@@ -39,6 +39,7 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(() => Ui.Items(tiles).Cast<KillLampModel>().Any(t => t.FullValue == "停止"), "lamp stopped");
 
             var points = d.All<ListView>().First();
+            Assert.Contains("工作时长", Ui.Texts(points));
             Driver.Pick<IotDevicePoint>(points, p => p.Name == "工作时长");
             var entry = d.All<CustomEntry>().First();
             await Driver.WaitFor(() => page.FindByName<StackLayout>("pop_view").IsVisible && entry.Placeholder == "0~24h", "value popup");
