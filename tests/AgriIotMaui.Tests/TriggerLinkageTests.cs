@@ -178,6 +178,8 @@ namespace AgriIotMaui.Tests
             await Open<LinkageListPage>("联动控制");
             await OpenRow("编辑程序丁");
             await d.WaitPage<OneMoreInfoEditPage>();
+            // The shell shows the page before its OnAppearing fills the form; showing A is its last step.
+            await Driver.WaitFor(() => Named<Entry>("entry_a").IsVisible, "form filled");
             Assert.Equal("编辑程序丁", Named<Entry>("entry_entryName").Text);
             Assert.True(Named<Entry>("entry_a").IsVisible);
             Assert.Equal("5", Named<Entry>("entry_a").Text);
