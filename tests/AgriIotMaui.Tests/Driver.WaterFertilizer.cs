@@ -21,6 +21,13 @@ namespace AgriIotMaui.Tests
             return machine;
         }
 
+        /// <summary>
+        /// Waits for the reload that a sent command starts: the page builds its menu anew (the button taken before the
+        /// command is gone) and then hides its spinner. Until then a tap or a switch races the reload.
+        /// </summary>
+        public Task WaitReload(OperationPage page, Button before)
+            => WaitFor(() => !Ui.All<Button>(page).Contains(before) && !Ui.All<ActivityIndicator>(page).Single().IsVisible, "reload after the command");
+
         /// <summary>Taps the n-th switch of a card: its tap lands on the cover laid over the switch.</summary>
         public void TapSwitch(View card, int n)
         {

@@ -59,7 +59,8 @@ namespace AgriIotMaui.Tests
         [Fact]
         public async Task OperationPageShowsTheMachineStartsStopsAndSwitchesMode()
         {
-            await OpenMachine("一号水肥机");
+            var page = await OpenMachine("一号水肥机");
+            Button Menu() => d.All<Button>().First(b => b.Text == "启动");
             var texts = d.Texts();
             Assert.Contains("设备ID：4", texts);
             Assert.Contains("0.0m³/h", texts);
@@ -67,26 +68,34 @@ namespace AgriIotMaui.Tests
             Assert.Contains("湿度(%)：35.2 / 38.4 / 40.1 /  /  / ", texts);
 
             d.Answers.Enqueue("确定");
+            var menu = Menu();
             d.Tap("启动");
             await d.WaitDialog(x => x.Message == "指令已下发");
             Assert.Contains(d.Dialogs, x => x.Message == "确定启动吗？");
             Assert.True(Field(4, "IsRunning"));
+            await d.WaitReload(page, menu);
+            menu = Menu();
             d.Tap("关闭");
             await Driver.WaitFor(() => !Field(4, "IsRunning"), "stop command");
+            await d.WaitReload(page, menu);
 
-            await Driver.WaitFor(() => d.Texts().Contains("加载成功"), "reload");
+            Assert.Contains("加载成功", d.Texts());
+            menu = Menu();
             d.Tap("手自动");
             await d.WaitDialog(x => x.Message == "确定设置 手动 模式吗？");
             await Driver.WaitFor(() => Field(4, "ADMode"), "manual mode on the server");
-            await Driver.WaitFor(() => d.Texts().Contains("加载成功") && d.All<Switch>().Single().IsToggled, "reload");
+            await d.WaitReload(page, menu);
+            Assert.True(d.Texts().Contains("加载成功") && d.All<Switch>().Single().IsToggled);
             d.Answers.Enqueue("取消");
             d.All<Switch>().Single().IsToggled = false;
             await d.WaitDialog(x => x.Message == "确定设置 自动 模式吗？");
             await Driver.WaitFor(() => d.All<Switch>().Single().IsToggled, "switch back after cancel");
             Assert.True(Field(4, "ADMode"));
             await Task.Delay(100); // the handler finishes right after the switch turns back
+            menu = Menu();
             d.All<Switch>().Single().IsToggled = false;
             await Driver.WaitFor(() => !Field(4, "ADMode"), "auto mode again");
+            await d.WaitReload(page, menu);
 
             await Driver.WaitFor(() => d.Texts().Contains("统计"), "menu");
             d.Tap("统计");
