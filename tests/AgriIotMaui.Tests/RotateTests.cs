@@ -40,6 +40,17 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(done, what);
         }
 
+        /// <summary>Waits for the details' first load to end: showing the countdown is its last step.</summary>
+        Task Loaded() => Driver.WaitFor(() => (d.Page.BindingContext as RoundPlanModel)?.CountDownTitle?.Length > 0, "详情");
+
+        /// <summary>Taps 启动/停止 and waits for the load that follows: the button's new text, then the group's valves shown anew.</summary>
+        async Task Control(string tap, string shows, CollectionView valves, string what)
+        {
+            var before = valves.ItemsSource;
+            d.Tap(tap);
+            await Driver.WaitFor(() => d.Texts().Contains(shows) && valves.ItemsSource != null && valves.ItemsSource != before, what);
+        }
+
         void RemoveGroup(string name)
         {
             var row = Ui.Realize(Groups, Ui.Items(Groups).Cast<RotateGroupModel>().First(g => g.Name == name));
@@ -77,6 +88,7 @@ namespace AgriIotMaui.Tests
 
             await Open<RoundInfoPage>("北坡轮灌13", "详情");
             await Driver.WaitFor(() => d.Texts().Contains("北坡轮灌13"), "详情");
+            await Loaded();
             var start = day.AddHours(7.5);
             var next = start.AddMinutes(135 * Math.Ceiling((DateTime.Now - start).TotalMinutes / 135));
             var texts = d.Texts();
@@ -144,6 +156,7 @@ namespace AgriIotMaui.Tests
         {
             await Open<RoundInfoPage>("温室轮灌", "详情");
             await Driver.WaitFor(() => d.Texts().Contains("启动"), "详情");
+            await Loaded();
             var texts = d.Texts();
             Assert.Contains("GW0001", texts);
             Assert.Contains("2030-01-01 06:00", texts);
@@ -158,8 +171,7 @@ namespace AgriIotMaui.Tests
             var valves = d.All<CollectionView>().Last();
             Assert.Equal(new[] { "东一阀", "东二阀" }, Ui.Items(valves).Cast<RoundValveModel>().Select(v => v.Name));
 
-            d.Tap("启动");
-            await Driver.WaitFor(() => d.Texts().Contains("停止"), "运行中");
+            await Control("启动", "停止", valves, "运行中");
             Assert.Contains("1/30", d.Texts());
             texts = d.Texts();
             Assert.Equal("东区轮灌组", texts[texts.IndexOf("当前组") + 1]);
@@ -167,8 +179,7 @@ namespace AgriIotMaui.Tests
             // 最大开阀数 1: only the first valve of the current group opens.
             Assert.Equal(new[] { "开启", "关闭" }, Ui.Items(valves).Cast<RoundValveModel>().Select(v => v.StatusDecs));
 
-            d.Tap("停止");
-            await Driver.WaitFor(() => d.Texts().Contains("启动"), "已停止");
+            await Control("停止", "启动", valves, "已停止");
             Assert.False((bool)Program(1)["Running"]);
             Assert.Contains("1/30", d.Texts());
             Assert.All(Ui.Items(valves).Cast<RoundValveModel>(), v => Assert.Equal("关闭", v.StatusDecs));
