@@ -8,7 +8,7 @@ namespace AgriIotMaui.Tests
 
         /// <summary>Waits for a toast or a dialog shown after the given counts (earlier tests may have shown the same).</summary>
         public Task WaitToast(int after, string text) => WaitFor(() => Toasts.Skip(after).Contains(text), "toast " + text);
-        public Task WaitDialogAfter(int after, string message) => WaitFor(() => Dialogs.ToList().Skip(after).Any(x => x.Message == message), "dialog " + message);
+        public Task WaitDialogAfter(int after, string message) => WaitFor(() => Dialogs.Skip(after).Any(x => x.Message == message), "dialog " + message);
 
         /// <summary>Selects the first row of the items view that matches, as a tap on it would.</summary>
         public static void Pick<T>(Element view, Func<T, bool> match)

@@ -91,17 +91,18 @@ namespace AgriIotMaui.Tests
 
         public List<string> Texts() => Ui.Texts(Page).ToList();
 
-        public List<DialogRequest> Dialogs => Host.Dialogs;
-        public DialogRequest LastDialog => Host.Dialogs.LastOrDefault();
+        /// <summary>The dialogs shown so far: a copy, since the app's handlers add to the list on their own threads.</summary>
+        public List<DialogRequest> Dialogs { get { lock (Host.Dialogs) return Host.Dialogs.ToList(); } }
+        public DialogRequest LastDialog => Dialogs.LastOrDefault();
 
         public async Task<DialogRequest> WaitDialog(Func<DialogRequest, bool> match, int ms = 10000)
         {
             DialogRequest found = null;
-            await WaitFor(() => (found = Host.Dialogs.ToList().LastOrDefault(x => { try { return match(x); } catch (NullReferenceException) { return false; } })) != null, "dialog", ms);
+            await WaitFor(() => (found = Dialogs.LastOrDefault(x => { try { return match(x); } catch (NullReferenceException) { return false; } })) != null, "dialog", ms);
             return found;
         }
 
-        public static List<string> Toasts => CommunityToolkit.Maui.Alerts.Toast.Shown;
+        public static List<string> Toasts { get { lock (CommunityToolkit.Maui.Alerts.Toast.Shown) return CommunityToolkit.Maui.Alerts.Toast.Shown.ToList(); } }
 
         public void Dispose() => Server.StopAsync().GetAwaiter().GetResult();
     }
