@@ -121,7 +121,10 @@ namespace AgriIotMaui.Tests
         {
             var page = await d.OpenDevice<FarmSensorPointsPage>("农场传感测点", "东区传感测点");
             var farms = d.All<Picker>().First();
-            await Driver.WaitFor(() => farms.ItemsSource?.Count > 0, "farms");
+            await Driver.WaitFor(() => farms.ItemsSource?.Count > 0 && farms.Items.Count == farms.ItemsSource.Count, "farms");
+            // Right after the list the page sets its chosen farm (none yet), which would undo a pick made in between;
+            // nothing shows that step, so give it a moment.
+            await Task.Delay(100);
             farms.SelectedItem = farms.ItemsSource.Cast<FarmsModel>().First(f => f.Name == "一号温室");
             var list = d.All<CollectionView>().First();
             await Driver.WaitFor(() => Ui.Items(list).Count == 2 && d.Texts().Contains("在线 1  离线 1"), "farm devices");
