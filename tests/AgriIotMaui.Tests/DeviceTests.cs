@@ -64,7 +64,8 @@ namespace AgriIotMaui.Tests
         public async Task SingleChannelMachineSwitchModeAndValueGoToTheServer()
         {
             var page = await d.OpenDevice<SingleChannelSFJPage>("单通道水肥机", "单通道水肥机一号");
-            await Driver.WaitFor(() => d.Texts().Contains("自动"), "auto/manual switch");
+            // The tiles show 自动 as each point loads; the switch row above them is bound only at the load's end.
+            await Driver.WaitFor(() => d.Texts().Contains("自动") && d.All<Label>().Any(l => l.Text == "手自动"), "auto/manual switch");
 
             d.Tap("手自动");
             await Driver.WaitFor(() => PointValue(2301) == "0" && d.Texts().Contains("手动"), "manual on the server and the page");
