@@ -22,9 +22,10 @@ namespace AgriIotMaui.Pages.Home
             Content = new Label { Text = "请将设备二维码放入框内", HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
         }
 
-        protected override async void OnAppearing()
+        // After the navigation, not on appearing: the page is on the stack only then, and the scan pops it.
+        protected override async void OnNavigatedTo(NavigatedToEventArgs args)
         {
-            base.OnAppearing();
+            base.OnNavigatedTo(args);
             if (scanned) return;
             scanned = true;
             var code = App.ScanCodeAsync == null ? null : await App.ScanCodeAsync();
