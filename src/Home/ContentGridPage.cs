@@ -28,7 +28,7 @@ namespace AgriIotMaui.Pages.Home
             {
                 if (list.SelectedItem is not BaseDevice device) return;
                 list.SelectedItem = null;
-                await Shell.Current.Navigation.PushAsync(DevicePages.For(device));
+                await Shell.Current.Navigation.PushAsync(await DevicePages.For(device));
             };
             Content = list;
         }
