@@ -45,13 +45,15 @@ namespace AgriIotMaui.Host
             AgriIotMaui.App.ScanCodeAsync = () => Task.Run(() => host.Ask(new DialogRequest { Kind = "scan", Title = "扫一扫", Message = "设备二维码内容" }));
             var mauiApp = MauiProgram.CreateMauiApp();
             host.App = (Application)mauiApp.Services.GetRequiredService<IApplication>();
+            // A dialog is answered later, as a platform's is: an answer given inside the call that showed it (say a
+            // switch's Toggled) would nest the app's reply in that call.
             var services = new ServiceCollection();
             services.AddKeyedSingleton<Func<Page, AlertArguments, Task<bool>>>("Microsoft.Maui.Controls.DisplayAlert",
-                (sp, k) => (p, a) => Task.FromResult(host.Ask(new DialogRequest { Kind = "alert", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel }) == (a.Accept ?? a.Cancel)));
+                (sp, k) => (p, a) => Task.Run(() => host.Ask(new DialogRequest { Kind = "alert", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel }) == (a.Accept ?? a.Cancel)));
             services.AddKeyedSingleton<Func<Page, PromptArguments, Task<string>>>("Microsoft.Maui.Controls.DisplayPrompt",
-                (sp, k) => (p, a) => Task.FromResult(host.Ask(new DialogRequest { Kind = "prompt", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel })));
+                (sp, k) => (p, a) => Task.Run(() => host.Ask(new DialogRequest { Kind = "prompt", Title = a.Title, Message = a.Message, Accept = a.Accept, Cancel = a.Cancel })));
             services.AddKeyedSingleton<Func<Page, ActionSheetArguments, Task<string>>>("Microsoft.Maui.Controls.DisplayActionSheet",
-                (sp, k) => (p, a) => Task.FromResult(host.Ask(new DialogRequest { Kind = "sheet", Title = a.Title, Cancel = a.Cancel, Accept = a.Destruction, Buttons = a.Buttons?.ToArray() })));
+                (sp, k) => (p, a) => Task.Run(() => host.Ask(new DialogRequest { Kind = "sheet", Title = a.Title, Cancel = a.Cancel, Accept = a.Destruction, Buttons = a.Buttons?.ToArray() })));
             host._context = new MauiContext(new ServiceProviderWithFallback(services.BuildServiceProvider(), mauiApp.Services));
             host.Window = (Window)((IApplication)host.App).CreateWindow(null);
             host.Give(host.Window);
@@ -91,6 +93,26 @@ namespace AgriIotMaui.Host
             }
         }
 
+        static readonly System.Collections.Concurrent.ConcurrentQueue<TaskCompletionSource<string>> OpenDialogs = new();
+
+        /// <summary>At the console: an open dialog waits for a typed line.</summary>
+        public static bool DialogOpen => !OpenDialogs.IsEmpty;
+
+        /// <summary>Gives a typed line to the oldest open dialog; false when none waits (the line is a command).</summary>
+        public static bool Answered(string line)
+        {
+            if (!OpenDialogs.TryDequeue(out var dialog)) return false;
+            dialog.SetResult(line);
+            return true;
+        }
+
+        static string ReadAnswer()
+        {
+            var dialog = new TaskCompletionSource<string>();
+            OpenDialogs.Enqueue(dialog);
+            return dialog.Task.Result;
+        }
+
         static string ConsoleAnswer(DialogRequest request)
         {
             Console.WriteLine(request);
@@ -99,16 +121,16 @@ namespace AgriIotMaui.Host
                 case "prompt":
                 case "scan":
                     Console.Write("> 输入 (空行=取消): ");
-                    var text = Console.ReadLine();
+                    var text = ReadAnswer();
                     return string.IsNullOrEmpty(text) ? null : text;
                 case "sheet":
                     for (int i = 0; i < request.Buttons.Length; i++) Console.WriteLine($"  {i}: {request.Buttons[i]}");
                     Console.Write("> 选择序号 (空行=取消): ");
-                    return int.TryParse(Console.ReadLine(), out var n) && n >= 0 && n < request.Buttons.Length ? request.Buttons[n] : request.Cancel;
+                    return int.TryParse(ReadAnswer(), out var n) && n >= 0 && n < request.Buttons.Length ? request.Buttons[n] : request.Cancel;
                 default:
                     if (request.Cancel == null || request.Accept == null) { Console.WriteLine($"  ({request.Accept ?? request.Cancel})"); return request.Accept ?? request.Cancel; }
                     Console.Write($"> y={request.Accept} / n={request.Cancel}: ");
-                    return Console.ReadLine()?.Trim().ToLowerInvariant() == "y" ? request.Accept : request.Cancel;
+                    return ReadAnswer()?.Trim().ToLowerInvariant() == "y" ? request.Accept : request.Cancel;
             }
         }
     }

@@ -35,6 +35,11 @@ namespace AgriIotMaui.Host
                 case Button b: b.SendClicked(); return;
                 case ImageButton ib: ib.SendClicked(); return;
                 case CheckBox cb: cb.IsChecked = !cb.IsChecked; goto default;
+                case MenuItem m: ((IMenuItemController)m).Activate(); return;
+                case InputView i: Focus(i); return;
+                // A finger lands on what lies over the switch: a later child of its layout that takes taps.
+                case Switch s when s.Parent is Layout l && l.Children.SkipWhile(c => c != s).OfType<View>().Skip(1).FirstOrDefault(v => v.GestureRecognizers.Count > 0) is View cover: Tap(cover); return;
+                case Switch s when s.IsEnabled && s.GestureRecognizers.Count == 0: s.IsToggled = !s.IsToggled; return;
                 default:
                     for (var e = element; e != null; e = e.Parent)
                     {
@@ -59,14 +64,11 @@ namespace AgriIotMaui.Host
             view.SetValue(key, true);
         }
 
-        public static void Unfocus(VisualElement view)
+        /// <summary>Types into a field, or sets a date picker (yyyy-MM-dd).</summary>
+        public static void Type(Element field, string text)
         {
-            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            view.SetValue(key, false);
-        }
-
-        public static void Type(InputView input, string text)
-        {
+            if (field is DatePicker date) { date.Date = DateTime.Parse(text); return; }
+            var input = (InputView)field;
             input.Text = text;
             if (input is Entry entry) entry.SendCompleted();
         }
@@ -94,6 +96,7 @@ namespace AgriIotMaui.Host
             GroupableItemsView { IsGrouped: true } gv => (gv.ItemsSource as IEnumerable)?.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()).ToList(),
             ItemsView iv => (iv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
             ListView lv => (lv.ItemsSource as IEnumerable)?.Cast<object>().ToList(),
+            Picker p => p.Items.Cast<object>().ToList(),
             _ => null
         } ?? new List<object>();
 
@@ -120,8 +123,7 @@ namespace AgriIotMaui.Host
             {
                 switch (e)
                 {
-                    case Label l when !string.IsNullOrEmpty(l.Text) && l.IsVisible: yield return l.Text; break;
-                    case Label l when l.FormattedText != null && l.IsVisible: yield return string.Concat(l.FormattedText.Spans.Select(s => s.Text)); break;
+                    case Label l when l.IsVisible && Read(l) is string text: yield return text; break;
                     case Button b when !string.IsNullOrEmpty(b.Text): yield return b.Text; break;
                     case InputView i when !string.IsNullOrEmpty(i.Text): yield return i.Text; break;
                 }
@@ -134,32 +136,54 @@ namespace AgriIotMaui.Host
             }
         }
 
-        /// <summary>A numbered outline of what a person can read and touch on the page.</summary>
+        /// <summary>The text a label shows: its Text, else its spans' text.</summary>
+        static string Read(Label l) => !string.IsNullOrEmpty(l.Text) ? l.Text
+            : string.Concat(l.FormattedText?.Spans.Select(s => s.Text) ?? []) is { Length: > 0 } spans ? spans : null;
+
+        static bool Shown(Element e)
+        {
+            for (; e != null; e = e.Parent) if (e is VisualElement v && !v.IsVisible) return false;
+            return true;
+        }
+
+        /// <summary>A numbered outline of what a person can read and touch on the page, its toolbar and list rows included.</summary>
         public static List<(Element element, string text)> Outline(Page page)
         {
-            var list = new List<(Element, string)>();
-            foreach (var e in Walk(page))
+            var list = page.ToolbarItems.Select(t => ((Element)t, $"按钮 {t.Text}")).ToList();
+            Outline(page, "", list);
+            return list;
+        }
+
+        static void Outline(Element root, string indent, List<(Element, string)> list)
+        {
+            foreach (var e in Walk(root))
             {
-                if (e is VisualElement ve && !ve.IsVisible) continue;
+                if (!Shown(e)) continue;
                 string text = e switch
                 {
                     Entry x => $"输入框 [{x.Text}] ({x.Placeholder})",
                     Editor x => $"多行输入 [{x.Text}] ({x.Placeholder})",
                     Button x => $"按钮 {x.Text}",
-                    ImageButton => "图片按钮",
+                    ImageButton x => $"图片按钮 {(x.Source as FileImageSource)?.File}",
                     Switch x => $"开关 {(x.IsToggled ? "开" : "关")}",
                     CheckBox x => $"勾选 {(x.IsChecked ? "是" : "否")}",
                     Picker x => $"选择 [{x.SelectedItem}]",
                     DatePicker x => $"日期 [{x.Date:yyyy-MM-dd}]",
-                    ItemsView or ListView => $"列表 {Items(e).Count} 项: " + string.Join(" / ", Items(e).Cast<object>().Take(20).Select(i => string.Join(" ", Texts(e is ItemsView iv ? Realize(iv, i) : Realize((ListView)e, i)).Take(6)))),
-                    Label x when !string.IsNullOrEmpty(x.Text) && e is View v && v.GestureRecognizers.Count > 0 => $"可点 {x.Text}",
-                    Label x when !string.IsNullOrEmpty(x.Text) => x.Text,
+                    ItemsView or ListView => $"列表 {Items(e).Count} 项",
+                    Label x when Read(x) is string t && x.GestureRecognizers.Count > 0 => $"可点 {t}",
+                    Label x when Read(x) is string t => t,
                     View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => $"可点 {v.GetType().Name}",
                     _ => null
                 };
-                if (text != null) list.Add((e, text));
+                if (text != null) list.Add((e, indent + text));
+                if (e is not (ItemsView or ListView)) continue;
+                // Inside a list: its header, each row (numbered as `select` takes it), its footer.
+                if (((e as StructuredItemsView)?.Header ?? (e as ListView)?.Header) is Element header) Outline(header, indent + "  ", list);
+                var items = Items(e);
+                for (int i = 0; i < items.Count; i++)
+                    if ((e is ItemsView iv ? Realize(iv, items[i]) : Realize((ListView)e, items[i])) is View row) Outline(row, indent + $"  [{i}] ", list);
+                if (((e as StructuredItemsView)?.Footer ?? (e as ListView)?.Footer) is Element footer) Outline(footer, indent + "  ", list);
             }
-            return list;
         }
     }
 }

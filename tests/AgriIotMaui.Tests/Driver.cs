@@ -93,7 +93,6 @@ namespace AgriIotMaui.Tests
 
         /// <summary>The dialogs shown so far: a copy, since the app's handlers add to the list on their own threads.</summary>
         public List<DialogRequest> Dialogs { get { lock (Host.Dialogs) return Host.Dialogs.ToList(); } }
-        public DialogRequest LastDialog => Dialogs.LastOrDefault();
 
         public async Task<DialogRequest> WaitDialog(Func<DialogRequest, bool> match, int ms = 10000)
         {

@@ -64,12 +64,12 @@ namespace AgriIotMaui.Tests
             Ui.Type(entries[0], "短");
             Ui.Type(entries[1], "D10A20B30C40");
             d.Tap("确定");
-            Assert.Equal("子设备名称不允许为空或长度不足2字符", d.LastDialog.Message);
+            await d.WaitDialog(x => x.Message == "子设备名称不允许为空或长度不足2字符");
 
             Ui.Type(entries[0], "短名称设备");
             Ui.Type(entries[1], "D10A20B30C4");
             d.Tap("确定");
-            Assert.Equal("子设备MAC不允许为空且需为12位", d.LastDialog.Message);
+            await d.WaitDialog(x => x.Message == "子设备MAC不允许为空且需为12位");
             Assert.Equal(0, ServerCount("D10A20B30C4"));
         }
 

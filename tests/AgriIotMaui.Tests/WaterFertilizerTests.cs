@@ -92,6 +92,7 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(() => d.All<Switch>().Single().IsToggled, "switch back after cancel");
             Assert.True(Field(4, "ADMode"));
             await Task.Delay(100); // the handler finishes right after the switch turns back
+            Assert.Single(d.Dialogs, x => x.Message == "确定设置 手动 模式吗？"); // turning back asks nothing more
             menu = Menu();
             d.All<Switch>().Single().IsToggled = false;
             await Driver.WaitFor(() => !Field(4, "ADMode"), "auto mode again");
