@@ -172,6 +172,7 @@ namespace AgriIotMaui.Host
                     ItemsView or ListView => $"列表 {Items(e).Count} 项",
                     Label x when Read(x) is string t && x.GestureRecognizers.Count > 0 => $"可点 {t}",
                     Label x when Read(x) is string t => t,
+                    Image x when x.GestureRecognizers.Count > 0 => $"可点 图片 {(x.Source as FileImageSource)?.File}",
                     View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any() => $"可点 {v.GetType().Name}",
                     _ => null
                 };

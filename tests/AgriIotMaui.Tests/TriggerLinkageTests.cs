@@ -12,6 +12,30 @@ namespace AgriIotMaui.Tests
 
         T Named<T>(string name) where T : Element => d.Page.FindByName<T>(name);
 
+        /// <summary>The points the linkage edit page lists, as its rows show them.</summary>
+        List<string> PointRows() => Ui.Texts(Named<CollectionView>("listview_points")).Where(t => t != "设备").ToList();
+
+        ImageButton AddButton() => Ui.All<ImageButton>((Element)Named<CollectionView>("listview_points").Header).First();
+
+        /// <summary>On the linkage edit page: 触发设备, 选中 on the point, 确定.</summary>
+        void ChoosePoint(int id)
+        {
+            Ui.Tap(Named<Label>("lbl_deviceName"));
+            var points = Named<ListView>("more_point_listview");
+            Assert.True(points.IsVisible);
+            var item = Ui.Items(points).Cast<AgriIotMaui.Models.EditPageConditionMetroItem>().First(p => p.Id == id);
+            Ui.Tap(Ui.All<Button>(Ui.Realize(points, item)).First(b => b.Text == "选中"));
+            d.Tap("确定");
+        }
+
+        /// <summary>Taps the delete image of the edit page's row for that point.</summary>
+        void DeletePoint(int referenceId)
+        {
+            var list = Named<CollectionView>("listview_points");
+            var point = Ui.Items(list).Cast<AgriIotMaui.Models.SeriaLinkageCmdView>().First(p => p.ReferenceId == referenceId);
+            Ui.Tap(Ui.All<Image>(Ui.Realize(list, point)).Single());
+        }
+
         /// <summary>Opens a picker by tapping its label and picks the given entry from the list it offers.</summary>
         async Task Pick(string label, string choice)
         {
@@ -190,16 +214,12 @@ namespace AgriIotMaui.Tests
             await Driver.WaitFor(() => Driver.Toasts.LastOrDefault() == "参数A不能为空,请填充", "A toast");
             Ui.Type(Named<Entry>("entry_a"), "8");
 
-            Ui.Tap(Named<Label>("lbl_deviceName"));
-            var points = Named<ListView>("more_point_listview");
-            Assert.True(points.IsVisible);
-            var item = Ui.Items(points).Cast<AgriIotMaui.Models.EditPageConditionMetroItem>().First(p => p.Id == 1004);
-            Ui.Tap(Ui.All<Button>(Ui.Realize(points, item)).First(b => b.Text == "选中"));
-            d.Tap("确定");
-            var add = Ui.All<ImageButton>((Element)Named<CollectionView>("listview_points").Header).First();
-            Ui.Tap(add);
-            Ui.Tap(add);
+            ChoosePoint(1004);
+            Assert.False(Named<StackLayout>("bgStack").IsVisible); // nothing covers the page once the popup closes
+            Ui.Tap(AddButton());
+            Ui.Tap(AddButton());
             Assert.Equal("此测点灌溉时长已经添加,请重新选择", Driver.Toasts.Last());
+            Assert.Equal(new[] { "灌溉控制器-一号阀门", "灌溉控制器-灌溉时长" }, PointRows());
             d.Tap("保存");
             await d.WaitPage<LinkageListPage>();
             var program = Find("linkages", "Sid", "902");
@@ -210,6 +230,21 @@ namespace AgriIotMaui.Tests
 
             await OpenRow("编辑程序丁改");
             await d.WaitPage<OneMoreInfoEditPage>();
+            await Driver.WaitFor(() => PointRows().Count == 2, "the saved points listed");
+            DeletePoint(1004); // a row the page holds no choice for
+            ChoosePoint(1005);
+            Ui.Tap(AddButton());
+            DeletePoint(1003); // the row holding the choice gives it up: + asks for a point again
+            Ui.Tap(AddButton());
+            Assert.Equal("请先选择一个测点", Driver.Toasts.Last());
+            Assert.Equal(new[] { "灌溉控制器-运行模式" }, PointRows());
+            d.Tap("保存");
+            await d.WaitPage<LinkageListPage>();
+            Assert.Equal(new[] { 1005 }, ((JsonArray)Find("linkages", "Sid", "902")["LinkagePoints"]).Select(p => (int)p["ReferenceId"]));
+
+            await OpenRow("编辑程序丁改");
+            await d.WaitPage<OneMoreInfoEditPage>();
+            await Driver.WaitFor(() => PointRows().SequenceEqual(new[] { "灌溉控制器-运行模式" }), "the point left listed");
             d.Tap("删除程序");
             await d.WaitPage<LinkageListPage>();
             Assert.Null(Find("linkages", "Sid", "902"));

@@ -58,6 +58,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         // This must run before EditPkgBodys is built. It indexes LinkagePoints by sItem.Index, so
         // LinkagePoints holds the program's points.
         LinkagePoints = sItem.LinkagePoints;
+        NumberPoints();
         CacheTableData();
         entry_entryName.Text = sItem.Name;
         EditPkgBodys = new EditPageCondition()
@@ -102,12 +103,14 @@ public partial class OneMoreInfoEditPage : ContentPage
     private void Entry_Confirm_Clicked(object sender, EventArgs e)
     {
         pop_enable = false;
+        bgStack.IsVisible = false;
         groupStack.IsVisible = false;
         groupView.IsVisible = false;
     }
     private void Entry_Cancel_Clicked(object sender, EventArgs e)
     {
         pop_enable = false;
+        bgStack.IsVisible = false;
         groupStack.IsVisible = false;
         groupView.IsVisible = false;
     }
@@ -240,6 +243,7 @@ public partial class OneMoreInfoEditPage : ContentPage
             point.MeasureType = deviceModel.MeasureType;
             point.DataLength = deviceModel.DataLength;
             point.CollectionType = 1;
+            point.Index = LinkagePoints.Count;
             //表示是完整的采集测点信息
             LinkagePoints.Add(point);
         }
@@ -276,8 +280,8 @@ public partial class OneMoreInfoEditPage : ContentPage
         SeriaLinkageCmdView data = (SeriaLinkageCmdView)e.Parameter;
 
         // The selected point is unchecked before the entry is removed, so the picker no longer
-        // shows it as taken.
-        if (data.DevicePointData.SelectPoint != -1)
+        // shows it as taken and + asks for a point again. A point added with + holds no picker data.
+        if (data.DevicePointData != null && data.DevicePointData.SelectPoint != -1)
         {
             //查找对应的数据
             var item = data.DevicePointData.SettiinRuleList.MetroItem.Find(x => x.Index == data.DevicePointData.SelectPoint);
@@ -285,9 +289,17 @@ public partial class OneMoreInfoEditPage : ContentPage
             {
                 item.IsChecked = false;
             }
+            data.DevicePointData.SelectPoint = -1;
         }
 
         LinkagePoints.Remove(data);
+        NumberPoints();
+    }
+
+    /// <summary>Each point's Index is its row's position, which the row's ClassId hands to CreateDynamicTemplate_Loaded.</summary>
+    void NumberPoints()
+    {
+        for (int i = 0; i < LinkagePoints.Count; i++) LinkagePoints[i].Index = i;
     }
 
     void AddCondition_Clicked(object sender, EventArgs e)
@@ -417,6 +429,7 @@ public partial class OneMoreInfoEditPage : ContentPage
     //透明界面单击
     private void SlBackground_Tapped(object sender, TappedEventArgs e)
     {
+        bgStack.IsVisible = false;
         groupStack.IsVisible = false;
         groupView.IsVisible = false;
     }
