@@ -9,7 +9,14 @@ namespace AgriIotServer
         public readonly Dictionary<string, JsonObject> Tokens = new();
         public readonly object Lock = new();
 
-        public static Store Load(string path) => new Store { Data = JsonNode.Parse(File.ReadAllText(path)).AsObject() };
+        public static Store Load(string path)
+        {
+            var store = new Store { Data = JsonNode.Parse(File.ReadAllText(path)).AsObject() };
+            // A history row may be given as hours before the start, so that it lies in "the last days" on any day.
+            foreach (var row in store.Items("pointHistory").Where(h => h["HoursAgo"] != null))
+                row["Time"] = Now(row["HoursAgo"].GetValue<double>());
+            return store;
+        }
 
         /// <summary>A top-level array of the seed data (created empty when absent).</summary>
         public JsonArray Coll(string name)
@@ -37,7 +44,7 @@ namespace AgriIotServer
             lock (Lock) return Tokens.TryGetValue(token, out var user) ? user : null;
         }
 
-        public static string Now() => DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        public static string Now(double hoursAgo = 0) => DateTime.Now.AddHours(-hoursAgo).ToString("yyyy-MM-dd HH:mm:ss");
 
         public static JsonObject Ok(JsonNode result = null, string msg = "")
             => new JsonObject { ["Status"] = 0, ["Msg"] = msg, ["Result"] = result };

@@ -53,11 +53,12 @@ namespace AgriIotMaui.Tests
         {
             await d.OpenDevice<PublicToiletPage>("公共厕所", "一号公厕");
             await Driver.WaitFor(() => d.Texts().Contains("0.8ppm") && d.Texts().Contains("35人"), "tiles");
-            lock (d.Store.Lock) d.Store.Coll("pointHistory").Add(new JsonObject { ["PointId"] = 2201L, ["Value"] = "0.77", ["Time"] = Store.Now() });
 
             d.Tap("氨气浓度");
             await d.WaitPage<HistoricalDataPage>();
-            await Driver.WaitFor(() => d.Texts().Contains("0.77ppm"), "history from the server");
+            var list = d.All<CollectionView>().Single();
+            await Driver.WaitFor(() => Ui.Items(list).Count == 3, "the seed's history of the last days");
+            Assert.Equal(new[] { "0.6ppm", "1.2ppm", "0.9ppm" }, Ui.Texts(list).Where(t => t.EndsWith("ppm"))); // newest first
         }
 
         [Fact]
