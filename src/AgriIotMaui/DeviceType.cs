@@ -8,7 +8,6 @@ namespace AgriIotMaui
 
     public enum DeviceStatus
     {
-        Offline,
-        Online
+        Online = 1
     }
 }

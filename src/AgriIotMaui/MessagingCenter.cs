@@ -6,27 +6,18 @@ namespace AgriIotMaui
     /// </summary>
     public static class MessagingCenter
     {
-        record Subscription(WeakReference Subscriber, string Message, Type SenderType, Type ArgsType, Action<object, object> Callback, object Source);
+        record Subscription(WeakReference Subscriber, string Message, Type SenderType, Type ArgsType, Action<object, object> Callback);
 
         static readonly List<Subscription> subscriptions = new();
 
-        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
-            => Add(new Subscription(new WeakReference(subscriber), message, typeof(TSender), typeof(TArgs), (s, a) => callback((TSender)s, (TArgs)a), source));
-
-        public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
-            => Add(new Subscription(new WeakReference(subscriber), message, typeof(TSender), null, (s, a) => callback((TSender)s), source));
+        public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback) where TSender : class
+            => Add(new Subscription(new WeakReference(subscriber), message, typeof(TSender), typeof(TArgs), (s, a) => callback((TSender)s, (TArgs)a)));
 
         public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
             => Remove(subscriber, message, typeof(TSender), typeof(TArgs));
 
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
-            => Remove(subscriber, message, typeof(TSender), null);
-
         public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class
             => Deliver(sender, message, typeof(TSender), typeof(TArgs), args);
-
-        public static void Send<TSender>(TSender sender, string message) where TSender : class
-            => Deliver(sender, message, typeof(TSender), null, null);
 
         static void Add(Subscription s) { lock (subscriptions) subscriptions.Add(s); }
 
@@ -40,8 +31,7 @@ namespace AgriIotMaui
         {
             List<Subscription> targets;
             lock (subscriptions)
-                targets = subscriptions.Where(s => s.Subscriber.IsAlive && s.Message == message && s.SenderType.IsAssignableFrom(senderType) && s.ArgsType == argsType
-                                                   && (s.Source == null || s.Source == sender)).ToList();
+                targets = subscriptions.Where(s => s.Subscriber.IsAlive && s.Message == message && s.SenderType.IsAssignableFrom(senderType) && s.ArgsType == argsType).ToList();
             foreach (var s in targets) s.Callback(sender, args);
         }
     }

@@ -37,7 +37,6 @@ namespace CommunityToolkit.Maui.Core
 
     public interface IToast
     {
-        string Text { get; }
         Task Show(CancellationToken token = default);
     }
 }
@@ -52,11 +51,10 @@ namespace CommunityToolkit.Maui.Alerts
         public static readonly List<string> Shown = new();
         public static event Action<string> Showing;
 
-        public string Text { get; private set; }
-        public ToastDuration Duration { get; private set; }
+        string Text { get; init; }
 
-        public static IToast Make(string message, ToastDuration duration = ToastDuration.Short, double textSize = 14)
-            => new Toast { Text = message, Duration = duration };
+        public static IToast Make(string message, ToastDuration duration = ToastDuration.Short)
+            => new Toast { Text = message };
 
         public Task Show(CancellationToken token = default)
         {

@@ -88,7 +88,7 @@ namespace AgriIotMaui.Tests
             var api = await Client();
             var user = await api.GetUserAsync();
             Assert.Equal("admin", user.Result.UserName);
-            Assert.Equal(1, api.UserId);
+            Assert.Equal(1, user.Result.Id);
             Assert.Equal(new[] { "示范农场", "一号温室", "二号大田" }, (await api.GetUserDeviceGroupAsync()).Result.Select(g => g.Name));
         }
 

@@ -25,7 +25,6 @@ namespace AgriIotMaui.Tests
             d.Tap("登录");
             await d.WaitPage<HomePage>();
             Assert.NotNull(App.ApiClient);
-            Assert.Equal(1, App.ApiClient.UserId);
             Assert.Equal("1", MauiProgram.userInfos.orgId);
         }
     }

@@ -7,10 +7,8 @@ namespace AgriIotMaui.Api
         readonly HttpClient m_nomalClient;
         readonly string m_token;
         readonly LoginPage m_loginPage;
+        /// <summary>The signed-in user's id, set by GetUserAsync.</summary>
         int m_uid;
-
-        /// <summary>The signed-in user's id, known after GetUserAsync.</summary>
-        public int UserId => m_uid;
 
         public ApiClient(LoginPage loginPage, string token)
         {

@@ -9,7 +9,6 @@ namespace AgriIotMaui.Bean
         public string collectionType { get; set; }
         public bool online { get; set; }
         public string statusText => online ? "在线" : "离线";
-        public string groupId { get; set; }
         public IDictionary<string, object> prop { get; set; } = new Dictionary<string, object>();
     }
 

@@ -20,8 +20,5 @@ namespace AgriIotMaui.DataLogic
 
     public class MyLocation
     {
-        public double Lng { get; set; }
-        public double Lat { get; set; }
-        public string Address { get; set; }
     }
 }

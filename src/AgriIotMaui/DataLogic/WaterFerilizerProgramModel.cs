@@ -1,16 +1,12 @@
 using System.Collections.ObjectModel;
-using System.ComponentModel;
 using Newtonsoft.Json;
 
 namespace AgriIotMaui.DataLogic
 {
     /// <summary>A water-fertilizer machine's irrigation program, as its list rows and forms show it.</summary>
-    public class WaterFerilizerProgramModel : INotifyPropertyChanged
+    public class WaterFerilizerProgramModel
     {
         static readonly string[] WeekNames = { "周日", "周一", "周二", "周三", "周四", "周五", "周六" };
-
-        public event PropertyChangedEventHandler PropertyChanged;
-        protected void OnPropertyChanged(string name) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
 
         public int Id { get; set; }
         public string DeviceId { get; set; }

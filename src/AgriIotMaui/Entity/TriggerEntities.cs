@@ -3,7 +3,6 @@ namespace AgriIotMaui.Entity
     /// <summary>A contact group (role) with its people; a person has no Items.</summary>
     public class RoleEntity
     {
-        public string ID { get; set; }
         public string Name { get; set; }
         public string Phone { get; set; }
         public string Email { get; set; }

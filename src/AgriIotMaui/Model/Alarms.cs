@@ -13,7 +13,6 @@ namespace AgriIotMaui.Model
         public int devType { get; set; }
         public int alarmLevel { get; set; }
         public string alarmLevelName { get; set; }
-        public int alarmCategory { get; set; }
         public string alarmCategoryName { get; set; }
         public string alarmTypeName { get; set; }
         public string createTime { get; set; }
@@ -80,7 +79,6 @@ namespace AgriIotMaui.Model
 
     public class SDept
     {
-        public long id { get; set; }
         public string nm { get; set; }
     }
 

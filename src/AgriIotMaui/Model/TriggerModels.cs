@@ -8,13 +8,11 @@ namespace AgriIotMaui.Model
     public class Rule
     {
         public int ID { get; set; }
-        public string OrgId { get; set; }
         public string Name { get; set; }
         public int Condition { get; set; }
         public string StrCondition { get; set; }
         public double ParamA { get; set; }
         public double ParamB { get; set; }
-        public string ParamC { get; set; }
         public string Message { get; set; }
         /// <summary>The alarm text under the names the pages use for it.</summary>
         [JsonIgnore] public string Alarm { get => Message; set => Message = value; }
@@ -22,7 +20,6 @@ namespace AgriIotMaui.Model
         public int Level { get; set; }
         public string LevelStr { get; set; }
         public bool BMessage { get; set; }
-        public string PointId { get; set; }
         public string DeviceName { get; set; }
         public string DeviceCode { get; set; }
         public string PointName { get; set; }

@@ -1,6 +1,6 @@
 namespace AgriIotMaui.Views
 {
-    /// <summary>A popup frame: a title bar (image and title) over the content that a page puts in it.</summary>
+    /// <summary>A popup frame: its title, image and pages as a page's popup template sets them, over the content it puts in it.</summary>
     public class BasePopup : ContentView
     {
         public static readonly BindableProperty CurrentPopupImageProperty = BindableProperty.Create(nameof(CurrentPopupImage), typeof(ImageSource), typeof(BasePopup));
@@ -20,26 +20,5 @@ namespace AgriIotMaui.Views
         public Page ReferencedPage { get => (Page)GetValue(ReferencedPageProperty); set => SetValue(ReferencedPageProperty, value); }
         public string TemplateName { get => (string)GetValue(TemplateNameProperty); set => SetValue(TemplateNameProperty, value); }
         public Color TitleColor { get => (Color)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
-
-        public BasePopup()
-        {
-            // The title bar binds to this popup's own properties; the page's content goes below it.
-            ControlTemplate = new ControlTemplate(() =>
-            {
-                var image = new Image { WidthRequest = 18, HeightRequest = 18 };
-                image.SetBinding(Image.SourceProperty, new Binding(nameof(PopupImage), source: this));
-                var title = new Label { FontSize = 15, VerticalOptions = LayoutOptions.Center };
-                title.SetBinding(Label.TextProperty, new Binding(nameof(PopupTitle), source: this));
-                title.SetBinding(Label.TextColorProperty, new Binding(nameof(TitleColor), source: this));
-                var presenter = new ContentPresenter();
-                Grid.SetRow(presenter, 1);
-                return new Grid
-                {
-                    BackgroundColor = Colors.White,
-                    RowDefinitions = { new RowDefinition(new GridLength(40)), new RowDefinition(GridLength.Star) },
-                    Children = { new HorizontalStackLayout { Spacing = 10, Padding = new Thickness(10, 0), Children = { image, title } }, presenter }
-                };
-            });
-        }
     }
 }

@@ -1,8 +1,8 @@
 namespace AgriIotMaui.Pages.Controls.Iot
 {
-    public enum DeviceTreeTypeEnum { Group, Device, Both }
+    public enum DeviceTreeTypeEnum { Both = 2 }
 
-    public enum DeviceTreeMode { SingleSelection, MultipleSelection }
+    public enum DeviceTreeMode { SingleSelection }
 
     /// <summary>A node chosen in the device tree: its organisation and model.</summary>
     public class Device

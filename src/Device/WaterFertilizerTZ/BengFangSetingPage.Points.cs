@@ -13,7 +13,6 @@ public class BengFangSetingModel
     public int RwMode { get; set; }
     public string Value { get; set; }
     public string Unit { get; set; }
-    public string Time { get; set; }
     public string FullValue => Value + Unit;
     public string State => Value == "1" ? "开" : "关";
 }

@@ -77,9 +77,7 @@ namespace AgriIotServer.Areas
             {
                 lock (L)
                 {
-                    var d = store.Find("devices", id);
-                    if (d == null) return Results.Json(Store.Fail(1, "设备不存在"));
-                    d["ImageRequests"] = (d["ImageRequests"]?.GetValue<int>() ?? 0) + 1;
+                    if (store.Find("devices", id) == null) return Results.Json(Store.Fail(1, "设备不存在"));
                     return Results.Json(Store.Ok(null, "已通知设备上传图片"));
                 }
             });
@@ -102,7 +100,6 @@ namespace AgriIotServer.Areas
                     var gw = store.Find("gateways", id);
                     if (gw == null) return Results.Json(Store.Fail(1, "网关不存在"));
                     gw["RestartCount"] = (gw["RestartCount"]?.GetValue<int>() ?? 0) + 1;
-                    gw["LastRestart"] = Store.Now();
                     return Results.Json(Store.Ok(null, "重启指令已下发"));
                 }
             });

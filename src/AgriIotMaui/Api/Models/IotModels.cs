@@ -26,9 +26,6 @@ namespace AgriIotMaui.Api.Models
     {
         public int Id { get; set; }
         public string UserName { get; set; }
-        public string RealName { get; set; }
-        public string OrgId { get; set; }
-        public string OrgName { get; set; }
     }
 
     public class IotDeviceScanInput
@@ -46,40 +43,23 @@ namespace AgriIotMaui.Api.Models
         public int Id { get; set; }
         public string Name { get; set; }
         public string Code { get; set; }
-        public string GroupPath { get; set; }
-        public string GroupName { get; set; }
-        public bool Online { get; set; }
-        public bool Other { get; set; }
-        public double Lng { get; set; }
-        public double Lat { get; set; }
-        public string Address { get; set; }
         public int RestartCount { get; set; }
     }
 
     public class TzGatewayEx : IotGateway
     {
-        public string Version { get; set; }
-        public string NetCard { get; set; }
         public IotFrePoints FrePoints { get; set; }
     }
 
     public class TzDeviceEx
     {
-        public int Id { get; set; }
         public string Name { get; set; }
         public string ComCode { get; set; }
-        public string TypeName { get; set; }
-        public int GatewayId { get; set; }
-        public bool Online { get; set; }
     }
 
     public class MiniDTUDeviceInfo
     {
-        public int Id { get; set; }
-        public string Name { get; set; }
         public string Imei { get; set; }
-        public string Version { get; set; }
-        public int Signal { get; set; }
     }
 
     public class PointIdentity
@@ -87,8 +67,6 @@ namespace AgriIotMaui.Api.Models
         public long Id { get; set; }
         public string Name { get; set; }
         public string DeviceName { get; set; }
-        public string GroupPath { get; set; }
-        public int GatewayId { get; set; }
     }
 
     public class EnumMemberBasis
@@ -105,15 +83,11 @@ namespace AgriIotMaui.Api.Models
 
     public class EnumPointValue
     {
-        public string Value { get; set; }
         public string Name { get; set; }
-        public string Time { get; set; }
     }
 
     public class PointData6
     {
-        public long Id { get; set; }
-        public string Name { get; set; }
         public List<PointValue> Values { get; set; }
     }
 
@@ -141,6 +115,5 @@ namespace AgriIotMaui.Api.Models
         public string Id { get; set; }
         public string Name { get; set; }
         public string Path { get; set; }
-        public string ParentId { get; set; }
     }
 }

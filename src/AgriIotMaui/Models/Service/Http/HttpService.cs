@@ -31,7 +31,6 @@ namespace AgriIotMaui.Models.Service.Http
     public class HttpDataTreeResponse
     {
         public string Name { get; set; }
-        public string Code { get; set; }
         public List<HttpDataTreeProp> Props { get; set; } = new();
     }
 
