@@ -104,9 +104,8 @@ public partial class BengFangControlPage : ContentPage
             indicator_1.Color = data!.Elec1Snyc ? Colors.Green : Colors.Red;
             indicator_2.Color = data!.Elec2Snyc ? Colors.Green : Colors.Red;
 
-            // Clear also removes the four switch models added in OnAppearing, leaving only the
-            // four readings listed below.
-            bengFangModel.Clear();
+            // Only the previous readings go; the four switch models added in OnAppearing stay.
+            foreach (var reading in bengFangModel.Where(m => m.Indicator == null).ToList()) bengFangModel.Remove(reading);
             // The dictionary indexer throws KeyNotFoundException if the device omits any of these
             // keys.
             bengFangModel.Add(new BengFangControlModel{Name = "1号电机有功功率",PropName = "Elec_J1_h0019",Value = deviceData!["Elec_J1_h0019"].ToString()!,Unit = "kW"});

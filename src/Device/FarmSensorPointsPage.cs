@@ -361,8 +361,8 @@ public partial class FarmSensorPointsPage : ContentPage
             ctvDevice.SelectedItems.Clear();
             if (_isSelect)
             {
-                check.Color = _gray;
-                check1.Color = _gray;
+                check.Color = _black;
+                check1.Color = _black;
             }
             else
             {

@@ -22,23 +22,25 @@ public partial class PestPredictDevicePage : ContentPage
         AddContentView();
 
 
-        // The GET runs synchronously inside the constructor, so the page is not shown until the
-        // server answers or the request fails; reportCount is still 0 here, so the path always
-        // ends in "/0".
+        // The GET runs off the UI thread, so the page shows at once and fills its list when the
+        // server answers; reportCount is still 0 here, so the path always ends in "/0".
         string url = ApiAddress.RemoteAddress + "/receiver/pestpredict/"+reportCount;
-        var (statusCode, state, responseText) = PostUtil.Get(url, "");
-        if (statusCode == HttpStatusCode.OK)
+        Dispatcher.Dispatch(async () =>
         {
-            if (responseText != "")
+            var (statusCode, state, responseText) = await Task.Run(() => PostUtil.Get(url, ""));
+            if (statusCode == HttpStatusCode.OK)
             {
-                CvwPoints.ItemsSource = devicePageViewModel.PestRows(responseText);
+                if (responseText != "")
+                {
+                    CvwPoints.ItemsSource = devicePageViewModel.PestRows(responseText);
+                }
             }
-        }
-        else
-        {
-            // Any non-OK status, not only a lost connection, shows this toast.
-            ToastUtil.Message("服务器连接失败");
-        }
+            else
+            {
+                // Any non-OK status, not only a lost connection, shows this toast.
+                ToastUtil.Message("服务器连接失败");
+            }
+        });
     }
 
     private void AddContentView()

@@ -1,4 +1,5 @@
 using AgriIotMaui.Api.Models;
+using AgriIotMaui.Bean;
 using AgriIotMaui.DataLogic;
 using AgriIotMaui.Models;
 using AgriIotMaui.Modles;
@@ -31,6 +32,7 @@ namespace AgriIotMaui.Tests
             pickers.First(p => p.StyleId == "StartHH").SelectedItem = "19";
             pickers.First(p => p.StyleId == "StartMM").SelectedItem = "45";
             var commands = Ui.Walk(Ui.Realize(tiles, Ui.Items(tiles).Cast<KillLampModel>().First(t => t.DataType == 1))).OfType<Button>().ToList();
+            Assert.Equal(new[] { 0, 1, 2 }, commands.Select(Grid.GetColumn));
             Ui.Tap(commands.First(b => b.Text == "开启"));
             await Driver.WaitFor(() => PointValue(2401) == "开启" && Ui.Items(tiles).Cast<KillLampModel>().Any(t => t.FullValue == "开启"), "lamp on, on the server and the page");
             lock (d.Store.Lock) Assert.Equal("19:45", d.Store.Find("devices", 207)["Props"][0]["Attributes"]["Value"].ToString());
@@ -93,6 +95,21 @@ namespace AgriIotMaui.Tests
 
             d.Tap("查看更多>");
             await Driver.WaitFor(() => page.FindByName<StackLayout>("pop_view").IsVisible, "popup");
+
+            // The reports load off the UI thread: while the server is busy the page is already open, empty.
+            await page.Navigation.PopAsync(false);
+            var devices = d.All<CollectionView>().First();
+            using var held = new ManualResetEventSlim();
+            using var release = new ManualResetEventSlim();
+            var busy = Task.Run(() => { lock (d.Store.Lock) { held.Set(); release.Wait(5000); } });
+            held.Wait();
+            Driver.Pick<BaseDevice>(devices, x => x.name == "一号虫情测报站");
+            page = await d.WaitPage<PestPredictDevicePage>(1000);
+            list = d.All<CollectionView>().First();
+            Assert.Empty(Ui.Items(list));
+            release.Set();
+            await busy;
+            await Driver.WaitFor(() => Ui.Items(list).Count == 3, "reports and alarms after the server answered");
         }
     }
 }

@@ -98,24 +98,43 @@ namespace AgriIotMaui.Tests
                 && page.FindByName<ActivityIndicator>("indicator_1").Color == Colors.Green, "motor 1 running, pushed");
             lock (d.Store.Lock) Assert.True(Device(204)["Status"]["Litemlist"][0].GetValue<bool>());
             await Driver.WaitFor(() => d.Texts().Contains("1号电机有功功率") && d.Texts().Contains("15") && d.Texts().Contains("0.35"), "readings");
+            Assert.Equal(new[] { "一号电机开", "一号电机关", "二号电机开", "二号电机关" }, page.NormalModel.Take(4).Select(m => m.Name));
 
             Ui.Tap(page.FindByName<Grid>("sw_close_1"));
             await Driver.WaitFor(() => page.NormalModel.Any(m => m.Name == "出口压力" && m.Value == "0"), "motor 1 stopped, pushed");
+            Assert.Equal(8, page.NormalModel.Count);
             Assert.True(!page.OneElecOpenModel.BooleanValue && page.OneElecCloseModel.BooleanValue);
             lock (d.Store.Lock) Assert.False(Device(204)["Status"]["Litemlist"][0].GetValue<bool>());
         }
+
+        bool Motor(int index) { lock (d.Store.Lock) return Device(204)["Status"]["Litemlist"][index].GetValue<bool>(); }
 
         [Fact]
         public async Task PumpRoomCommandAfterTenSilentSecondsTimesOut()
         {
             var page = await d.OpenDevice<BengFangControlPage>("泵房控制器", "一号泵房");
-            await Task.Delay(10500);
+            // A pushed status restarts the ten seconds: a command 11 s after the page appeared, 5.5 s after a push, goes out.
+            await Task.Delay(5500);
+            Ui.Tap(page.FindByName<Grid>("sw_open_1"));
+            await Driver.WaitFor(() => Motor(0) && page.NormalModel.Any(m => m.Name == "出口压力"), "motor 1 started, pushed");
+            await Task.Delay(5500);
             Ui.Tap(page.FindByName<Grid>("sw_open_2"));
+            await Driver.WaitFor(() => Motor(1) && !page.TwoElecCloseModel.BooleanValue, "motor 2 started, pushed");
+
+            // Ten silent seconds later a command times out: nothing is sent and the tapped switch goes back to off.
+            await Task.Delay(10500);
+            Ui.Tap(page.FindByName<Grid>("sw_close_2"));
             await Driver.WaitFor(() => d.Texts().Contains("设备10秒断联关闭, 请重新控制"), "timeout popup");
-            Assert.False(page.TwoElecOpenModel.BooleanValue);
-            lock (d.Store.Lock) Assert.False(Device(204)["Status"]["Litemlist"][1].GetValue<bool>());
+            Assert.False(page.TwoElecCloseModel.BooleanValue);
+            Assert.True(Motor(1));
             d.Tap("确定");
             await d.WaitPage<BengFangControlPage>();
+
+            // The page appears again with its four switches once each, and its commands go out again.
+            Assert.Equal(new[] { "一号电机开", "一号电机关", "二号电机开", "二号电机关" }, page.NormalModel.Select(m => m.Name));
+            Ui.Tap(page.FindByName<Grid>("sw_close_1"));
+            Ui.Tap(page.FindByName<Grid>("sw_close_2"));
+            await Driver.WaitFor(() => !Motor(0) && !Motor(1), "motors stopped");
         }
 
         [Fact]

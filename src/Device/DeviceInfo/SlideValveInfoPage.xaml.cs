@@ -202,7 +202,7 @@ public partial class SlideValveInfoPage : ContentPage
             groupView.IsVisible = false;
             pop_view.IsVisible = false;
             bgStack.IsVisible = false;
-            // The callback acts only on confirm. Cancelling leaves the indicator running and the
+            // The callback syncs only on confirm. Cancelling stops the indicator and leaves the
             // list visible as set just above.
             new NormalFunction().ShowMenu(this, "节点操作", "请选择你要进行的操作:", "点击按钮同步数据库", "返 回", (confirm) =>
             {
@@ -213,6 +213,7 @@ public partial class SlideValveInfoPage : ContentPage
                     indicator.IsRunning = false;
                     SynPointData();
                 }
+                else indicator.IsRunning = false;
             });
         }
         catch (Exception ex)
