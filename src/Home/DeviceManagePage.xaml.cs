@@ -72,6 +72,8 @@ public partial class DeviceManagePage : ContentPage
     ConcurrentDictionary<string, dynamic> dict_menu = new ConcurrentDictionary<string, dynamic>();
     ConcurrentDictionary<string, dynamic> dict_device_menu = new ConcurrentDictionary<string, dynamic>();
     List<BaseMenu> returnData;
+    /// <summary>The group-change handler of the device page navigated to last: a visit replaces the one before.</summary>
+    static Action<object> selDeviceGroupHandler;
 
     private Grid grid_nav;
     private Label drapdownControl;
@@ -216,7 +218,8 @@ public partial class DeviceManagePage : ContentPage
         ThreadHelper.Run(() =>
         {
 
-            MsgBus.SelDeviceGroupEvent += (arg) => {
+            MsgBus.SelDeviceGroupEvent -= selDeviceGroupHandler;
+            MsgBus.SelDeviceGroupEvent += selDeviceGroupHandler = (arg) => {
                 var group = (GroupInputArg)arg;
 
 
@@ -438,14 +441,14 @@ public partial class DeviceManagePage : ContentPage
         if (findRegion == null)
         {
             var permission = await App.RequestCameraAsync();
-            if (permission != PermissionStatus.Denied)
+            if (permission == PermissionStatus.Granted)
             {
                 await Shell.Current.GoToAsync(nameof(MainScanerPage));
 
             }
             return "";
         }
-        if (findRegion.collectionType.EndsWith("") || findRegion.collectionType == SensorType.SQ_FAYLJ.Name || findRegion.collectionType == SensorType.SQ_GZCGQ.Name || findRegion.collectionType == SensorType.SQ_KZQ.Name)
+        if (findRegion.collectionType == SensorType.SQ_FAYLJ.Name || findRegion.collectionType == SensorType.SQ_GZCGQ.Name || findRegion.collectionType == SensorType.SQ_KZQ.Name)
         {
             string msg = "该设备型号是:" + Utils.ApiUtil.GetSensorByName(findRegion.collectionType).Value + "\n";
             foreach (var propItem in PRODUCT_PROP)
@@ -839,7 +842,7 @@ public partial class DeviceManagePage : ContentPage
                     }
                     catch (Exception ex)
                     {
-
+                        ToastUtil.Current.Error(ex.Message);
 
 
 
@@ -910,7 +913,7 @@ public partial class DeviceManagePage : ContentPage
                                 Console.WriteLine("此处有bug888888");
 
                                 tabBody.ScrollTo(0, 0);
-                                ((dynamic)dropdownControl).OptionItem = SettingUtil.SelectedGroup.name;
+                                ((dynamic)dropdownControl).OptionItem = SettingUtil.SelectedGroup?.name;
                             });
                         }));
                         MsgBus.MsgEvent("switchgrid", new Action<object>((args) =>

@@ -135,6 +135,13 @@ namespace AgriIotMaui.Tests
             var list = await OpenList("二号大田", "采集箱");
             await Driver.WaitFor(() => d.Texts().Contains("扫码采集箱"), "new device listed");
 
+            // With the type chosen, scan opens the control page of the group's device of that type.
+            await d.Page.Navigation.PopAsync();
+            await d.WaitPage<DeviceManagePage>();
+            d.TapImage("scan.png");
+            await d.WaitPage<ControlActionPage>();
+            Assert.Contains("设备编码: SCAN-H3-001", d.Texts());
+
             await OpenDevices();
             d.Answers.Enqueue("SCAN-H3-002");
             d.TapImage("scan.png");

@@ -20,8 +20,7 @@ namespace AgriIotMaui.Api
         {
             // Every path ends with a Result-style object and never throws. Status 0 is success, -2
             // means the session expired, 1 means invalid parameters, and -10 means a network
-            // error. This method checks only for 200. A 401 or 400 therefore reaches the final
-            // return and shows up as -10.
+            // error.
             try
             {
                 // The bearer header goes on the shared client before every request, so a new
@@ -47,10 +46,18 @@ namespace AgriIotMaui.Api
                     var str = await httpMessage.Content.ReadAsStringAsync();
                     return JsonConvert.DeserializeObject<ArrayResult<IotFrePoints>>(str);
                 }
+                else if (httpMessage.StatusCode == HttpStatusCode.Unauthorized)
+                {
+                    return new ArrayResult<IotFrePoints>() { Status = -2, Msg = "登录超时，请重新登录" };
+                }
+                else if (httpMessage.StatusCode == HttpStatusCode.BadRequest)
+                {
+                    return new ArrayResult<IotFrePoints>() { Status = 1, Msg = "参数无效" };
+                }
             }
             catch { }
-            // Reached by any exception, any status other than 200, and any failure to parse the
-            // reply. All of them are reported as a network error.
+            // Reached by any exception, any other status, and any failure to parse the reply. All
+            // of them are reported as a network error.
             return new ArrayResult<IotFrePoints>() { Status = -10, Msg = "网络异常" };
         }
 
@@ -280,10 +287,9 @@ namespace AgriIotMaui.Api
             try
             {
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
-                // groupPath and keyword are inserted as given, with no URL escaping. A null value
-                // becomes an empty parameter, for example "...&groupPath=&keyword=". A value that
-                // contains "&", "#" or "?" changes the query string.
-                var httpMessage = await m_nomalClient.GetAsync($"api/v1/other-gateways/page?pageIndex={pageIndex}&pageSize={pageSize}&groupPath={groupPath}&keyword={keyword}");
+                // groupPath and keyword are URL-escaped. A null value becomes an empty parameter,
+                // for example "...&groupPath=&keyword=".
+                var httpMessage = await m_nomalClient.GetAsync($"api/v1/other-gateways/page?pageIndex={pageIndex}&pageSize={pageSize}&groupPath={WebUtility.UrlEncode(groupPath)}&keyword={WebUtility.UrlEncode(keyword)}");
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -308,7 +314,7 @@ namespace AgriIotMaui.Api
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
                 // Concatenating a null keyword gives "api/v1/gateways?keyword=", so the parameter
                 // is always present, even when empty.
-                var httpMessage = await m_nomalClient.GetAsync("api/v1/gateways?keyword=" + keyword);
+                var httpMessage = await m_nomalClient.GetAsync("api/v1/gateways?keyword=" + WebUtility.UrlEncode(keyword));
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -333,7 +339,7 @@ namespace AgriIotMaui.Api
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
                 // The same query shape as the other-gateways page, but on the caller's own
                 // gateways endpoint.
-                var httpMessage = await m_nomalClient.GetAsync($"api/v1/gateways/page?pageIndex={pageIndex}&pageSize={pageSize}&groupPath={groupPath}&keyword={keyword}");
+                var httpMessage = await m_nomalClient.GetAsync($"api/v1/gateways/page?pageIndex={pageIndex}&pageSize={pageSize}&groupPath={WebUtility.UrlEncode(groupPath)}&keyword={WebUtility.UrlEncode(keyword)}");
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -385,8 +391,8 @@ namespace AgriIotMaui.Api
                 string str1 = "";
                 if (!string.IsNullOrEmpty(grouppath))
                 {
-                    // grouppath is appended unescaped. For example, "a/b" gives "?groupPath=a/b".
-                    str1 = "?groupPath=" + grouppath;
+                    // grouppath is URL-escaped. For example, "a/b" gives "?groupPath=a%2Fb".
+                    str1 = "?groupPath=" + WebUtility.UrlEncode(grouppath);
                 }
 
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
@@ -646,8 +652,8 @@ namespace AgriIotMaui.Api
             try
             {
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
-                // The keyword is concatenated without escaping. A null keyword gives "keyword=".
-                var httpMessage = await m_nomalClient.GetAsync("api/v1/points?keyword=" + keyword);
+                // The keyword is URL-escaped. A null keyword gives "keyword=".
+                var httpMessage = await m_nomalClient.GetAsync("api/v1/points?keyword=" + WebUtility.UrlEncode(keyword));
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -705,8 +711,7 @@ namespace AgriIotMaui.Api
                     // If the body parses to null, reading res.Status throws, and the catch turns
                     // that into -10.
                     var res = JsonConvert.DeserializeObject<EntityResult<IotUser>>(str);
-                    // A 200 reply with a non-zero Status is not returned. It falls through to -10,
-                    // and the server's own Msg is lost.
+                    // A 200 reply with a non-zero Status is returned as it is, with the server's own Msg.
                     if (res.Status == 0)
                     {
                         // m_uid is updated only on a successful user fetch. A failed call leaves
@@ -714,6 +719,7 @@ namespace AgriIotMaui.Api
                         m_uid = res.Result.Id;
                         return res;
                     }
+                    return res;
                 }
                 else if (httpMessage.StatusCode == HttpStatusCode.Unauthorized)
                 {
@@ -721,8 +727,7 @@ namespace AgriIotMaui.Api
                 }
             }
             catch { }
-            // Reached by network errors, parse failures, statuses other than 200 and 401, and a
-            // 200 reply whose Status is not 0.
+            // Reached by network errors, parse failures, and statuses other than 200 and 401.
             return new EntityResult<IotUser>() { Status = -10, Msg = "网络异常" };
         }
         #endregion
