@@ -52,6 +52,8 @@ namespace AgriIotMaui.Tests
 
             Ui.Select(lands, 1);
             await Driver.WaitFor(() => Ui.Items(list).Cast<Equipment>().Any(e => e.Name == "温湿度站"), "second land's devices");
+            var feedback = Ui.Items(list).Cast<Equipment>().First(e => e.Name == "双路反馈阀");
+            Assert.Contains("二路阀门", Ui.Texts(Ui.Realize(list, feedback)));
             lock (d.Store.Lock) Device(7)["FullValue"] = "19.9℃";
             await Driver.WaitFor(() => Ui.Texts(list).Contains("19.9℃"), "the list's refresh loop", 12000);
         }
@@ -118,6 +120,48 @@ namespace AgriIotMaui.Tests
             Assert.Equal("设备离线，指令下发失败", error.Message);
             Assert.False(Field(6, "IsRunning"));
             await Driver.WaitFor(() => !Ui.All<ActivityIndicator>(page).Single().IsVisible, "spinner hidden");
+
+            d.All<Switch>().Single().IsToggled = true;
+            await Driver.WaitFor(() => d.Dialogs.Count(x => x.Title == "错误") == 2, "failed mode command");
+            Assert.False(d.All<Switch>().Single().IsToggled);
+            Assert.False(Field(6, "ADMode"));
+        }
+
+        [Fact]
+        public async Task StartIsRefusedWhileTheReloadAfterManualModeRuns()
+        {
+            var page = await OpenMachine("一号水肥机");
+            var loading = Ui.All<ActivityIndicator>(page).Single();
+            var menu = d.All<Button>().First(b => b.Text == "启动");
+            // The reload after the command waits on a busy server, as over a slow network.
+            var held = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            var reloading = false;
+            void Hold(DialogRequest r)
+            {
+                if (r.Message != "指令已下发") return;
+                new Thread(() => { lock (d.Store.Lock) { held.Set(); release.Wait(); } }).Start();
+                held.Wait();
+            }
+            loading.PropertyChanged += (s, e) => reloading |= e.PropertyName == "IsVisible" && held.IsSet && !loading.IsVisible;
+            d.Host.DialogShown += Hold;
+            try
+            {
+                d.All<Switch>().Single().IsToggled = true;
+                await Driver.WaitFor(() => reloading && loading.IsVisible, "reload under way");
+                d.Answers.Enqueue("取消");
+                d.Tap("启动");
+                var shown = await d.WaitDialog(x => x.Message == "当前模式为手动，请先切换到自动模式" || x.Message == "确定启动吗？");
+                Assert.Equal("当前模式为手动，请先切换到自动模式", shown.Message);
+            }
+            finally { d.Host.DialogShown -= Hold; release.Set(); }
+            await d.WaitReload(page, menu);
+            Assert.False(Field(4, "IsRunning"));
+
+            menu = d.All<Button>().First(b => b.Text == "启动");
+            d.All<Switch>().Single().IsToggled = false;
+            await Driver.WaitFor(() => !Field(4, "ADMode"), "auto mode again");
+            await d.WaitReload(page, menu);
         }
 
         [Fact]

@@ -330,12 +330,12 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ
                                         }, global::Microsoft.Maui.Controls.VisualElement.IsEnabledProperty, "IsSwitch"), 0, 1),
                                         Place(Bind(new global::Microsoft.Maui.Controls.Label
                                         {
-                                            // Same path as the image-row label on point one.
+                                            // The third channel's name, beside this point's BooleanValue3 switch.
                                             FontSize = 14,
                                             HorizontalOptions = global::Microsoft.Maui.Controls.LayoutOptions.Start,
                                             VerticalOptions = global::Microsoft.Maui.Controls.LayoutOptions.Center,
                                             TextColor = global::Microsoft.Maui.Graphics.Colors.Black
-                                        }, global::Microsoft.Maui.Controls.Label.TextProperty, "PointName2"), 0, 0),
+                                        }, global::Microsoft.Maui.Controls.Label.TextProperty, "PointName3"), 0, 0),
                                         Place(Bind(new global::Microsoft.Maui.Controls.Label
                                         {
                                             FontSize = 14,

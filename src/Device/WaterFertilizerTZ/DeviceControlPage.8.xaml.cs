@@ -269,7 +269,7 @@ public partial class DeviceControlPage : ContentPage
                             if (labelArray.MoveNext())
                             {
                                 var labelValue = labelArray.Current.GetProperty("label").GetString();
-                                _deviceStatu = labelValue == labelJson ? "[空闲]" : labelValue;
+                                _deviceStatu = string.IsNullOrEmpty(labelValue) ? "[空闲]" : labelValue;
                             }
                         }
                     }
@@ -675,7 +675,7 @@ public partial class DeviceControlPage : ContentPage
                 VerticalTextAlignment = TextAlignment.Center,
                 HorizontalTextAlignment = TextAlignment.End
             };
-            Remark.SetBinding(Label.TextProperty, "PointName");
+            Remark.SetBinding(Label.TextProperty, "UpdateTime");
             Grid.SetColumn(Remark, 1);
 
             var statusLayout = new Grid
@@ -856,13 +856,13 @@ public partial class DeviceControlPage : ContentPage
                         // For "308" codes, start and stop only open StateNewSetting; nothing is
                         // sent from this page.
                         if (_device!.DevCode.Substring(0, 3) == "308") { await Shell.Current.GoToAsync(nameof(StateNewSetting), true, new Dictionary<string, object> { [nameof(DataMonitorDevices)] = _device, [nameof(MenuDeviceChildrenNewProject)] = model }); }
-                        else { PowerOnCommand(model); }
+                        else { await PowerOnCommand(model); }
                         break;
                     }
                 case "PowerOff":
                     {
                         if (_device!.DevCode.Substring(0, 3) == "308") { await Shell.Current.GoToAsync(nameof(StateNewSetting), true, new Dictionary<string, object> { [nameof(DataMonitorDevices)] = _device, [nameof(MenuDeviceChildrenNewProject)] = model }); }
-                        else { PowerOffCommand(model); }
+                        else { await PowerOffCommand(model); }
                         break;
                     }
                 // When a when-guard does not match, the action is not dropped. It falls through to
@@ -957,9 +957,9 @@ public partial class DeviceControlPage : ContentPage
     /// <returns></returns>
     private async Task PowerOnCommand(MenuDeviceChildrenNewProject model)
     {
-        // Start is refused while _deviceMode is true, except for codes beginning "305" or "022". A
-        // null or false mode goes on to the confirmation.
-        if (_device!.DevCode.Substring(0, 3) != "305" && _device!.DevCode.Substring(0, 3) != "022" && _deviceMode == true) { await DisplayAlert("警告", "当前模式为手动，请先切换到自动模式", "确定"); return; }
+        // Start is refused while the mode switch shows manual, except for codes beginning "305" or
+        // "022". The switch keeps the last mode while a reload has cleared _deviceMode.
+        if (_device!.DevCode.Substring(0, 3) != "305" && _device!.DevCode.Substring(0, 3) != "022" && DevIsAuto.IsToggled) { await DisplayAlert("警告", "当前模式为手动，请先切换到自动模式", "确定"); return; }
         var cmdName = model.ButtonName;
         var result = await DisplayAlert("提示", "确定" + cmdName + "吗？", "确定", "取消");
         if (!result) { return; }
@@ -975,7 +975,7 @@ public partial class DeviceControlPage : ContentPage
     private async Task PowerOffCommand(MenuDeviceChildrenNewProject model)
     {
         // Stop uses the same check as start but also exempts codes beginning "042".
-        if (_device!.DevCode.Substring(0, 3) != "042" && _device!.DevCode.Substring(0, 3) != "305" && _device!.DevCode.Substring(0, 3) != "022" && _deviceMode == true) { await DisplayAlert("警告", "当前模式为手动，请先切换到自动模式", "确定"); return; }
+        if (_device!.DevCode.Substring(0, 3) != "042" && _device!.DevCode.Substring(0, 3) != "305" && _device!.DevCode.Substring(0, 3) != "022" && DevIsAuto.IsToggled) { await DisplayAlert("警告", "当前模式为手动，请先切换到自动模式", "确定"); return; }
         var cmdName = model.ButtonName;
         // For "305" codes the confirmation shows "休眠" instead of the button name.
         if (_device!.DevCode.Substring(0, 3) == "305") { cmdName = "休眠"; }
@@ -994,6 +994,8 @@ public partial class DeviceControlPage : ContentPage
         var cmdResponse = await DeviceStaticConfig.SettingService.SendCloseValveCmd(_device!.DevCode, cmdId); // 传入值
         if (cmdResponse.Iserror == true)
         {
+            // A failed mode command turns the switch back, as a cancel does.
+            if (_modeBusy) DevIsAuto.IsToggled = !DevIsAuto.IsToggled;
             await DisplayAlert("错误", cmdResponse.Msg, "确定"); Loading.IsVisible = false; return;
         }
         else
