@@ -160,6 +160,7 @@ public partial class AlarmHistoryPage
             // added to the list.
             if (resp is not { Code: 0 })
             {
+                Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false);
                 Dispatcher.Dispatch(async () => await DisplayAlert("提示", "获取数据失败 !", "确定"));
                 return;
             }
@@ -172,20 +173,25 @@ public partial class AlarmHistoryPage
                 _total = Convert.ToInt32(resp.Data["total"].ToString());
             }
 
-            // A null list is treated as an empty page.
-            _alarms.Clear();
-            foreach (Alarms item in alarms ?? [])
+            // A null list is treated as an empty page. The bound list and its paging links change
+            // on the UI thread.
+            Dispatcher.Dispatch(() =>
             {
-                _alarms.Add(item);
-            }
+                _alarms.Clear();
+                foreach (Alarms item in alarms ?? [])
+                {
+                    _alarms.Add(item);
+                }
 
-            BuildPaginator();
+                BuildPaginator();
+            });
 
             Action finish = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false;
             Dispatcher.Dispatch(finish);
         }
         catch (Exception e)
         {
+            Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false);
             Dispatcher.Dispatch(async () => await DisplayAlert("提示", $"查询失败 {e.Message} !", "确定"));
         }
     }

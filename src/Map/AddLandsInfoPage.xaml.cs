@@ -517,7 +517,7 @@ namespace AgriIotMaui.Pages.Map
             {
                 MauiProgram.DoActionAsync(async () =>
                 {
-                    await Windows.RootWindow.Page.Navigation.PopModalAsync();
+                    await PageExtensions.PopdialogAync();
                     BrivonoToast brivonoToast = new BrivonoToast("新增异常", "", "", DateTime.Now);
                     brivonoToast.StateHasChanged();
                 }).Wait();
@@ -533,7 +533,7 @@ namespace AgriIotMaui.Pages.Map
         private void IbtnBack_Click(object sender, TappedEventArgs e)
         {
             // 返回地块页面
-            Windows.RootWindow.Page.Navigation.PushAsync(new LandPage());
+            Windows.RootWindow.Page.Navigation.PopAsync();
         }
 
         private async Task FromHomeLandReloadLandColor()

@@ -49,6 +49,12 @@ namespace AgriIotMaui.Tests
             await d.WaitPage<Vogadateform>();
             d.Tap("珊瑚色");
             await d.WaitPage<AddLandsInfoPage>();
+            // Back from two pickers, the organisations are listed once each.
+            d.Tap("二号大田");
+            await d.WaitPage<Vogadateform>();
+            Assert.Single(d.Texts(), t => t == "二号大田");
+            d.Tap("二号大田");
+            await d.WaitPage<AddLandsInfoPage>();
             d.Fill("作物", "玉米");
             d.Fill("面积（亩）", "12.5");
             d.Fill("凋萎系数(%)", "11");
