@@ -119,6 +119,9 @@ namespace AgriIotMaui.Tests
             await d.WaitPage<AddTurnIrrigationWaterProgramPageTz>();
             var points = Ui.All<ListView>(add).Single();
             await Driver.WaitFor(() => Ui.Items(points).Count == 1, "point list refreshed");
+            Ui.Type(Ui.All<Entry>(Ui.Realize(points, Ui.Items(points)[0])).First(), "35");
+            await Task.Delay(1500);
+            Assert.Contains("35", Ui.Texts(points));
 
             d.Tap("保存");
             await d.WaitDialog(x => x.Message == "开启的间隔时间必须大于0分钟!");
@@ -131,7 +134,8 @@ namespace AgriIotMaui.Tests
             Assert.Equal("M2", saved["PointMarks"][0]["PointMark"].ToString());
 
             await add.Navigation.PopAsync();
-            await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>().Any(p => p.Name == "轮灌二区"), "list shows it");
+            await Driver.WaitFor(() => Ui.Items(List(page)).Cast<SfjProgramModel>() is var shown && shown.Any(p => p.Name == "轮灌二区")
+                && shown.All(p => p.ProgramType == 0), "the rotation tab shows it, and rotation programs only");
         }
 
         async Task<ProgramRoundInfoPage> OpenRound(string name)
@@ -172,6 +176,35 @@ namespace AgriIotMaui.Tests
             await Task.Delay(200);
             Assert.Contains(d.Texts(), t => t.Contains("01_06_00330009 遥控2 成功"));
             Assert.Equal("1", Valve("01_06_00330008")["Value"].ToString());
+
+            // After a group row's commands, the program still opens for editing behind the password.
+            d.Answers.Enqueue("是");
+            d.Answers.Enqueue("ADMIN_PASSWORD_PLACEHOLDER");
+            Ui.Tap(Ui.All<Label>(info).Single(l => l.GestureRecognizers.Count > 0 && l.TextColor == Colors.Red));
+            await d.WaitPage<ModifyRoundsIrrigationPage>();
+        }
+
+        [Fact]
+        public async Task PointWhoseValveConfigHasNoModeShowsTheFailure()
+        {
+            JsonNode valve;
+            lock (d.Store.Lock)
+            {
+                var config = d.Store.Find("sfjDeviceConfigs", "B1C2D3E4F5A6", "SerialNumber");
+                valve = config["FertBackwardValve"].DeepClone();
+                config["FertBackwardValve"] = "02";
+            }
+            try
+            {
+                var info = await OpenRound("轮灌一区");
+                Ui.Select(Lvw(info, "lvwPoint"), 0);
+                await Driver.WaitFor(() => d.Texts().Contains("指令发送失败"), "the failure shown");
+                Assert.False(Ui.All<ActivityIndicator>(info).Single().IsRunning);
+            }
+            finally
+            {
+                lock (d.Store.Lock) d.Store.Find("sfjDeviceConfigs", "B1C2D3E4F5A6", "SerialNumber")["FertBackwardValve"] = valve;
+            }
         }
 
         async Task<ProgramRoundInfoEditPage> Modify(ProgramRoundInfoPage info, string password)

@@ -528,12 +528,11 @@ public partial class GatewaySubDevicesPage : ContentPage
                     if (sid)
                     {
                         var list = listLogAll.data;
-                        if (list != null)
+                        if (list?.rows?.subDevices != null)
                         {
                             ListLogARes rows = list.rows;
-                            // The service nests the devices as data.rows.subDevices; a null data
-                            // is treated as "no sub-devices", while a null rows is not checked
-                            // here.
+                            // The service nests the devices as data.rows.subDevices; a null data,
+                            // rows or subDevices is treated as "no sub-devices".
                             deviceListView = new ObservableCollection<SUBDEVICE>(rows.subDevices);
                             lvw_devices.ItemsSource = new ObservableCollection<SUBDEVICE>(deviceListView);
                             
@@ -557,6 +556,8 @@ public partial class GatewaySubDevicesPage : ContentPage
                 DisplayAlert("提示", "获取网关数据失败", "确定");
             })
         );
+        indicator.IsRunning = false;
+        indicator.IsVisible = false;
     }
 
     /// <summary>

@@ -50,10 +50,11 @@ public partial class AddRoundProgramPage : ContentPage
         //获取该分组下的点位
         timer = new global::System.Timers.Timer();
 
-        // The timer is never stopped here, so the points are fetched again every second, with an
-        // alert on each failed request.
+        // The timer fires once, a second after the page shows (OnAppearing starts it again), so the
+        // points are fetched once each time the page appears.
         timer.Elapsed += Timer_Elapsed;
         timer.Interval = 1000; //1秒
+        timer.AutoReset = false;
         timer.Start();
     }
 
@@ -158,9 +159,15 @@ public partial class AddRoundProgramPage : ContentPage
             ConfigPlanRelationModel model = new ConfigPlanRelationModel() { DeviceNo = this.DeviceNo, WritePlanParaId = this.WritePlanId, PlanName = this.lbl_PeiFang.Text };
 
             var response1 = await NetworkUtils.SendMsmqAsync<ConfigPlanRelationModel>("Dalrirel/AddOne2WaterFertilizerConfigPlanRelationCmd", model, this.SecretOpenId, this.RequestToken);
+            if (response1 == null || response1.StatusCode != 200)
+            {
+                await DisplayAlert("提示", response1?.Message ?? "请求失败", "Cancel");
+                return;
+            }
         }
 
-        // The recipe binding is awaited first, so it is sent before the program command.
+        // The recipe binding is awaited first, so it is sent before the program command, and a
+        // failed binding stops the save.
         var response = await NetworkUtils.SendMsmqAsync<ProgramReqModel>("Dalrirel/AddRoundProgramCmd",item, this.SecretOpenId, this.RequestToken);
         if (response == null)
         {
@@ -238,8 +245,9 @@ public partial class AddRoundProgramPage : ContentPage
     }
 
     /// <summary>
-    /// Called every second by the timer on a worker thread. The fetch is posted to the main thread
-    /// because it sets ItemsSource and may show alerts, and both must run on the UI thread.
+    /// Called by the timer a second after the page shows, on a worker thread. The fetch is posted
+    /// to the main thread because it sets ItemsSource and may show alerts, and both must run on the
+    /// UI thread.
     /// </summary>
     private async void Timer_Elapsed(object sender, global::System.Timers.ElapsedEventArgs e)
     {

@@ -357,9 +357,10 @@ public partial class ProgramRoundInfoPage : ContentPage
                     {
                         //调节设备退水阀
                         lbl_command.Text = "";
-                        // The spinner starts before the synchronous batch, and its visibility is
-                        // turned off after the results are written.
+                        // The spinner shows while the batch runs, and is turned off before the
+                        // results are written.
                         indicator_command.IsRunning = true;
+                        indicator_command.IsVisible = true;
                         List<CommandParameter> command = new();
 
                         // Picks the host backward valve for a "主机启动滞后" event and the fertiliser
@@ -379,9 +380,9 @@ public partial class ProgramRoundInfoPage : ContentPage
                         command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                         //toremote
                         command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
-                        // BatchCommand is awaited nowhere and returns one result per command. Each
-                        // result's text becomes one line of the red result label.
-                        List<KeyValuePair<bool, string>> dicBatch = Common.CommandCommonModel.BatchCommand(command);
+                        // BatchCommand runs off the UI thread and returns one result per command.
+                        // Each result's text becomes one line of the red result label.
+                        List<KeyValuePair<bool, string>> dicBatch = await Task.Run(() => Common.CommandCommonModel.BatchCommand(command));
                         lbl_command.Text = "";
                         StringBuilder sbCommandResult = new();
                         indicator_command.IsRunning = false;
@@ -400,24 +401,26 @@ public partial class ProgramRoundInfoPage : ContentPage
                 }
                 catch (Exception)
                 {
-
+                    indicator_command.IsRunning = false;
+                    indicator_command.IsVisible = false;
+                    lbl_command.Text = "指令发送失败";
                 }
             }
             else if (((CollectionView)sender).StyleId.Equals("lvwDevices"))
             {
                 lbl_command.Text = "";
-                indicator_command.IsRunning = true;
                 var dev_sn = ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).EquipmentSn.ToString();
                 var eventName = ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).EventName.ToString();
                 // Volume comes from the tapped group row only, unlike the point list, which takes
                 // the largest across all rows.
                 double eventObject = Convert.ToDouble(((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).Volume);
 
-                // An empty serial number skips the batch, but the spinner set running above stays
-                // running.
+                // An empty serial number skips the batch, and the spinner is not started.
                 if (dev_sn is not null && !dev_sn.Equals(""))
                 {
                     //调节设备退水阀
+                    indicator_command.IsRunning = true;
+                    indicator_command.IsVisible = true;
                     List<CommandParameter> command = new();
 
                     // The backward valve strings come from the selected group row itself here, not
@@ -436,7 +439,7 @@ public partial class ProgramRoundInfoPage : ContentPage
                     //此时telecontrolmodeset值为2
                     command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
                     //遍历指令
-                    List<KeyValuePair<bool, string>> dicBatch = Common.CommandCommonModel.BatchCommand(command);
+                    List<KeyValuePair<bool, string>> dicBatch = await Task.Run(() => Common.CommandCommonModel.BatchCommand(command));
                     lbl_command.Text = "";
                     StringBuilder sbCommandResult = new();
                     indicator_command.IsRunning = false;
@@ -451,7 +454,12 @@ public partial class ProgramRoundInfoPage : ContentPage
                 ((CollectionView)sender).Focus();
             }
         }
-        catch (Exception) { }
+        catch (Exception)
+        {
+            indicator_command.IsRunning = false;
+            indicator_command.IsVisible = false;
+            lbl_command.Text = "操作失败";
+        }
     }
 
     async void Modify_Program_Tapped(object sender, TappedEventArgs e)
@@ -472,9 +480,9 @@ public partial class ProgramRoundInfoPage : ContentPage
                 // A cancelled prompt returns null and is treated the same as a wrong password.
                 if (!string.IsNullOrEmpty(value) && string.Equals(value, "ADMIN_PASSWORD_PLACEHOLDER"))
                 {
-                    // Editing targets the machine's row (DeviceProgramControl) currently selected in
-                    // lvwDevices. Tapping a group row there sends its commands and clears the selection.
-                    var selectedIndex = lvwDevices.SelectedItem;
+                    // Editing targets the machine's row (DeviceProgramControl) in lvwDevices, which
+                    // carries the program, whichever row was tapped before (a tap clears the selection).
+                    var selectedIndex = lvwDevices.ItemsSource?.OfType<DeviceProgramControl>().FirstOrDefault();
                     if (selectedIndex is not null)
                     {
                         await Navigation.PushAsync(new ModifyRoundsIrrigationPage((DeviceProgramControl)selectedIndex), false);

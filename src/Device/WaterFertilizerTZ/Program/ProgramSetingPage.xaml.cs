@@ -85,6 +85,8 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
             // never see null.
             _programList = await _programApi.GetSfjProgramListFromDb(_deviceId, _deviceType) ?? [];
             lvw_program.ItemsSource = _programList;
+            // The list shows only the kind of the selected segment, as a tap on it does.
+            Handle_ValueChanged(SegmentedControl, null);
         }
         catch (Exception ex)
         {
