@@ -117,6 +117,17 @@ namespace AgriIotMaui.Tests
         }
 
         [Fact]
+        public async Task PhoneBackOnAddGoesHomeAndIsHandledThere()
+        {
+            await List();
+            d.Tap("添加");
+            await d.WaitPage<AddTimingPage>();
+            // The phone's back key: the shell asks the page; a press left unhandled the platform also acts on.
+            Assert.True(Shell.Current.SendBackButtonPressed());
+            await d.WaitPage<AgriIotMaui.Pages.Home.HomePage>();
+        }
+
+        [Fact]
         public async Task ViewShowsTheProgramAsTheServerHoldsIt()
         {
             await Open("温室早晚灌溉");

@@ -129,6 +129,13 @@ namespace AgriIotMaui.Tests
             await d.Page.Navigation.PopModalAsync(false);
 
             Ui.Type(Named<Entry>("lbl_entryName"), "详情预警乙");
+            Assert.True(Named<Entry>("entry_a").IsVisible); // 介于 shows its A and B
+            Ui.Type(Named<Entry>("entry_a"), "abc");
+            d.Tap("保存");
+            await Driver.WaitFor(() => d.Texts().Contains("请输入正确的触发值"), "value popup");
+            await d.Page.Navigation.PopModalAsync(false);
+            Assert.Equal(10, (int)Find("triggers", "ID", "901")["ParamA"]);
+
             await Pick("lbl_Level", "紧急");
             Ui.Type(Named<Entry>("entry_a"), "12.5");
             Ui.Type(Named<Editor>("lbl_alert_content"), "新内容");

@@ -131,13 +131,13 @@ public partial class OneMoreInfoEditPage : ContentPage
             item.IsChecked = dataList.Contains(item) ? true : false;
         });
 
-        // -1 means no point is selected. The first enabled item then becomes the default
-        // selection, and its Index and DeviceCode are copied.
+        // -1 means no point is selected. The first enabled item, if there is one, then becomes
+        // the default selection, and its Index and DeviceCode are copied; with none it stays -1.
         if (EditPkgBodys.DevicePointData.SelectPoint == -1)
         {
             var defaultPoint = list.FirstOrDefault(item => item.IsEnabled);
-            defaultPoint.IsChecked = true;
-            EditPkgBodys.DevicePointData.SelectPoint = defaultPoint.Index;
+            defaultPoint?.IsChecked = true;
+            EditPkgBodys.DevicePointData.SelectPoint = defaultPoint?.Index ?? -1;
             EditPkgBodys.DevicePointData.DeviceCode = defaultPoint?.DeviceCode;
         }
 
@@ -314,7 +314,8 @@ public partial class OneMoreInfoEditPage : ContentPage
     protected void RadioButton_ChecklisterData(object sender, CheckedChangedEventArgs e)
     {
         // StyleId "1" selects the single-threshold mode. Any other button switches to the
-        // two-parameter mode.
+        // two-parameter mode. The button being unchecked raises this too, and is passed over.
+        if (!e.Value) return;
         if ((sender as RadioButton).StyleId == "1")
         {
             EditPkgBodys.LinkageLogicJudg = e.Value;

@@ -104,7 +104,7 @@ public partial class AddTimingPage : ContentPage
             addTiming.Address.GroupNo = selectOrgId;
             addTiming.Address.MainNo = mac;
             // Convert.ToInt32 throws on non-numeric text and returns 0 for null; the catch below
-            // only logs, so the user sees no alert.
+            // logs it and shows the failure alert.
             addTiming.Address.Interval = Convert.ToInt32(entry_model.Text);
             // Throws if localpoints has no ItemsSource or holds items that are not PointItem.
             addTiming.Address.EquipmentInfoItems = localpoints.ItemsSource.Cast<PointItem>().ToList();
@@ -133,6 +133,7 @@ public partial class AddTimingPage : ContentPage
         catch (Exception ex)
         {
             Console.WriteLine(ex);
+            await Application.Current.MainPage.DisplayAlert("提示", "保存失败", "确定");
         }
     }
 
@@ -178,8 +179,8 @@ public partial class AddTimingPage : ContentPage
         {
 
             _cancellationTokenSource = new CancellationTokenSource();
-            // The navigation is not awaited; the base result below is returned before it
-            // completes.
+            // The navigation is not awaited; true is returned below before it completes, marking
+            // the press handled so the platform does not go back as well.
             Shell.Current.GoToAsync("///TimingSetPage", new Dictionary<string, object>
                  {
                      { "Gasprotection", "active" },
@@ -192,7 +193,7 @@ public partial class AddTimingPage : ContentPage
             Shell.Current.GoToAsync("///HomePage");
         }
 
-        return base.OnBackButtonPressed();
+        return true;
     }
     protected override void OnDisappearing()
     {

@@ -60,6 +60,7 @@ namespace AgriIotMaui.Pages.System.Trigger
                 // Only condition codes 5 and 6 show the A/B threshold row. Every other code hides
                 // it, although ParamA and ParamB are still written into the entries.
                 this.stack_value.IsVisible = true;
+                this.entry_a.IsVisible = this.entry_b.IsVisible = true;
             }
             else
             {
@@ -91,7 +92,7 @@ namespace AgriIotMaui.Pages.System.Trigger
             }
             this.rule.ParamA = Convert.ToDouble(this.entry_a.Text);
 
-            // Same handling as A: empty becomes "0", and non-numeric text throws.
+            // Same handling as A: empty becomes "0"; btnSave_Clicked has refused non-numeric text.
             if (this.entry_b.Text == null || this.entry_b.Text == "")
             {
                 this.entry_b.Text = "0";
@@ -108,22 +109,21 @@ namespace AgriIotMaui.Pages.System.Trigger
             //报警联系人
             string linkList = "";
             // Only contacts whose LinkID matches an employee ID are kept, and the IDs are joined
-            // with ";". The separator is left off by checking the contact index, not the output.
-            // So if the last contact has no matching employee, the string ends with ";". An
-            // employee listed twice appears twice.
+            // with ";". The separator goes before every ID but the first one written, so the
+            // string never ends with ";". An employee listed twice appears twice.
             for (int i = 0; i < this.observableCollection.Count; i++)
             {
                 for (int j = 0; j < employees.Count; j++)
                 {
                     if (employees[j].ID == this.observableCollection[i].LinkID)
                     {
-                        if (i == this.observableCollection.Count - 1)
+                        if (linkList == "")
                         {
                             linkList += employees[j].ID;
                         }
                         else
                         {
-                            linkList += employees[j].ID + ";";
+                            linkList += ";" + employees[j].ID;
                         }
                     }
                 }
@@ -143,8 +143,8 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// <param name="e"></param>
         private async void btnSave_Clicked(object sender, EventArgs e)
         {
-            // Checks run in order: name, then condition, then level. Only the first empty field
-            // gets a popup, and nothing is saved.
+            // Checks run in order: name, then condition, then level, then that A and B are numbers
+            // (empty counts as 0). Only the first failing field gets a popup, and nothing is saved.
             if(lbl_entryName.Text == null || lbl_entryName.Text == "" )
             {
                 loadingPopup = new Popup
@@ -211,6 +211,12 @@ namespace AgriIotMaui.Pages.System.Trigger
                         }
                     }
                 };
+                this.ShowPopup(loadingPopup);
+                return;
+            }
+            else if ((!string.IsNullOrEmpty(entry_a.Text) && !double.TryParse(entry_a.Text, out _)) || (!string.IsNullOrEmpty(entry_b.Text) && !double.TryParse(entry_b.Text, out _)))
+            {
+                loadingPopup = new Popup { Content = new StackLayout { Padding = new Thickness(10, 5), Children = { new Label { Text = "请输入正确的触发值", TextColor = Colors.Black, FontSize = 14, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center } } } };
                 this.ShowPopup(loadingPopup);
                 return;
             }
