@@ -70,9 +70,12 @@ namespace AgriIotMaui.Host
 
         string Ask(DialogRequest request)
         {
+            // Answered before it is listed: a script that waits for this dialog, then queues the next answer, never
+            // has that answer taken by this one.
+            var answer = Answer(request);
             lock (Dialogs) Dialogs.Add(request);
             DialogShown?.Invoke(request);
-            return Answer(request);
+            return answer;
         }
 
         void Give(Element element)

@@ -76,7 +76,7 @@ namespace AgriIotMaui.Tests
             Assert.IsType<AddTriggerPage>(d.Page);
 
             await Pick("lbl_Condition", "超限持续时间");
-            Assert.Contains(",时间C=[1002]", d.Texts());
+            await Driver.WaitFor(() => d.Texts().Contains(",时间C=[1002]"), "condition rows");
             Assert.Contains("张三  13800000001  zhangsan@example.com", d.Texts());
             Ui.Type(d.All<Entry>().First(e => e.Placeholder == "请输入值" && e.IsVisible), "15");
             d.Tap("保存");
