@@ -717,7 +717,6 @@ namespace AgriIotMaui.Api
                         // m_uid is updated only on a successful user fetch. A failed call leaves
                         // the previous value in place.
                         m_uid = res.Result.Id;
-                        return res;
                     }
                     return res;
                 }
