@@ -388,15 +388,15 @@ namespace AgriIotMaui.Api
             {
                 // An empty or null grouppath leaves the query off entirely, so the request carries
                 // no filter.
-                string str1 = "";
+                string query = "";
                 if (!string.IsNullOrEmpty(grouppath))
                 {
                     // grouppath is URL-escaped. For example, "a/b" gives "?groupPath=a%2Fb".
-                    str1 = "?groupPath=" + WebUtility.UrlEncode(grouppath);
+                    query = "?groupPath=" + WebUtility.UrlEncode(grouppath);
                 }
 
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
-                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/control-identities" + str1);
+                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/control-identities" + query);
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -417,10 +417,10 @@ namespace AgriIotMaui.Api
         {
             try
             {
-                string str1 = "";
+                string query = "";
                 if (!string.IsNullOrEmpty(grouppath))
                 {
-                    str1 = "?groupPath=" + grouppath;
+                    query = "?groupPath=" + grouppath;
                 }
                 // Zero or a negative id leaves the gateway filter out. The default value of 0
                 // therefore means no filter.
@@ -429,11 +429,11 @@ namespace AgriIotMaui.Api
                     // This picks "?" or "&" depending on whether groupPath was already added. For
                     // example, ("g", 5) gives "?groupPath=g&gatewaysId=5", and ("", 5) gives
                     // "?gatewaysId=5".
-                    str1 += (str1.Length == 0 ? "?" : "&") + $"gatewaysId={gatewaysId}";
+                    query += (query.Length == 0 ? "?" : "&") + $"gatewaysId={gatewaysId}";
                 }
 
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
-                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/digital-identities" + str1);
+                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/digital-identities" + query);
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
@@ -452,16 +452,16 @@ namespace AgriIotMaui.Api
         {
             try
             {
-                string str1 = "";
+                string query = "";
                 if (!string.IsNullOrEmpty(grouppath))
                 {
                     // Same rule as the control list: the filter is added only when grouppath is
                     // non-empty.
-                    str1 = "?groupPath=" + grouppath;
+                    query = "?groupPath=" + grouppath;
                 }
 
                 m_nomalClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", m_token);
-                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/sensor-identities" + str1);
+                var httpMessage = await m_nomalClient.GetAsync("api/v1/points/sensor-identities" + query);
                 if (httpMessage.StatusCode == HttpStatusCode.OK)
                 {
                     var str = await httpMessage.Content.ReadAsStringAsync();
