@@ -8,12 +8,12 @@ namespace AgriIotMaui.Api
         /// <summary>
         /// 记录点位或属性的写入值及其控制状态
         /// </summary>
-        public Task<Result> SetPointOrPropertyAsync(object pointOrProperty) => SendRotateAsync<Result>(HttpMethod.Post, "api/v1/points/point-or-property", pointOrProperty);
+        public Task<Result> SetPointOrPropertyAsync(object pointOrProperty) => SendAsync<Result>(HttpMethod.Post, "api/v1/points/point-or-property", pointOrProperty);
 
         /// <summary>
         /// 设备命令 {commandType, content}（content 为 JSON 字符串），由服务器转发给设备
         /// </summary>
         public Task<Result> SendDeviceCommandAsync(string commandType, object content)
-            => SendRotateAsync<Result>(HttpMethod.Post, "api/device/command", new { commandType, content = JsonConvert.SerializeObject(content) });
+            => SendAsync<Result>(HttpMethod.Post, "api/device/command", new { commandType, content = JsonConvert.SerializeObject(content) });
     }
 }

@@ -13,34 +13,34 @@ namespace AgriIotMaui.Api
         /// <summary>
         /// 云端轮灌程序列表（T: 页面读取的程序模型）
         /// </summary>
-        public Task<ArrayResult<T>> GetRotateProgramsAsync<T>() => SendRotateAsync<ArrayResult<T>>(HttpMethod.Get, "api/v1/rotate-programs");
+        public Task<ArrayResult<T>> GetRotateProgramsAsync<T>() => SendAsync<ArrayResult<T>>(HttpMethod.Get, "api/v1/rotate-programs");
 
         /// <summary>
         /// 云端轮灌程序详情: 灌溉组、阀门、运行状态与下次运行时间
         /// </summary>
-        public Task<EntityResult<T>> GetRotateProgramAsync<T>(int id) => SendRotateAsync<EntityResult<T>>(HttpMethod.Get, $"api/v1/rotate-programs/{id}");
+        public Task<EntityResult<T>> GetRotateProgramAsync<T>(int id) => SendAsync<EntityResult<T>>(HttpMethod.Get, $"api/v1/rotate-programs/{id}");
 
         /// <summary>
         /// 修改云端轮灌程序
         /// </summary>
-        public Task<Result> ModifyRotateProgramAsync(int id, object program) => SendRotateAsync<Result>(HttpMethod.Put, $"api/v1/rotate-programs/{id}", program);
+        public Task<Result> ModifyRotateProgramAsync(int id, object program) => SendAsync<Result>(HttpMethod.Put, $"api/v1/rotate-programs/{id}", program);
 
         /// <summary>
         /// 删除云端轮灌程序
         /// </summary>
-        public Task<Result> DeleteRotateProgramAsync(int id) => SendRotateAsync<Result>(HttpMethod.Delete, $"api/v1/rotate-programs/{id}");
+        public Task<Result> DeleteRotateProgramAsync(int id) => SendAsync<Result>(HttpMethod.Delete, $"api/v1/rotate-programs/{id}");
 
         /// <summary>
         /// 可选的灌溉组
         /// </summary>
-        public Task<ArrayResult<T>> GetRotateGroupsAsync<T>() => SendRotateAsync<ArrayResult<T>>(HttpMethod.Get, "api/v1/rotate-groups");
+        public Task<ArrayResult<T>> GetRotateGroupsAsync<T>() => SendAsync<ArrayResult<T>>(HttpMethod.Get, "api/v1/rotate-groups");
 
         /// <summary>
         /// 轮灌控制: start 启动, stop 停止, reset 重置
         /// </summary>
-        public Task<Result> ControlRotateProgramAsync(int id, string action) => SendRotateAsync<Result>(HttpMethod.Put, $"api/v1/rotate-programs/{id}/{action}");
+        public Task<Result> ControlRotateProgramAsync(int id, string action) => SendAsync<Result>(HttpMethod.Put, $"api/v1/rotate-programs/{id}/{action}");
 
-        async Task<T> SendRotateAsync<T>(HttpMethod method, string url, object body = null) where T : Result, new()
+        async Task<T> SendAsync<T>(HttpMethod method, string url, object body = null) where T : Result, new()
         {
             try
             {
