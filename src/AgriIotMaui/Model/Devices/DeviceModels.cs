@@ -12,10 +12,7 @@ namespace AgriIotMaui.Model.Devices
         public bool? ADMode { get; set; }
         public string ValveGroup0 { get; set; }
     }
-}
 
-namespace AgriIotMaui.Model.Devices
-{
     /// <summary>A land (or device group) chip of the water-fertilizer device list.</summary>
     public class DeviceLand
     {
