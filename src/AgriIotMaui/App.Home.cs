@@ -2,7 +2,7 @@ namespace AgriIotMaui
 {
     public partial class App
     {
-        /// <summary>Asks for the camera; a platform without MAUI's permission service (the host stand-in) sets its own.</summary>
+        /// <summary>Asks for the camera; a platform without MAUI's permission service sets its own.</summary>
         public static Func<Task<PermissionStatus>> RequestCameraAsync { get; set; } = () => Permissions.RequestAsync<Permissions.Camera>();
 
         /// <summary>The camera's code reader: the platform sets it; it gives the code read, or null when cancelled.</summary>
