@@ -9,8 +9,8 @@ namespace AgriIotMaui.Data
         public async Task<List<BaseDevice>> GetDevicesAsync(string url, Dictionary<string, object> param)
         {
             var query = string.Join("&", param.Select(p => p.Key + "=" + Uri.EscapeDataString(p.Value?.ToString() ?? "")));
-            var re = await getList(query.Length == 0 ? url : url + "?" + query);
-            return JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(re));
+            var result = await getList(query.Length == 0 ? url : url + "?" + query);
+            return JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(result));
         }
     }
 }
