@@ -34,9 +34,9 @@ namespace AgriIotMaui.Pages.Device
             };
 
             //背景绑订
-            Grid aap = new Grid();
-            aap.RowSpacing = 0;
-            aap.ColumnSpacing = 0;
+            Grid imageGrid = new Grid();
+            imageGrid.RowSpacing = 0;
+            imageGrid.ColumnSpacing = 0;
             // A single tap anywhere on the row raises Swichground_Tapped; taps on the switch
             // overlay are taken by that overlay's own recognizer first.
             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -51,7 +51,7 @@ namespace AgriIotMaui.Pages.Device
             };
 
             iconImage.SetBinding(Image.SourceProperty, "DevImage");
-            aap.Add(iconImage);
+            imageGrid.Add(iconImage);
 
             // A 10x10 box with corner radius 5 draws as a round dot pinned to the top-right of the
             // picture cell, coloured by IsOnlineColor.
@@ -65,14 +65,14 @@ namespace AgriIotMaui.Pages.Device
                 VerticalOptions = LayoutOptions.Start,
             };
             rectangleIcon.SetBinding(BoxView.ColorProperty, new Binding("IsOnlineColor"));
-            aap.Add(rectangleIcon);
+            imageGrid.Add(rectangleIcon);
 
             // The picture grid spans rows 0–2, so the picture and dot fill the first 80 units and
             // leave the last row for the divider.
-            ParentBackgrond.Add(aap, 0, 0);
-            Grid.SetRowSpan(aap, 3);
+            ParentBackgrond.Add(imageGrid, 0, 0);
+            Grid.SetRowSpan(imageGrid, 3);
 
-            Label label2 = new Label
+            Label nameLabel = new Label
             {
 
                 FontSize = 14,
@@ -80,34 +80,34 @@ namespace AgriIotMaui.Pages.Device
                 HorizontalTextAlignment = TextAlignment.Start,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            Grid.SetRow(label2, 0);
-            Grid.SetColumn(label2, 1);
+            Grid.SetRow(nameLabel, 0);
+            Grid.SetColumn(nameLabel, 1);
             // The name spans the text and auto columns, so a long name can run above the switch
             // before being cut to one line.
-            Grid.SetColumnSpan(label2, 2);
-            label2.SetBinding(Label.TextProperty, "Name");
-            label2.Margin = new Thickness(5, 0, 0, 0);//左上右下margin
-            label2.LineBreakMode = LineBreakMode.TailTruncation;
-            label2.MaxLines = 1;
-            label2.FontSize = 14;
-            ParentBackgrond.Add(label2);
+            Grid.SetColumnSpan(nameLabel, 2);
+            nameLabel.SetBinding(Label.TextProperty, "Name");
+            nameLabel.Margin = new Thickness(5, 0, 0, 0);//左上右下margin
+            nameLabel.LineBreakMode = LineBreakMode.TailTruncation;
+            nameLabel.MaxLines = 1;
+            nameLabel.FontSize = 14;
+            ParentBackgrond.Add(nameLabel);
 
-            Label label3 = new Label
+            Label comCodeLabel = new Label
             {
                 FontSize = 14,
                 TextColor = Colors.Black,
                 HorizontalTextAlignment = TextAlignment.Start,
                 VerticalTextAlignment = TextAlignment.Center,
             };
-            Grid.SetRow(label3, 1);
-            Grid.SetColumn(label3, 1);
+            Grid.SetRow(comCodeLabel, 1);
+            Grid.SetColumn(comCodeLabel, 1);
 
-            label3.SetBinding(Label.TextProperty, "ComCode");
-            label3.FontSize = 14;
-            label3.Margin = new Thickness(5, 0, 0, 0);//左上右下margin
-            label3.LineBreakMode = LineBreakMode.TailTruncation;
-            label3.MaxLines = 1;
-            ParentBackgrond.Add(label3);
+            comCodeLabel.SetBinding(Label.TextProperty, "ComCode");
+            comCodeLabel.FontSize = 14;
+            comCodeLabel.Margin = new Thickness(5, 0, 0, 0);//左上右下margin
+            comCodeLabel.LineBreakMode = LineBreakMode.TailTruncation;
+            comCodeLabel.MaxLines = 1;
+            ParentBackgrond.Add(comCodeLabel);
             
 
             Grid subGrid = new Grid();
@@ -119,19 +119,19 @@ namespace AgriIotMaui.Pages.Device
             subGrid.Padding = new Thickness(15, 0);
             subGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            Switch switch1 = new Switch();
+            Switch deviceSwitch = new Switch();
 
-            Grid.SetColumn(switch1, 0);
-            switch1.SetBinding(Switch.IsToggledProperty, "BooleanValue");
-            switch1.VerticalOptions = LayoutOptions.Center;
-            switch1.HorizontalOptions = LayoutOptions.Center;
+            Grid.SetColumn(deviceSwitch, 0);
+            deviceSwitch.SetBinding(Switch.IsToggledProperty, "BooleanValue");
+            deviceSwitch.VerticalOptions = LayoutOptions.Center;
+            deviceSwitch.HorizontalOptions = LayoutOptions.Center;
             // Channel values are fractions of 1; 0.6901961 is 176/255, 0.76862746 is 196/255 and
             // 0.87058824 is 222/255.
-            switch1.ThumbColor = new Microsoft.Maui.Graphics.Color(0.6901961f, 0.76862746f, 0.87058824f, 1f);
+            deviceSwitch.ThumbColor = new Microsoft.Maui.Graphics.Color(0.6901961f, 0.76862746f, 0.87058824f, 1f);
             // The same green as the spinner colour below, so the on state and the changing state
             // match.
-            switch1.OnColor = new Microsoft.Maui.Graphics.Color(0.19607843137254902f, 0.6745098039215687f, 0.21960784313725488f, 1f);
-            switch1.Scale = 1.4;
+            deviceSwitch.OnColor = new Microsoft.Maui.Graphics.Color(0.19607843137254902f, 0.6745098039215687f, 0.21960784313725488f, 1f);
+            deviceSwitch.Scale = 1.4;
             // 创建一个透明的Grid Frame覆盖区域
             var Frame = new Frame
             {
@@ -148,7 +148,7 @@ namespace AgriIotMaui.Pages.Device
             Frame.GestureRecognizers.Add(Tapped);
 
             // 将Switch控件和Frame捕获控件添加到Grid中
-            subGrid.Add(switch1);
+            subGrid.Add(deviceSwitch);
             // Added after the switch so it is drawn on top and gets the touch; adding it first
             // would let the switch take taps itself.
             subGrid.Add(Frame);
