@@ -50,13 +50,11 @@ public partial class ControlSensorPointsPage
 
                 if (selectedPoint is DigitalWriteDataModel writePoint)
                 {
-                    var mMPage = new WorkOutput(mDataSource.ALMEVOApiHelper, writePoint);
-                    Navigation.PushAsync(mMPage, true);
+                    Navigation.PushAsync(new WorkOutput(mDataSource.ALMEVOApiHelper, writePoint), true);
                 }
                 else
                 {
-                    var mSMPage = new WorkInput(mDataSource.ALMEVOApiHelper, selectedPoint);
-                    Navigation.PushAsync(mSMPage, true);
+                    Navigation.PushAsync(new WorkInput(mDataSource.ALMEVOApiHelper, selectedPoint), true);
                 }
             }
         }
