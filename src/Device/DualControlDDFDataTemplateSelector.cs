@@ -12,14 +12,14 @@ namespace AgriIotMaui.Pages.Device
         public DataTemplate DigitalWriteTemplate2 { get; set; }
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            var pv = item as PointDataModel;
+            var point = item as PointDataModel;
             // Items that are not PointDataModel fall back to the read-only view.
-            if(pv == null) return DigitalReadTemplate;
-            if (pv.SignalType != 0) return DigitalReadTemplate;
-            if(pv.RwMode == 0) return DigitalReadTemplate;
+            if(point == null) return DigitalReadTemplate;
+            if (point.SignalType != 0) return DigitalReadTemplate;
+            if(point.RwMode == 0) return DigitalReadTemplate;
             // Substring match anywhere in Name picks template 1; every other writable point gets
             // template 2. A null Name throws here.
-            if (pv.Name.Contains("1路")) return DigitalWriteTemplate1;
+            if (point.Name.Contains("1路")) return DigitalWriteTemplate1;
             return DigitalWriteTemplate2;
         }
     }
