@@ -25,7 +25,7 @@ public partial class FarmSensorPointsPage
         busyIndicator = new ActivityIndicator { IsVisible = false, Color = Color.FromArgb("#32AC38") };
         ctvDevice = new CollectionView { SelectionMode = SelectionMode.Multiple, ItemTemplate = new DataTemplate(CreateDeviceItemGrid) };
 
-        View Button(string text, BoxView mark, EventHandler<TappedEventArgs> tapped)
+        View MarkedOption(string text, BoxView mark, EventHandler<TappedEventArgs> tapped)
         {
             var view = new HorizontalStackLayout { Spacing = 5, Padding = 10, Children = { mark, new Label { Text = text, FontSize = 15, TextColor = Colors.Black } } };
             var tap = new TapGestureRecognizer();
@@ -41,7 +41,7 @@ public partial class FarmSensorPointsPage
 
         var grid = new Grid { RowDefinitions = { new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Star) } };
         grid.Add(new HorizontalStackLayout { Padding = new Thickness(10, 0), Spacing = 10, Children = { farmPicker, tosLabel } }, 0, 0);
-        grid.Add(new HorizontalStackLayout { Children = { change, Button("全开", check, (s, e) => OpenSensorPointAll_Tapped(s, e)), Button("全关", check1, (s, e) => CloseSensorPointAll_Tapped(s, e)) } }, 0, 1);
+        grid.Add(new HorizontalStackLayout { Children = { change, MarkedOption("全开", check, OpenSensorPointAll_Tapped), MarkedOption("全关", check1, CloseSensorPointAll_Tapped) } }, 0, 1);
         grid.Add(new VerticalStackLayout { Children = { close, close1, busyIndicator } }, 0, 2);
         grid.Add(ctvDevice, 0, 3);
         Content = grid;
