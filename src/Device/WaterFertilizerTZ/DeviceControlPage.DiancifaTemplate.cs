@@ -6,7 +6,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 
 public partial class DeviceControlPage : ContentPage
 {
-    private sealed partial class aqg
+    private sealed partial class DiancifaItemTemplate
     {
         /// <summary>
         /// Builds one device list entry. The binding paths are plain strings, so renaming a

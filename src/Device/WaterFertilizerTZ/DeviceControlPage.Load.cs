@@ -10,14 +10,14 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 /// <summary>The device list's glue: its card loaders, the lands and their devices from the server, and the card switches.</summary>
 public partial class DeviceControlPage
 {
-    private sealed partial class aqg { internal DeviceControlPage root; }
-    private sealed partial class aqs { internal DeviceControlPage root; }
+    private sealed partial class DiancifaItemTemplate { internal DeviceControlPage root; }
+    private sealed partial class ShuangLuFanKuiItemTemplate { internal DeviceControlPage root; }
     private sealed partial class YaliFankuiDDFItemTemplate { internal DeviceControlPage root; }
 
     int _landId;
     bool _shown;
 
-    object LoadDiancifaTemplate() => new aqg { root = this }.LoadDataTemplate();
+    object LoadDiancifaTemplate() => new DiancifaItemTemplate { root = this }.LoadDataTemplate();
     object LoadShuangkongDDFTemplate() => new ShuangkongDCFItemView { root = this };
     object LoadShuangkongDCFTemplate() => new ShuangkongDCFItemView { root = this };
     object LoadWuxianDDFTemplate() => CreateWuXianDDFThreeTemplate().CreateContent();
@@ -28,7 +28,7 @@ public partial class DeviceControlPage
     object LoadDampyaliFankuiTemplate() => LoadDataTemplate().CreateContent();
     object LoadSoilNPKTempDampSoilTemplate() => CreateDeviceItemTemplate().CreateContent();
     object LoadFourTempDampTemplate() => new FourTempDampItemTemplate().LoadDataTemplate();
-    object LoadShuanglufankuiTemplate() => new aqs { root = this }.LoadDataTemplate();
+    object LoadShuanglufankuiTemplate() => new ShuangLuFanKuiItemTemplate { root = this }.LoadDataTemplate();
     object LoadStatefankuiTemplate() => CreateStateFanKuiTemplate().CreateContent();
     object LoadYalifankuiDDFTemplate() => new YaliFankuiDDFItemTemplate { root = this }.LoadDataTemplate();
 

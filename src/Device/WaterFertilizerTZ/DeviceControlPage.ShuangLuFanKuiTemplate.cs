@@ -2,7 +2,7 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ
 {
     public partial class DeviceControlPage : global::Microsoft.Maui.Controls.ContentPage
     {
-        private sealed partial class @aqs
+        private sealed partial class ShuangLuFanKuiItemTemplate
         {
             /// <summary>
             /// Builds one row of the controller list. It is called once for each row created, so
