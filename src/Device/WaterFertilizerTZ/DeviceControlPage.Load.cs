@@ -7,7 +7,7 @@ using Microsoft.Maui.Controls.Shapes;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 
-/// <summary>The device list's glue: its card loaders, the lands and their devices from the server, and the card switches.</summary>
+/// <summary>The device list's card loaders, the lands and their devices from the server, and the card switches.</summary>
 public partial class DeviceControlPage
 {
     private sealed partial class DiancifaItemTemplate { internal DeviceControlPage root; }
