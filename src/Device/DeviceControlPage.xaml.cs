@@ -172,7 +172,7 @@ public partial class DeviceControlPage : ContentPage
                 var statusData = statusResponse.Data as List<DeviceControllerStatusDTO>;
                 var status = statusData?.FirstOrDefault();
                 // The DTO's Remark fills the running status and its Description fills the remark.
-                // Both reach LoadDataTemplate as rain and updateTime.
+                // Both reach DeviceInfoCard as rain and updateTime.
                 _deviceRunningStatus = status?.Remark;
                 _deviceRemark = status?.Description;
             }
@@ -421,7 +421,7 @@ public partial class DeviceControlPage : ContentPage
         StackSensor.Add(new Label { Text = $"温度(℃)：{_temperature0} / {_temperature10} / {_temperature20} / {_temperature40} / {_temperature60} / {_temperature80}", FontSize = 13, TextColor = Colors.Black });
 
         // 创建基础信息面板
-        StackBase.Add(new LoadDataTemplate(
+        StackBase.Add(new DeviceInfoCard(
             page: this,
             devImage: ImgUrlConfig.Combine("PmpImage.png", _device!.IsOnlieColor),
             isOnlieColor: _device!.IsOnlieColor!,
@@ -533,13 +533,13 @@ public partial class DeviceControlPage : ContentPage
     /// <param name="powerTitle">当前流量</param>
     /// <param name="signalImage">流量图片</param>
     /// <param name="signalTitle">总流量</param>
-    public class LoadDataTemplate : Grid
+    public class DeviceInfoCard : Grid
     {
         /// <summary>
         /// The card binds to an anonymous object through property-name strings. Renaming a property
         /// in that object breaks its binding with no compile error.
         /// </summary>
-        public LoadDataTemplate(DeviceControlPage page, string? devImage, string? isOnlieColor, string? pointName, string? comCode, string? rain, string? updateTime, string? powerImage, string powerTitle, string? signalImage, string? signalTitle)
+        public DeviceInfoCard(DeviceControlPage page, string? devImage, string? isOnlieColor, string? pointName, string? comCode, string? rain, string? updateTime, string? powerImage, string powerTitle, string? signalImage, string? signalTitle)
         {
             // 绑定数据
             this.BindingContext = new
