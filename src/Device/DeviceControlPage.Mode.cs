@@ -10,7 +10,7 @@ public partial class DeviceControlPage
     /// <summary>Shows what the server holds once the page has loaded: menu buttons, info card, mode.</summary>
     void ShowDevice()
     {
-        Loadphone(_deviceMode == true);
+        LoadMenuButtons(_deviceMode == true);
         InitBottomSection();
         _modeBusy = true;
         DevIsAuto.IsToggled = _deviceMode == true;

@@ -286,7 +286,7 @@ public partial class DeviceControlPage : ContentPage
     }
 
     // 加载界面元素
-    private async void Loadphone(bool _deviceMode)
+    private async void LoadMenuButtons(bool deviceMode)
     {
         var allCallText = _childDeviceMenus;
         var topMenuItems = new List<MenuDeviceChildrenNewProject>();
@@ -295,14 +295,14 @@ public partial class DeviceControlPage : ContentPage
         // back to null.
         foreach (var item in allCallText)
         {
-            // The parameter hides the field and is a plain bool, so the first test comes down to
-            // _deviceMode being true. In that case RecentStatus, EnvData, DeviceReport and DevMode
+            // The parameter is a plain bool, so the first test comes down to
+            // deviceMode being true. In that case RecentStatus, EnvData, DeviceReport and DevMode
             // are left out; when it is false, every item is kept.
-            if (!(_deviceMode == false) && item.ActionAlias != "RecentStatus" && item.ActionAlias != "EnvData" && item.ActionAlias != "DeviceReport" && item.ActionAlias != "DevMode") // 检查条件
+            if (!(deviceMode == false) && item.ActionAlias != "RecentStatus" && item.ActionAlias != "EnvData" && item.ActionAlias != "DeviceReport" && item.ActionAlias != "DevMode") // 检查条件
             {
                 topMenuItems.Add(item); // 将符合条件的项添加到 topMenuItems 中
             }
-            else if (_deviceMode == false)
+            else if (deviceMode == false)
             {
                 topMenuItems.Add(item); // 将符合条件的项添加到 topMenuItems 中
             }
