@@ -338,20 +338,20 @@ public partial class DeviceControlPage : ContentPage
             {
                 // Cells fill row by row. Row 1, column 2 gives 2 + 1 * 3 = 5, which is the sixth
                 // item.
-                int num = column + (row * numColumns);
+                int index = column + (row * numColumns);
 
                 // Each empty cell gets a hidden, disabled placeholder, so it neither shows nor
                 // responds to taps.
-                if (num < topMenuItems.Count)
+                if (index < topMenuItems.Count)
                 {
                     // This is declared inside the loop, so each button's command captures its own
                     // menu item rather than the last one.
-                    var ModuleMenus = topMenuItems[num];
+                    var menuItem = topMenuItems[index];
 
                     // 创建按钮
                     var button = new Button
                     {
-                        Text = ModuleMenus.ButtonName,
+                        Text = menuItem.ButtonName,
                         TextColor = Colors.White,
                         Margin = new Thickness(10, 10, 10, 10),
                         FontSize = 18,
@@ -363,7 +363,7 @@ public partial class DeviceControlPage : ContentPage
                         HorizontalOptions = LayoutOptions.Center,
                         VerticalOptions = LayoutOptions.Center,
                         CornerRadius = 5,
-                        Command = new Command(async () => await RelayCommand(ModuleMenus)),
+                        Command = new Command(async () => await RelayCommand(menuItem)),
                         LineBreakMode = LineBreakMode.WordWrap,
                         Padding = new Thickness(0)
                     };
