@@ -288,12 +288,11 @@ public partial class DeviceControlPage : ContentPage
     // 加载界面元素
     private async void LoadMenuButtons(bool deviceMode)
     {
-        var allCallText = _childDeviceMenus;
         var topMenuItems = new List<MenuDeviceChildrenNewProject>();
         topMenuItems.Clear();
         // This needs _childDeviceMenus filled by LoadLoginInfoAsync. ClearDeviceStates sets it
         // back to null.
-        foreach (var item in allCallText)
+        foreach (var item in _childDeviceMenus)
         {
             // The parameter is a plain bool, so the first test comes down to
             // deviceMode being true. In that case RecentStatus, EnvData, DeviceReport and DevMode
