@@ -47,9 +47,9 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ
                             return SoilNPKTempDampSoilDataTemplate;
                     }
                 }
-                else if (item is TwoKZDeviceTypeList two)
+                else if (item is TwoKZDeviceTypeList twoDevice)
                 {
-                    switch (two.TypeId)
+                    switch (twoDevice.TypeId)
                     {
                         case 9://双控电磁
                         case 17:
@@ -113,9 +113,9 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ
 
                     }
                 }
-                else if (item is FourDeviceTypeList type)
+                else if (item is FourDeviceTypeList fourDevice)
                 {
-                    switch (type.TypeId)
+                    switch (fourDevice.TypeId)
                     {
                         case 10:
                         case 25:
