@@ -6,11 +6,9 @@ using AgriIotMaui.Model.Devices;
 using AgriIotMaui.Model.IotData;
 using AgriIotMaui.Model.Menus;
 using AgriIotMaui.Model.MonitorData;
-using AgriIotMaui.Pages.Device;
 using AgriIotMaui.Utils;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using static AgriIotMaui.Pages.Device.DeviceControlPage;
 using Color = Microsoft.Maui.Graphics.Color;
 
 

@@ -5,7 +5,6 @@ using Microsoft.Maui.Platform;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Runtime.CompilerServices;
-using static AgriIotMaui.Pages.Device.WaterFertilizerTZ.BengFangSetingPage;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ;
 
