@@ -12,11 +12,11 @@ public partial class DeviceControlPage : ContentPage
     {
         InitializeComponent();
 
-        // Called without awaiting anything, before the schedule load starts.
+        // Called without awaiting anything, before the land load starts.
         DataCollectionLooper();
         // The task is discarded, so the constructor returns and the page can appear before
-        // schedules finish loading.
-        _ = LoadSchedules();
+        // the lands finish loading.
+        _ = LoadLands();
     }
     /// <summary>
     /// Builds the row layout for the device list. Every binding path resolves against an Equipment

@@ -63,7 +63,7 @@ public partial class DeviceControlPage
     async void IbtnBack_Click(object sender, TappedEventArgs e) => await Navigation.PopAsync();
 
     /// <summary>Loads the land chips and picks the first, which lists its devices.</summary>
-    async Task LoadSchedules()
+    async Task LoadLands()
     {
         var result = await DeviceStaticConfig.SettingService.GetLandsAsync();
         if (result.Iserror) { await DisplayAlert("提示", result.Msg, "确定"); return; }
