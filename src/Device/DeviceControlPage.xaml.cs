@@ -6,11 +6,9 @@ using AgriIotMaui.Model.Devices;
 using AgriIotMaui.Model.IotData;
 using AgriIotMaui.Model.Menus;
 using AgriIotMaui.Model.MonitorData;
-using AgriIotMaui.Pages.Device;
 using AgriIotMaui.Utils;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using static AgriIotMaui.Pages.Device.DeviceControlPage;
 using Color = Microsoft.Maui.Graphics.Color;
 
 
@@ -172,7 +170,7 @@ public partial class DeviceControlPage : ContentPage
                 var statusData = statusResponse.Data as List<DeviceControllerStatusDTO>;
                 var status = statusData?.FirstOrDefault();
                 // The DTO's Remark fills the running status and its Description fills the remark.
-                // Both reach LoadDataTemplate as rain and updateTime.
+                // Both reach DeviceInfoCard as rain and updateTime.
                 _deviceRunningStatus = status?.Remark;
                 _deviceRemark = status?.Description;
             }
@@ -286,23 +284,22 @@ public partial class DeviceControlPage : ContentPage
     }
 
     // 加载界面元素
-    private async void Loadphone(bool _deviceMode)
+    private async void LoadMenuButtons(bool deviceMode)
     {
-        var allCallText = _childDeviceMenus;
         var topMenuItems = new List<MenuDeviceChildrenNewProject>();
         topMenuItems.Clear();
         // This needs _childDeviceMenus filled by LoadLoginInfoAsync. ClearDeviceStates sets it
         // back to null.
-        foreach (var item in allCallText)
+        foreach (var item in _childDeviceMenus)
         {
-            // The parameter hides the field and is a plain bool, so the first test comes down to
-            // _deviceMode being true. In that case RecentStatus, EnvData, DeviceReport and DevMode
+            // The parameter is a plain bool, so the first test comes down to
+            // deviceMode being true. In that case RecentStatus, EnvData, DeviceReport and DevMode
             // are left out; when it is false, every item is kept.
-            if (!(_deviceMode == false) && item.ActionAlias != "RecentStatus" && item.ActionAlias != "EnvData" && item.ActionAlias != "DeviceReport" && item.ActionAlias != "DevMode") // 检查条件
+            if (!(deviceMode == false) && item.ActionAlias != "RecentStatus" && item.ActionAlias != "EnvData" && item.ActionAlias != "DeviceReport" && item.ActionAlias != "DevMode") // 检查条件
             {
                 topMenuItems.Add(item); // 将符合条件的项添加到 topMenuItems 中
             }
-            else if (_deviceMode == false)
+            else if (deviceMode == false)
             {
                 topMenuItems.Add(item); // 将符合条件的项添加到 topMenuItems 中
             }
@@ -338,20 +335,20 @@ public partial class DeviceControlPage : ContentPage
             {
                 // Cells fill row by row. Row 1, column 2 gives 2 + 1 * 3 = 5, which is the sixth
                 // item.
-                int num = column + (row * numColumns);
+                int index = column + (row * numColumns);
 
                 // Each empty cell gets a hidden, disabled placeholder, so it neither shows nor
                 // responds to taps.
-                if (num < topMenuItems.Count)
+                if (index < topMenuItems.Count)
                 {
                     // This is declared inside the loop, so each button's command captures its own
                     // menu item rather than the last one.
-                    var ModuleMenus = topMenuItems[num];
+                    var menuItem = topMenuItems[index];
 
                     // 创建按钮
                     var button = new Button
                     {
-                        Text = ModuleMenus.ButtonName,
+                        Text = menuItem.ButtonName,
                         TextColor = Colors.White,
                         Margin = new Thickness(10, 10, 10, 10),
                         FontSize = 18,
@@ -363,7 +360,7 @@ public partial class DeviceControlPage : ContentPage
                         HorizontalOptions = LayoutOptions.Center,
                         VerticalOptions = LayoutOptions.Center,
                         CornerRadius = 5,
-                        Command = new Command(async () => await RelayCommand(ModuleMenus)),
+                        Command = new Command(async () => await RelayCommand(menuItem)),
                         LineBreakMode = LineBreakMode.WordWrap,
                         Padding = new Thickness(0)
                     };
@@ -421,7 +418,7 @@ public partial class DeviceControlPage : ContentPage
         StackSensor.Add(new Label { Text = $"温度(℃)：{_temperature0} / {_temperature10} / {_temperature20} / {_temperature40} / {_temperature60} / {_temperature80}", FontSize = 13, TextColor = Colors.Black });
 
         // 创建基础信息面板
-        StackBase.Add(new LoadDataTemplate(
+        StackBase.Add(new DeviceInfoCard(
             page: this,
             devImage: ImgUrlConfig.Combine("PmpImage.png", _device!.IsOnlieColor),
             isOnlieColor: _device!.IsOnlieColor!,
@@ -533,13 +530,13 @@ public partial class DeviceControlPage : ContentPage
     /// <param name="powerTitle">当前流量</param>
     /// <param name="signalImage">流量图片</param>
     /// <param name="signalTitle">总流量</param>
-    public class LoadDataTemplate : Grid
+    public class DeviceInfoCard : Grid
     {
         /// <summary>
         /// The card binds to an anonymous object through property-name strings. Renaming a property
         /// in that object breaks its binding with no compile error.
         /// </summary>
-        public LoadDataTemplate(DeviceControlPage page, string? devImage, string? isOnlieColor, string? pointName, string? comCode, string? rain, string? updateTime, string? powerImage, string powerTitle, string? signalImage, string? signalTitle)
+        public DeviceInfoCard(DeviceControlPage page, string? devImage, string? isOnlieColor, string? pointName, string? comCode, string? rain, string? updateTime, string? powerImage, string powerTitle, string? signalImage, string? signalTitle)
         {
             // 绑定数据
             this.BindingContext = new
