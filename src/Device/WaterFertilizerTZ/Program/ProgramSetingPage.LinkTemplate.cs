@@ -3,11 +3,6 @@ namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
 using AgriIotMaui.Models;
 using AgriIotMaui.Services;
 using Microsoft.Maui.Controls.Internals;
-using Font = Microsoft.Maui.Font;
-using Color = Color;
-using Colors = Colors;
-using HorizontalAlignment = HorizontalAlignment;
-using VerticalAlignment = VerticalAlignment;
 
 /// <summary>
 /// 施肥机程序设置页面
