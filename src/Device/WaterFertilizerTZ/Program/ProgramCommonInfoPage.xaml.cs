@@ -65,10 +65,10 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
         tap_Back.Tapped += IbtnBack_Click;
         titleGrid.Add(new Frame() { BackgroundColor = Colors.Transparent, GestureRecognizers = { tap_Back } }, 0, 0);
 
-        lbl_title = new Label() { Text = "", TextColor = Colors.White, FontSize = (double)15, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center };
+        lbl_title = new Label() { Text = "", TextColor = Colors.White, FontSize = 15, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.Center };
         titleGrid.Add(lbl_title, 1, 0);
 
-        var btn_save = new Button() { Text = "保存", FontSize = (double)14, WidthRequest = 60, HeightRequest = 36, TextColor = Color.FromArgb("#32AC38"), BackgroundColor = Colors.White, HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.CenterAndExpand };
+        var btn_save = new Button() { Text = "保存", FontSize = 14, WidthRequest = 60, HeightRequest = 36, TextColor = Color.FromArgb("#32AC38"), BackgroundColor = Colors.White, HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.CenterAndExpand };
         btn_save.Clicked += BtnSave_Click;
         titleGrid.Add(btn_save, 2, 0);
 
@@ -99,19 +99,19 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
                         new ColumnDefinition(GridLength.Star)
                     }
         };
-        grid_program.Add(new Label() { Text = "程序名称", TextColor = Colors.Black, FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center }, 0, 0);
+        grid_program.Add(new Label() { Text = "程序名称", TextColor = Colors.Black, FontSize = 14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center }, 0, 0);
 
-        entry_name = new ClearEntry() { Placeholder = "请输入名称", PlaceholderColor = Colors.Gray, MaxLength = 16, FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Start, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
+        entry_name = new ClearEntry() { Placeholder = "请输入名称", PlaceholderColor = Colors.Gray, MaxLength = 16, FontSize = 14, HorizontalTextAlignment = TextAlignment.Start, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
         entry_name.SetBinding(Entry.TextProperty, "Name");
         grid_program.Add(entry_name, 1, 0);
 
         grid_program.AddWithSpan(new StackLayout() { BackgroundColor = lineColor }, 1, 0, 1, 2);
 
-        grid_program.Add(new Label() { Text = "开启条件", TextColor = Colors.Black, FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center }, 0, 2);
+        grid_program.Add(new Label() { Text = "开启条件", TextColor = Colors.Black, FontSize = 14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center }, 0, 2);
 
         var drapdownCondition_openPicker = new TapGestureRecognizer() { NumberOfTapsRequired = 1 };
         drapdownCondition_openPicker.Tapped += drapdownCondition_openPickerEvent;
-        lbl_Condition = new Label() { Text = "请选择", TextColor = Colors.Black, FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
+        lbl_Condition = new Label() { Text = "请选择", TextColor = Colors.Black, FontSize = 14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
         grid_program.AddWithSpan(new Frame()
         {
             Padding = new Thickness(0, 0, 0, 0),
@@ -144,9 +144,9 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
                         new ColumnDefinition(GridLength.Star)
                     }
         };
-        grig_start_stop.Add(new Label() { Text = "启动值", TextColor = Colors.Black, FontSize = (double)14, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Start }, 0, 0);
+        grig_start_stop.Add(new Label() { Text = "启动值", TextColor = Colors.Black, FontSize = 14, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Start }, 0, 0);
 
-        entry_open = new ClearEntry() { FontSize = (double)14, Placeholder = "请输入启动值", PlaceholderColor = Colors.Gray, HorizontalTextAlignment = TextAlignment.Start, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
+        entry_open = new ClearEntry() { FontSize = 14, Placeholder = "请输入启动值", PlaceholderColor = Colors.Gray, HorizontalTextAlignment = TextAlignment.Start, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
         entry_open.SetBinding(Entry.TextProperty, "StartValue");
         grig_start_stop.Add(entry_open, 1, 0);
 
@@ -173,15 +173,15 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
                         new ColumnDefinition(new GridLength(50))
                     }
         };
-        grid_pointTitle.Add(new Label() { Text = "关联测点", TextColor = Colors.Black, FontSize = (double)14, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand }, 0, 0);
+        grid_pointTitle.Add(new Label() { Text = "关联测点", TextColor = Colors.Black, FontSize = 14, VerticalOptions = LayoutOptions.Center, HorizontalOptions = LayoutOptions.StartAndExpand }, 0, 0);
 
         var btn_addPoint = new ImageButton() { Padding = new Thickness(3), Source = ImageSource.FromFile("add_green.png"), Scale = 0.9, Aspect = Aspect.AspectFit, VerticalOptions = LayoutOptions.Center, BackgroundColor = Colors.Transparent };
         btn_addPoint.Clicked += AddPoint_Click;
         grid_pointTitle.Add(btn_addPoint, 2, 0);
 
-        grid_pointTitle.Add(new Label() { Text = "设备", TextColor = Colors.Black, FontSize = (double)14, VerticalOptions = LayoutOptions.Center }, 0, 1);
-        grid_pointTitle.Add(new Label() { Text = "控制点", TextColor = Colors.Black, FontSize = (double)14, VerticalOptions = LayoutOptions.Center, HorizontalTextAlignment = TextAlignment.Start }, 1, 1);
-        grid_pointTitle.Add(new Label() { Text = "操作", TextColor = Colors.Black, FontSize = (double)14, VerticalOptions = LayoutOptions.Center, HorizontalTextAlignment = TextAlignment.Center }, 2, 1);
+        grid_pointTitle.Add(new Label() { Text = "设备", TextColor = Colors.Black, FontSize = 14, VerticalOptions = LayoutOptions.Center }, 0, 1);
+        grid_pointTitle.Add(new Label() { Text = "控制点", TextColor = Colors.Black, FontSize = 14, VerticalOptions = LayoutOptions.Center, HorizontalTextAlignment = TextAlignment.Start }, 1, 1);
+        grid_pointTitle.Add(new Label() { Text = "操作", TextColor = Colors.Black, FontSize = 14, VerticalOptions = LayoutOptions.Center, HorizontalTextAlignment = TextAlignment.Center }, 2, 1);
         grid_aboutpoint.Children.Add(grid_pointTitle);
 
         grid_aboutpoint.Children.Add(new StackLayout() { HeightRequest = 1, BackgroundColor = lineColor, Margin = new Thickness(10, 0, 0, 0) });
@@ -217,7 +217,7 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
                         new ColumnDefinition(new GridLength(50))
                     }
         };
-        grid_openTime.Add(new Label() { Text = "开启时间", TextColor = Colors.Black, FontSize = (double)14, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
+        grid_openTime.Add(new Label() { Text = "开启时间", TextColor = Colors.Black, FontSize = 14, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center, Margin = new Thickness(10, 0, 0, 0) }, 1, 0);
 
         var btn_addTime = new ImageButton() { Source = ImageSource.FromFile("add_green.png"), Scale = 0.8, Aspect = Aspect.AspectFit, BackgroundColor = Colors.Transparent, HorizontalOptions = LayoutOptions.EndAndExpand };
         btn_addTime.Clicked += dropdownControl_openTimeEvent;
@@ -321,12 +321,12 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
                     }
         };
         grid_base.AddWithSpan(new BoxView() { CornerRadius = new CornerRadius(2), Color = Colors.White }, 0, 0, 2, 4);
-        grid_base.AddWithSpan(new Label() { Text = "基础设置", FontSize = (double)14, TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center }, 0, 0, 1, 4);
-        grid_base.Add(new Label() { Text = "关联配方", VerticalTextAlignment = TextAlignment.Center, TextColor = Colors.Gray, FontSize = (double)13 }, 0, 1);
+        grid_base.AddWithSpan(new Label() { Text = "基础设置", FontSize = 14, TextColor = Colors.Black, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center }, 0, 0, 1, 4);
+        grid_base.Add(new Label() { Text = "关联配方", VerticalTextAlignment = TextAlignment.Center, TextColor = Colors.Gray, FontSize = 13 }, 0, 1);
 
         var popup_DropdownPeiFang = new TapGestureRecognizer() { NumberOfTapsRequired = 1 };
         popup_DropdownPeiFang.Tapped += drapdownPeiFang_openPickerEvent;
-        lbl_PeiFang = new Label() { Text = "请选择配方", TextColor = Colors.Black, FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
+        lbl_PeiFang = new Label() { Text = "请选择配方", TextColor = Colors.Black, FontSize = 14, HorizontalTextAlignment = TextAlignment.Start, VerticalTextAlignment = TextAlignment.Center };
         grid_base.Add(new Frame()
         {
             BorderColor = Colors.White,
@@ -338,16 +338,16 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
             Content = lbl_PeiFang
         }, 1, 1);
 
-        grid_base.Add(new Label() { Text = "最大开阀", VerticalTextAlignment = TextAlignment.Center, TextColor = Colors.Gray, FontSize = (double)13 }, 2, 1);
+        grid_base.Add(new Label() { Text = "最大开阀", VerticalTextAlignment = TextAlignment.Center, TextColor = Colors.Gray, FontSize = 13 }, 2, 1);
 
-        entry_maxv = new Entry() { FontSize = (double)14, HorizontalTextAlignment = TextAlignment.Center, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
+        entry_maxv = new Entry() { FontSize = 14, HorizontalTextAlignment = TextAlignment.Center, TextColor = Colors.Black, VerticalTextAlignment = TextAlignment.Center };
         entry_maxv.SetBinding(Entry.TextProperty, "MaxV");
         grid_base.Add(entry_maxv, 3, 1);
 
         var TimeLen_Set_TapGesture = new TapGestureRecognizer() { NumberOfTapsRequired = 1 };
         TimeLen_Set_TapGesture.Tapped += TimeLen_Set_Tapped;
         var stack_timeLen = new StackLayout() { Margin = new Thickness(40, 3, 40, 0), BackgroundColor = Color.FromArgb("#00A0E9"), GestureRecognizers = { TimeLen_Set_TapGesture } };
-        stack_timeLen.Children.Add(new Label() { Text = "运行时长设置", VerticalTextAlignment = TextAlignment.Center, HeightRequest = 45, HorizontalTextAlignment = TextAlignment.Center, TextColor = Colors.White, FontSize = (double)14 });
+        stack_timeLen.Children.Add(new Label() { Text = "运行时长设置", VerticalTextAlignment = TextAlignment.Center, HeightRequest = 45, HorizontalTextAlignment = TextAlignment.Center, TextColor = Colors.White, FontSize = 14 });
         grid_base.AddWithSpan(stack_timeLen, 2, 0, 1, 4);
         stackLayout.Children.Add(grid_base);
 
@@ -363,7 +363,7 @@ public partial class ProgramCommonInfoPage : CommonProgramFormPage, IDataReturnB
             BorderColor = Colors.LightGrey,
             BackgroundColor = Colors.White,
             GestureRecognizers = { Delete_Program_TapGesture },
-            Content = new Label() { Text = "删除程序", FontSize = (double)15, TextColor = Colors.Red, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand }
+            Content = new Label() { Text = "删除程序", FontSize = 15, TextColor = Colors.Red, HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand }
         });
 
         this.Content = stackLayout;
