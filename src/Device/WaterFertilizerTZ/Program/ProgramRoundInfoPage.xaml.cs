@@ -278,12 +278,12 @@ public partial class ProgramRoundInfoPage : ContentPage
                 }
                 CommonExtension.FlashList parameter;
                 CustomMenuViewModel customMenuViewModel;
-                string strName = ((MenuListViewItem)(((DeviceProgramControl)selectedIndex).MenuItem)).Name.ToString();
+                string strName = ((DeviceProgramControl)selectedIndex).MenuItem.Name.ToString();
                 // Manual valve opening passes the row's own program to the next page. Every other
                 // menu gets a program that carries only the device type code.
                 if (strName == "手动开阀")
                 {
-                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedIndex).DevName, Sn = ((DeviceProgramControl)selectedIndex).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = (WaterFertilizerProgramInfo)((DeviceProgramControl)selectedIndex).Program, SubValveLayoutSize = 5 };
+                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedIndex).DevName, Sn = ((DeviceProgramControl)selectedIndex).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = ((DeviceProgramControl)selectedIndex).Program, SubValveLayoutSize = 5 };
                     customMenuViewModel = new CustomMenuViewModel();
                     // Navigation happens only when the custom menu list contains an item of the
                     // same name, compared case-insensitively.
@@ -485,7 +485,7 @@ public partial class ProgramRoundInfoPage : ContentPage
                     var selectedIndex = lvwDevices.ItemsSource?.OfType<DeviceProgramControl>().FirstOrDefault();
                     if (selectedIndex is not null)
                     {
-                        await Navigation.PushAsync(new ModifyRoundsIrrigationPage((DeviceProgramControl)selectedIndex), false);
+                        await Navigation.PushAsync(new ModifyRoundsIrrigationPage(selectedIndex), false);
                     }
                     else
                     {
