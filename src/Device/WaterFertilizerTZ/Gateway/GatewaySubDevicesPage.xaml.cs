@@ -524,8 +524,7 @@ public partial class GatewaySubDevicesPage : ContentPage
                 if (result != null)
                 {
                     var listLogAll=JsonConvert.DeserializeObject<ListLogAll>(result);
-                    bool sid = listLogAll.success;
-                    if (sid)
+                    if (listLogAll.success)
                     {
                         var list = listLogAll.data;
                         if (list?.rows?.subDevices != null)
@@ -591,9 +590,7 @@ public partial class GatewaySubDevicesPage : ContentPage
     /// <param name="e"></param>
     private void lvw_devices_ItemTapped(object sender, ItemTappedEventArgs e)
     {
-        SUBDEVICE inverter_info = (SUBDEVICE)e.Item;
-
-        DeleteSubDevices(inverter_info);
+        DeleteSubDevices((SUBDEVICE)e.Item);
     }
     
     /// <summary>
@@ -734,8 +731,6 @@ public partial class GatewaySubDevicesPage : ContentPage
     /// <param name="e"></param>
     private void Entry_Confirm_Clicked(object sender, EventArgs e)
     {
-        String result;
-
         // groupView being visible means the selection overlay is open, so Confirm closes the
         // overlay and copies the protocol text into the type field instead of validating the form.
         switch (groupView.IsVisible)
@@ -744,8 +739,7 @@ public partial class GatewaySubDevicesPage : ContentPage
                 bgStack.IsVisible = false;
                 groupView.IsVisible = false;
                 typeGroupStack.IsVisible = false;
-                result = entry_protocol.Text;
-                entry_type.Text = result;
+                entry_type.Text = entry_protocol.Text;
                 device_popview.IsVisible = true;
                 break;
             default:

@@ -40,8 +40,7 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
         // Each option is drawn as a centred label, which replaces the plugin's default foreground.
         SegmentedControl.ForegroundGenerator = (control, option) =>
         {
-            var view = new Label { Text = option.Text, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center };
-            return view;
+            return new Label { Text = option.Text, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center };
         };
     }
 
