@@ -259,15 +259,15 @@ public partial class ProgramRoundInfoPage : ContentPage
     {
         try
         {
-            var selectedIndex = ((CollectionView)sender).SelectedItem;
+            var selectedItem = ((CollectionView)sender).SelectedItem;
             // Clearing the selection raises this event again with nothing selected: that must not wipe the results.
-            if (selectedIndex == null) return;
+            if (selectedItem == null) return;
             // Rows that are DeviceProgramControl open a device menu page instead of sending valve
             // commands. The other two lists are told apart by StyleId.
-            if (selectedIndex is DeviceProgramControl)
+            if (selectedItem is DeviceProgramControl)
             {
                 //先判断目标设备在不在，如果不在提示不再
-                if (!((DeviceProgramControl)selectedIndex).is_equipment_exist)
+                if (!((DeviceProgramControl)selectedItem).is_equipment_exist)
                 {
                     ((CollectionView)sender).SelectedItem = null;
                     ((CollectionView)sender).Focus();
@@ -278,12 +278,12 @@ public partial class ProgramRoundInfoPage : ContentPage
                 }
                 CommonExtension.FlashList parameter;
                 CustomMenuViewModel customMenuViewModel;
-                string strName = ((DeviceProgramControl)selectedIndex).MenuItem.Name.ToString();
+                string strName = ((DeviceProgramControl)selectedItem).MenuItem.Name.ToString();
                 // Manual valve opening passes the row's own program to the next page. Every other
                 // menu gets a program that carries only the device type code.
                 if (strName == "手动开阀")
                 {
-                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedIndex).DevName, Sn = ((DeviceProgramControl)selectedIndex).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = ((DeviceProgramControl)selectedIndex).Program, SubValveLayoutSize = 5 };
+                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedItem).DevName, Sn = ((DeviceProgramControl)selectedItem).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = ((DeviceProgramControl)selectedItem).Program, SubValveLayoutSize = 5 };
                     customMenuViewModel = new CustomMenuViewModel();
                     // Navigation happens only when the custom menu list contains an item of the
                     // same name, compared case-insensitively.
@@ -295,11 +295,11 @@ public partial class ProgramRoundInfoPage : ContentPage
                         // other target receives it.
                         if (customMenuViewModel.MenuViewItems.Where(t => t.Name.ToLower() == strName.ToLower()).FirstOrDefault()?.TargetType == typeof(TerminalControlPage))
                         {
-                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedIndex).MenuItem!), false);
+                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedItem).MenuItem!), false);
                         }
                         else
                         {
-                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedIndex).MenuItem!, parameter), false);
+                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedItem).MenuItem!, parameter), false);
                         }
                     }
                 }
@@ -310,12 +310,12 @@ public partial class ProgramRoundInfoPage : ContentPage
                     // stays empty.
                     foreach (var keyValue in EnumOperation.GetEnumInfos<WaterFertilizerDeviceType>())
                     {
-                        if (((DeviceProgramControl)selectedIndex).DevType == keyValue.EnumName)
+                        if (((DeviceProgramControl)selectedItem).DevType == keyValue.EnumName)
                         {
                             strDevTypeCode = keyValue.EnumCode; break;
                         }
                     }
-                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedIndex).DevName, Sn = ((DeviceProgramControl)selectedIndex).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = new WaterFertilizerProgramInfo { DevType = strDevTypeCode } };
+                    parameter = new() { DeviceName = ((DeviceProgramControl)selectedItem).DevName, Sn = ((DeviceProgramControl)selectedItem).SerialNumber, CurrentPump = new Tuple<string, string, int, string>("", "", 0, ""), CurrentProgram = new WaterFertilizerProgramInfo { DevType = strDevTypeCode } };
                     customMenuViewModel = new CustomMenuViewModel();
                     // The flow menu passes the parameter only when its target is FlashListPage. If
                     // that menu item is absent, the page still opens without a parameter.
@@ -325,18 +325,18 @@ public partial class ProgramRoundInfoPage : ContentPage
                         ((CollectionView)sender).Focus();
                         if (customMenuViewModel.MenuViewItems.Where(t => t.Name.ToLower() == "查看设备流量").FirstOrDefault()?.TargetType == typeof(FlashListPage))
                         {
-                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedIndex).MenuItem!, parameter), false);
+                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedItem).MenuItem!, parameter), false);
                         }
                         else
                         {
-                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedIndex).MenuItem!), false);
+                            await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedItem).MenuItem!), false);
                         }
                     }
                     else
                     {
                         ((CollectionView)sender).SelectedItem = null;
                         ((CollectionView)sender).Focus();
-                        await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedIndex).MenuItem!), false);
+                        await Navigation.PushAsync(MenuListViewItem.ObtainMenuItem(((DeviceProgramControl)selectedItem).MenuItem!), false);
                     }
                 }
             }
@@ -349,7 +349,7 @@ public partial class ProgramRoundInfoPage : ContentPage
                     // The volume sent with every command is the largest ExecuteVol among listed
                     // points when the trigger is "流量开启", otherwise the largest Volume. An empty
                     // list yields 0 through FirstOrDefault.
-                    var eventObject = entry_condition.Text.Equals("流量开启") ? lvwPoint.ItemsSource.Cast<PointOperationStatus>().Select(pointOperation => Convert.ToDouble(pointOperation.ExecuteVol)).OrderByDescending(_ => _).FirstOrDefault() : lvwPoint.ItemsSource.Cast<PointOperationStatus>().Select(pointOperation => Convert.ToDouble(pointOperation.Volume)).OrderByDescending(_ => _).FirstOrDefault();
+                    var volume = entry_condition.Text.Equals("流量开启") ? lvwPoint.ItemsSource.Cast<PointOperationStatus>().Select(pointOperation => Convert.ToDouble(pointOperation.ExecuteVol)).OrderByDescending(_ => _).FirstOrDefault() : lvwPoint.ItemsSource.Cast<PointOperationStatus>().Select(pointOperation => Convert.ToDouble(pointOperation.Volume)).OrderByDescending(_ => _).FirstOrDefault();
 
                     // Commands go out only when the point row has a device serial number.
                     // Otherwise only the selection is reset.
@@ -369,17 +369,17 @@ public partial class ProgramRoundInfoPage : ContentPage
                         // second part feeds the remote-adjust mode.
                         var equipment_backward_valve = eventName.Equals("主机启动滞后") ? DevicesConfig.DeviceConfigInfos.Where(a => a.SerialNumber == valve_dev_sn).Select(a => a.HostsBackwardValve).FirstOrDefault() : DevicesConfig.DeviceConfigInfos.Where(a => a.SerialNumber == valve_dev_sn).Select(a => a.FertBackwardValve).FirstOrDefault();
                         //自动模式
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         //开阀到最大开阀率
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         //开阀
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         //遥调方式
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         //telecontrolmodeset
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         //toremote
-                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                        command.Add(new CommandParameter { SerialNumber = valve_dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                         // BatchCommand runs off the UI thread and returns one result per command.
                         // Each result's text becomes one line of the red result label.
                         List<KeyValuePair<bool, string>> dicBatch = await Task.Run(() => Common.CommandCommonModel.BatchCommand(command));
@@ -413,7 +413,7 @@ public partial class ProgramRoundInfoPage : ContentPage
                 var eventName = ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).EventName.ToString();
                 // Volume comes from the tapped group row only, unlike the point list, which takes
                 // the largest across all rows.
-                double eventObject = Convert.ToDouble(((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).Volume);
+                double volume = Convert.ToDouble(((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).Volume);
 
                 // An empty serial number skips the batch, and the spinner is not started.
                 if (dev_sn is not null && !dev_sn.Equals(""))
@@ -427,17 +427,17 @@ public partial class ProgramRoundInfoPage : ContentPage
                     // from DevicesConfig as in the point list.
                     var equipment_backward_valve = eventName.Equals("主机启动滞后") ? ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).BackwardValve : ((BackwardEquipmentAction)(((CollectionView)sender).SelectedItem)).FertBackwardValve;
                     //自动模式
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330001", Value = "1", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //开阀到最大开阀率
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString("00"), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330007", Value = Math.Floor(Convert.ToDouble(entry_maxv.Text) / 100).ToString("00"), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //开阀
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330004", Value = "2000", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //遥调方式
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330008", Value = (Convert.ToInt16(equipment_backward_valve.Split(",")[1]) - 1).ToString(), CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //此时telecontrolmodeset值为0，如果modeset=1,telecontrolmodeset=1,此时telecontrolmodeset执行单次遥控
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_23", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "0", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //此时telecontrolmodeset值为2
-                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = eventObject });
+                    command.Add(new CommandParameter { SerialNumber = dev_sn, CommandType = "cmd_24", PointAddress = $"{equipment_backward_valve.Split(",")[0]}_06_00330009", Value = "2", CurrentTime = entry_condition.Text.Equals("流量开启") ? string.Format("{0:yyyy-MM-dd HH:mm:ss}", DateTime.Now) : $"{string.Format("{0:yyyy-MM-dd HH:mm}", StartTime)}:00", Volume = volume });
                     //遍历指令
                     List<KeyValuePair<bool, string>> dicBatch = await Task.Run(() => Common.CommandCommonModel.BatchCommand(command));
                     lbl_command.Text = "";
@@ -482,10 +482,10 @@ public partial class ProgramRoundInfoPage : ContentPage
                 {
                     // Editing targets the machine's row (DeviceProgramControl) in lvwDevices, which
                     // carries the program, whichever row was tapped before (a tap clears the selection).
-                    var selectedIndex = lvwDevices.ItemsSource?.OfType<DeviceProgramControl>().FirstOrDefault();
-                    if (selectedIndex is not null)
+                    var machine = lvwDevices.ItemsSource?.OfType<DeviceProgramControl>().FirstOrDefault();
+                    if (machine is not null)
                     {
-                        await Navigation.PushAsync(new ModifyRoundsIrrigationPage(selectedIndex), false);
+                        await Navigation.PushAsync(new ModifyRoundsIrrigationPage(machine), false);
                     }
                     else
                     {
