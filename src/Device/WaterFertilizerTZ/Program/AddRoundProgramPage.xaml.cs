@@ -158,10 +158,10 @@ public partial class AddRoundProgramPage : ContentPage
         {
             ConfigPlanRelationModel model = new ConfigPlanRelationModel() { DeviceNo = this.DeviceNo, WritePlanParaId = this.WritePlanId, PlanName = this.lbl_PeiFang.Text };
 
-            var response1 = await NetworkUtils.SendMsmqAsync<ConfigPlanRelationModel>("Dalrirel/AddOne2WaterFertilizerConfigPlanRelationCmd", model, this.SecretOpenId, this.RequestToken);
-            if (response1 == null || response1.StatusCode != 200)
+            var relationResponse = await NetworkUtils.SendMsmqAsync<ConfigPlanRelationModel>("Dalrirel/AddOne2WaterFertilizerConfigPlanRelationCmd", model, this.SecretOpenId, this.RequestToken);
+            if (relationResponse == null || relationResponse.StatusCode != 200)
             {
-                await DisplayAlert("提示", response1?.Message ?? "请求失败", "Cancel");
+                await DisplayAlert("提示", relationResponse?.Message ?? "请求失败", "Cancel");
                 return;
             }
         }

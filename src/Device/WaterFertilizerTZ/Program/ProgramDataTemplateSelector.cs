@@ -11,15 +11,15 @@ public class ProgramDataTemplateSelector : DataTemplateSelector
     
     protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
     {
-        var temp = item as WaterFerilizerProgramModel;
-        if (temp != null)
+        var program = item as WaterFerilizerProgramModel;
+        if (program != null)
         {
             // Checked before TriggerMode, so a type 0 program with a trigger still gets
             // RoundingDataTemplate.
-            if (temp.ProgramType == 0) return RoundingDataTemplate;
+            if (program.ProgramType == 0) return RoundingDataTemplate;
             
             //联动
-           if (temp.TriggerMode > 0) return CommonLinkDataTemplate;
+           if (program.TriggerMode > 0) return CommonLinkDataTemplate;
             
             return CommonDataTemplate;
         }
