@@ -1,4 +1,5 @@
 using Microsoft.Maui.Controls;
+using AgriIotMaui.Common;
 using AgriIotMaui.DataLogic;
 
 namespace AgriIotMaui.Pages.Device.WaterFertilizerTZ.Program;
@@ -14,9 +15,9 @@ public class ProgramDataTemplateSelector : DataTemplateSelector
         var program = item as WaterFerilizerProgramModel;
         if (program != null)
         {
-            // Checked before TriggerMode, so a type 0 program with a trigger still gets
+            // Checked before TriggerMode, so a rotation program with a trigger still gets
             // RoundingDataTemplate.
-            if (program.ProgramType == 0) return RoundingDataTemplate;
+            if (program.ProgramType == (int)WaterFertilizerIns.ProgramType.TurnIrrigationWaterProgram) return RoundingDataTemplate;
             
             //联动
            if (program.TriggerMode > 0) return CommonLinkDataTemplate;
