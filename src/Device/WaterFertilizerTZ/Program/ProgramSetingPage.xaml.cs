@@ -109,7 +109,7 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
         }
     }
 
-    private async void LvwDevices_ItemTapped(object sender, SelectionChangedEventArgs e)
+    private async void LvwProgram_ItemTapped(object sender, SelectionChangedEventArgs e)
     {
         if (e.CurrentSelection.FirstOrDefault() is SfjProgramModel program)
         {

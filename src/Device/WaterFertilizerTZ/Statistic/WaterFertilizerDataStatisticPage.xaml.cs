@@ -84,7 +84,7 @@ public partial class WaterFertilizerDataStatisticPage : ContentPage
     /// <summary>
     /// 选中行后取消选中
     /// </summary>
-    private void lv_trigger_ItemSelected(object sender, SelectionChangedEventArgs e)
+    private void lv_statistic_ItemSelected(object sender, SelectionChangedEventArgs e)
     {
         if (lv_statistic.SelectedItem != null)
         {
