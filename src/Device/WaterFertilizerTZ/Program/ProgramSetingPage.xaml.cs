@@ -40,8 +40,7 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
         // Each option is drawn as a centred label, which replaces the plugin's default foreground.
         SegmentedControl.ForegroundGenerator = (control, option) =>
         {
-            var view = new Label { Text = option.Text, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center };
-            return view;
+            return new Label { Text = option.Text, VerticalTextAlignment = TextAlignment.Center, HorizontalTextAlignment = TextAlignment.Center };
         };
     }
 
@@ -110,7 +109,7 @@ public partial class ProgramSetingPage : ContentPage, IDataUpdatable
         }
     }
 
-    private async void LvwDevices_ItemTapped(object sender, SelectionChangedEventArgs e)
+    private async void LvwProgram_ItemTapped(object sender, SelectionChangedEventArgs e)
     {
         if (e.CurrentSelection.FirstOrDefault() is SfjProgramModel program)
         {
