@@ -4,7 +4,7 @@ using AgriIotMaui.Utils;
 
 namespace AgriIotMaui.Pages.Home;
 
-/// <summary>The rest of the device page: its device tiles per group, the organisation picker and the tile templates.</summary>
+/// <summary>The device page's tiles per group, its organisation drop-down and the tile templates.</summary>
 public partial class DeviceManagePage
 {
     /// <summary>The organisation drop-down: its OptionItem is the text of the "请选择" label.</summary>

@@ -15,7 +15,6 @@ namespace AgriIotMaui.Pages.Home
         {
             switch (device.collectionType)
             {
-                // A device type with a page of its own adds one line here: case "类型": return new ItsPage(...);
                 case "控制测点": return new ControlSensorPointsPage { BindingContext = new DeviceInfoViewModel(device) };
                 case "公共厕所": return new PublicToiletPage(new DeviceBaseModel { Id = device.id, Name = device.name, Status = device.online ? DevStatusEnum.Online : DevStatusEnum.Offline });
                 case "单通道水肥机": return new SingleChannelSFJPage { BindingContext = new SingleChannelSFJViewModel(device) };

@@ -20,7 +20,6 @@ namespace AgriIotMaui.Pages.Home
                 menu.Children.Add(button);
             }
 
-            // Each area adds its entry here.
             var gatewayButton = new Button { Text = "网关子设备", BackgroundColor = Color.FromArgb("#16A085"), TextColor = Colors.White };
             gatewayButton.Clicked += async (s, e) =>
             {
