@@ -375,23 +375,20 @@ public partial class DeviceManagePage : ContentPage
             if ((device_type.ItemsSource as List<RegionRow>).Count == 0)
             {
    
-                Task<string> task = HandleScan();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
             if (device_type.SelectedItem == null)
             {
-                Task<string> task =  HandleScan ();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
             CollectionRow findRegion = device_type.SelectedItem as CollectionRow;
             if (findRegion == null)
             {
-                Task<string> task =  HandleScan ();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
@@ -408,8 +405,7 @@ public partial class DeviceManagePage : ContentPage
                 var  searchRow = files.FirstOrDefault(item => item.collectionType == type);
                 if (searchRow != null)
                 {
-                    Task<string> task =  HandleScan (searchRow);
-                    string result = await task;
+                    await HandleScan(searchRow);
                     
                     return;
                 }
@@ -417,8 +413,7 @@ public partial class DeviceManagePage : ContentPage
             }
  
 
-            Task<string> task2 =  HandleScan ();
-            string result2 = await task2;
+            await HandleScan();
                     
             return;
         }
