@@ -401,8 +401,8 @@ public partial class DeviceManagePage : ContentPage
 
                 var groupId = thisGroup.id;
                 object re = await baseRepository.getList($"/api/device/project/{SettingUtil.SelProject.name}/{groupId}/tree");
-                files = JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(re));
-                var  searchRow = files.FirstOrDefault(item => item.collectionType == type);
+                groupDevices = JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(re));
+                var  searchRow = groupDevices.FirstOrDefault(item => item.collectionType == type);
                 if (searchRow != null)
                 {
                     await HandleScan(searchRow);
@@ -469,12 +469,12 @@ public partial class DeviceManagePage : ContentPage
 
     }
 
-    private List<BaseDevice> files = new List<BaseDevice>();
+    private List<BaseDevice> groupDevices = new List<BaseDevice>();
 
     private Dictionary<string,string> PRODUCT_PROP = new Dictionary<string,string>();
-    private string MapToString(object di)
+    private string MapToString(object value)
     {
-       return di.ToString();
+       return value.ToString();
     }
 
 
@@ -743,15 +743,15 @@ public partial class DeviceManagePage : ContentPage
 
     private void setBackgroundColor(object sender)
     {
-        var img = (BoxView)sender;
-        img.BackgroundColor = ColorUtil.HexColor("#569aee");
+        var box = (BoxView)sender;
+        box.BackgroundColor = ColorUtil.HexColor("#569aee");
 
     }
 
     private void Setcollapsed(object sender, bool isSelected = false)
     {
-        var img = (BoxView)sender;
-        img.BackgroundColor = ColorUtil.HexColor("#FFFFFF");
+        var box = (BoxView)sender;
+        box.BackgroundColor = ColorUtil.HexColor("#FFFFFF");
 
     }
     private void BoxSearchTapped(object sender, TappedEventArgs e)
@@ -938,14 +938,14 @@ public partial class DeviceManagePage : ContentPage
       通过父亲和子孙 拟合为1个分组
       ***************************
          */
-    private void ConvertItems(List<BaseMenu>  dd, List<FlyoutPageItem> xt)
+    private void ConvertItems(List<BaseMenu>  menus, List<FlyoutPageItem> items)
     {
 
-        if (dd == null)
+        if (menus == null)
         {
             return;
         }
-        foreach (var item in dd)
+        foreach (var item in menus)
         {
             FlyoutPageItem flyvo = new FlyoutPageItem();
 
@@ -955,14 +955,14 @@ public partial class DeviceManagePage : ContentPage
             flyvo.text = item.name;
             flyvo.id = item.id;
             flyvo.parent = item.parent;
-            var d = new List<FlyoutPageItem>();
-            ConvertItems(item.children, d);
-            if (d != null && d.Count != 0)
+            var children = new List<FlyoutPageItem>();
+            ConvertItems(item.children, children);
+            if (children != null && children.Count != 0)
             {
-                flyvo.items = d;
+                flyvo.items = children;
             }
 
-            xt.Add(flyvo);
+            items.Add(flyvo);
 
         }
     }
