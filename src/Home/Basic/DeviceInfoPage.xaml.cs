@@ -17,7 +17,7 @@ public partial class DeviceInfoPage : ContentPage
     StackLayout popenum_view;
     Label lbl_num_title;
     CollectionView lvw_enums;
-    Button Entry_Cancel1;
+    Button Enum_Cancel;
 
     /// <summary>
     /// Builds the whole page in code; the three popups and the dim overlay start hidden and share
@@ -333,7 +333,7 @@ public partial class DeviceInfoPage : ContentPage
         };
         Grid.SetRow(enumButtons, 2);
 
-        Entry_Cancel1 = new Button
+        Enum_Cancel = new Button
         {
             WidthRequest = 100,
             Margin = new Thickness(10, 0, 0, 0),
@@ -341,8 +341,8 @@ public partial class DeviceInfoPage : ContentPage
             BackgroundColor = Color.FromArgb("#3897F0"),
             TextColor = Colors.White,
         };
-        Entry_Cancel1.Clicked += Button_Clicked;
-        enumButtons.Children.Add(Entry_Cancel1);
+        Enum_Cancel.Clicked += Button_Clicked;
+        enumButtons.Children.Add(Enum_Cancel);
 
         popenum_view.Children.Add(enumButtons);
         rootLayout.Children.Add(popenum_view);
