@@ -112,7 +112,6 @@ public partial class DeviceManagePage : ContentPage
         {
             return;
         }
-          ;
 
 
         CollectionRow findRegion = device_type.SelectedItem as CollectionRow;
@@ -161,11 +160,10 @@ public partial class DeviceManagePage : ContentPage
                 try
                 {
                     FlyoutBase flyout = new FlyoutBase();
-                    flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                    flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                     var bindParam = new Dictionary<string, object>();
                     bindParam.Add("status", -2);
                     bindParam.Add("gateway", 1);
-                    ;
                     bindParam.Add("query", key);
                     bindParam.Add("deviceQuery", deviceQuery);
                     var ContentGridPage = new ContentGridPage(bindParam, ($"/api/device/project/{SettingUtil.SelProject.name}/{thisGroupId}"), provideDevice);
@@ -323,7 +321,7 @@ public partial class DeviceManagePage : ContentPage
             try
             {
                 FlyoutBase flyout = new FlyoutBase();
-                flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                 var bindParam = new Dictionary<string, Object>();
 
                 bindParam.Add("gateway", 1);
@@ -531,7 +529,6 @@ public partial class DeviceManagePage : ContentPage
     private async void GroupLabelClicked(object sender, EventArgs e)
     {
 
-        ;
 
 
         ThreadHelper.Run(() =>
@@ -556,7 +553,7 @@ public partial class DeviceManagePage : ContentPage
                                 return;
                             }
                             FlyoutBase flyout = new FlyoutBase();
-                            flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                            flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                             var bindParam = new Dictionary<string, Object>();
                             bindParam.Add("complete", "selectdialog.selectedgroup");
                             var ContentGridPageQrScan = new ContentGridPageQrScan(bindParam, llistdash);
@@ -592,7 +589,6 @@ public partial class DeviceManagePage : ContentPage
     private async void dropdownControl_openPickerEvent(object? sender, EventArgs e)
     {
 
-        ;
         try
         {
             string url = $"/api/groups/menu?query={109}&type={0}";
@@ -680,7 +676,6 @@ public partial class DeviceManagePage : ContentPage
                     dropdownControl.OptionItem = menuValue.name;
  
                 });
-                ;
             });
 
 
@@ -697,7 +692,6 @@ public partial class DeviceManagePage : ContentPage
     private void selectgroup(object selectgroup)
     {
 
-        ;
         if (dropdownControl != null)
             Console.WriteLine("此处有bug44444");
 
@@ -769,7 +763,7 @@ public partial class DeviceManagePage : ContentPage
                     try
                     {
                         FlyoutBase flyout = new FlyoutBase();
-                        flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                        flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                         var bindParam = new Dictionary<string, Object>();
 
                         bindParam.Add("gateway", 1);
