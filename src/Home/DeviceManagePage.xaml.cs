@@ -1,54 +1,13 @@
 using System.Collections.Concurrent;
-
-
-
-
-
-
 using Microsoft.Maui.Controls;
-
-
-
-
-
-
-
-
-
-
 using AgriIotMaui.Pages.Login;
-
-
-
 using AgriIotMaui.ViewModels;
 using AgriIotMaui.Views;
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Immutable;
-
-
-
-
 using System.Runtime.InteropServices;
 using AgriIotMaui.Data;
-
-
 using AgriIotMaui.Utils;
 using System.Diagnostics;
 using CommunityToolkit.Maui.Views;
@@ -56,7 +15,6 @@ using Color = Microsoft.Maui.Graphics.Color;
 using NavigationPage = Microsoft.Maui.Controls.NavigationPage;
 using System.Net.WebSockets;
 using Newtonsoft.Json.Linq;
-
 using System;
 using System.Collections.Generic;
 using AgriIotMaui.Bean;
