@@ -1,54 +1,13 @@
 using System.Collections.Concurrent;
-
-
-
-
-
-
 using Microsoft.Maui.Controls;
-
-
-
-
-
-
-
-
-
-
 using AgriIotMaui.Pages.Login;
-
-
-
 using AgriIotMaui.ViewModels;
 using AgriIotMaui.Views;
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
-
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Immutable;
-
-
-
-
 using System.Runtime.InteropServices;
 using AgriIotMaui.Data;
-
-
 using AgriIotMaui.Utils;
 using System.Diagnostics;
 using CommunityToolkit.Maui.Views;
@@ -56,7 +15,6 @@ using Color = Microsoft.Maui.Graphics.Color;
 using NavigationPage = Microsoft.Maui.Controls.NavigationPage;
 using System.Net.WebSockets;
 using Newtonsoft.Json.Linq;
-
 using System;
 using System.Collections.Generic;
 using AgriIotMaui.Bean;
@@ -112,7 +70,6 @@ public partial class DeviceManagePage : ContentPage
         {
             return;
         }
-          ;
 
 
         CollectionRow findRegion = device_type.SelectedItem as CollectionRow;
@@ -161,11 +118,10 @@ public partial class DeviceManagePage : ContentPage
                 try
                 {
                     FlyoutBase flyout = new FlyoutBase();
-                    flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                    flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                     var bindParam = new Dictionary<string, object>();
                     bindParam.Add("status", -2);
                     bindParam.Add("gateway", 1);
-                    ;
                     bindParam.Add("query", key);
                     bindParam.Add("deviceQuery", deviceQuery);
                     var ContentGridPage = new ContentGridPage(bindParam, ($"/api/device/project/{SettingUtil.SelProject.name}/{thisGroupId}"), provideDevice);
@@ -323,7 +279,7 @@ public partial class DeviceManagePage : ContentPage
             try
             {
                 FlyoutBase flyout = new FlyoutBase();
-                flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                 var bindParam = new Dictionary<string, Object>();
 
                 bindParam.Add("gateway", 1);
@@ -375,23 +331,20 @@ public partial class DeviceManagePage : ContentPage
             if ((device_type.ItemsSource as List<RegionRow>).Count == 0)
             {
    
-                Task<string> task = HandleScan();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
             if (device_type.SelectedItem == null)
             {
-                Task<string> task =  HandleScan ();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
             CollectionRow findRegion = device_type.SelectedItem as CollectionRow;
             if (findRegion == null)
             {
-                Task<string> task =  HandleScan ();
-                string result = await task;
+                await HandleScan();
                     
                 return;
             }
@@ -404,12 +357,11 @@ public partial class DeviceManagePage : ContentPage
 
                 var groupId = thisGroup.id;
                 object re = await baseRepository.getList($"/api/device/project/{SettingUtil.SelProject.name}/{groupId}/tree");
-                files = JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(re));
-                var  searchRow = files.FirstOrDefault(item => item.collectionType == type);
+                groupDevices = JsonUtil.Current.DeserializeObject<List<BaseDevice>>(JsonUtil.Current.SerializeObject(re));
+                var  searchRow = groupDevices.FirstOrDefault(item => item.collectionType == type);
                 if (searchRow != null)
                 {
-                    Task<string> task =  HandleScan (searchRow);
-                    string result = await task;
+                    await HandleScan(searchRow);
                     
                     return;
                 }
@@ -417,8 +369,7 @@ public partial class DeviceManagePage : ContentPage
             }
  
 
-            Task<string> task2 =  HandleScan ();
-            string result2 = await task2;
+            await HandleScan();
                     
             return;
         }
@@ -474,12 +425,12 @@ public partial class DeviceManagePage : ContentPage
 
     }
 
-    private List<BaseDevice> files = new List<BaseDevice>();
+    private List<BaseDevice> groupDevices = new List<BaseDevice>();
 
     private Dictionary<string,string> PRODUCT_PROP = new Dictionary<string,string>();
-    private string MapToString(object di)
+    private string MapToString(object value)
     {
-       return di.ToString();
+       return value.ToString();
     }
 
 
@@ -536,7 +487,6 @@ public partial class DeviceManagePage : ContentPage
     private async void GroupLabelClicked(object sender, EventArgs e)
     {
 
-        ;
 
 
         ThreadHelper.Run(() =>
@@ -561,7 +511,7 @@ public partial class DeviceManagePage : ContentPage
                                 return;
                             }
                             FlyoutBase flyout = new FlyoutBase();
-                            flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                            flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                             var bindParam = new Dictionary<string, Object>();
                             bindParam.Add("complete", "selectdialog.selectedgroup");
                             var ContentGridPageQrScan = new ContentGridPageQrScan(bindParam, llistdash);
@@ -597,7 +547,6 @@ public partial class DeviceManagePage : ContentPage
     private async void dropdownControl_openPickerEvent(object? sender, EventArgs e)
     {
 
-        ;
         try
         {
             string url = $"/api/groups/menu?query={109}&type={0}";
@@ -685,7 +634,6 @@ public partial class DeviceManagePage : ContentPage
                     dropdownControl.OptionItem = menuValue.name;
  
                 });
-                ;
             });
 
 
@@ -702,7 +650,6 @@ public partial class DeviceManagePage : ContentPage
     private void selectgroup(object selectgroup)
     {
 
-        ;
         if (dropdownControl != null)
             Console.WriteLine("此处有bug44444");
 
@@ -748,15 +695,15 @@ public partial class DeviceManagePage : ContentPage
 
     private void setBackgroundColor(object sender)
     {
-        var img = (BoxView)sender;
-        img.BackgroundColor = ColorUtil.HexColor("#569aee");
+        var box = (BoxView)sender;
+        box.BackgroundColor = ColorUtil.HexColor("#569aee");
 
     }
 
     private void Setcollapsed(object sender, bool isSelected = false)
     {
-        var img = (BoxView)sender;
-        img.BackgroundColor = ColorUtil.HexColor("#FFFFFF");
+        var box = (BoxView)sender;
+        box.BackgroundColor = ColorUtil.HexColor("#FFFFFF");
 
     }
     private void BoxSearchTapped(object sender, TappedEventArgs e)
@@ -774,7 +721,7 @@ public partial class DeviceManagePage : ContentPage
                     try
                     {
                         FlyoutBase flyout = new FlyoutBase();
-                        flyout.BackgroundColor = ColorUtil.HexColor("#ffffff"); ;
+                        flyout.BackgroundColor = ColorUtil.HexColor("#ffffff");
                         var bindParam = new Dictionary<string, Object>();
 
                         bindParam.Add("gateway", 1);
@@ -943,14 +890,14 @@ public partial class DeviceManagePage : ContentPage
       通过父亲和子孙 拟合为1个分组
       ***************************
          */
-    private void ConvertItems(List<BaseMenu>  dd, List<FlyoutPageItem> xt)
+    private void ConvertItems(List<BaseMenu>  menus, List<FlyoutPageItem> items)
     {
 
-        if (dd == null)
+        if (menus == null)
         {
             return;
         }
-        foreach (var item in dd)
+        foreach (var item in menus)
         {
             FlyoutPageItem flyvo = new FlyoutPageItem();
 
@@ -960,14 +907,14 @@ public partial class DeviceManagePage : ContentPage
             flyvo.text = item.name;
             flyvo.id = item.id;
             flyvo.parent = item.parent;
-            var d = new List<FlyoutPageItem>();
-            ConvertItems(item.children, d);
-            if (d != null && d.Count != 0)
+            var children = new List<FlyoutPageItem>();
+            ConvertItems(item.children, children);
+            if (children != null && children.Count != 0)
             {
-                flyvo.items = d;
+                flyvo.items = children;
             }
 
-            xt.Add(flyvo);
+            items.Add(flyvo);
 
         }
     }
