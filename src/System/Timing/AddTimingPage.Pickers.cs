@@ -4,7 +4,7 @@ using AgriIotMaui.Models.Irrigation;
 
 namespace AgriIotMaui.Pages.System.Timing;
 
-/// <summary>The handlers and state that AddTimingPage.xaml and its code-behind name.</summary>
+/// <summary>The organisation, time-span, point and start-time pickers and the state they fill.</summary>
 public partial class AddTimingPage
 {
     long selectOrgId;

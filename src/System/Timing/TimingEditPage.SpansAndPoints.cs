@@ -2,7 +2,7 @@ using AgriIotMaui.Models;
 
 namespace AgriIotMaui.Pages.System.Timing;
 
-/// <summary>The handlers that TimingEditPage.xaml names and its code-behind lacks.</summary>
+/// <summary>The time-span and linked-point rows, and deleting the program.</summary>
 public partial class TimingEditPage
 {
     /// <summary>The start minutes already taken in the time picker.</summary>
