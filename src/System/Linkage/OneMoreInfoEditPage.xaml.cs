@@ -26,14 +26,14 @@ public partial class OneMoreInfoEditPage : ContentPage
     public EditPageCondition EditPkgBodys { get; set; }//表格数据
 
     /// <summary>
-    /// These are the operator choices. arrow3 goes with single-threshold points and arrow4 with
+    /// These are the operator choices. arrowSingle goes with single-threshold points and arrowAll with
     /// two-parameter points. The field arrow holds whichever set is active.
     /// </summary>
-    public List<string> arrow1 = new List<string> { ">", "<" }; public List<string> arrow2 = new List<string> { "=", " !=" };
+    public List<string> arrowGreaterLess = new List<string> { ">", "<" }; public List<string> arrowEquality = new List<string> { "=", " !=" };
 
-    public List<string> arrow3 = new List<string> { ">" };
+    public List<string> arrowSingle = new List<string> { ">" };
 
-    public List<string> arrow4 = new List<string> { ">", "<", "=", "!=" };
+    public List<string> arrowAll = new List<string> { ">", "<", "=", "!=" };
 
     public List<string> arrow = new List<string>();
 
@@ -44,7 +44,7 @@ public partial class OneMoreInfoEditPage : ContentPage
     {
         InitializeComponent();
 
-        arrow = arrow3;
+        arrow = arrowSingle;
 
         ls_andor.Add("与");
         ls_andor.Add("或");
@@ -77,14 +77,14 @@ public partial class OneMoreInfoEditPage : ContentPage
         // integer throws here.
         if (int.Parse(EditPkgBodys.DevicePointData.MeasuringType) == 1)
         {
-            arrow = arrow3;
+            arrow = arrowSingle;
             lbl_entry_a.Text = "A >";
             lbl_entry_b.IsVisible= false;
             entry_b.IsVisible= false;
         }
         else
         {
-            arrow = arrow4;
+            arrow = arrowAll;
             lbl_entry_a.Text = "A";
             lbl_entry_b.IsVisible= true;
             entry_b.IsVisible= true;
@@ -320,7 +320,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         {
             EditPkgBodys.LinkageLogicJudg = e.Value;
             EditPkgBodys.DevicePointData.PointSettingType = 1;
-            arrow = arrow3;
+            arrow = arrowSingle;
             lbl_entry_a.Text = "A >";
             lbl_entry_b.IsVisible = false;
             entry_b.IsVisible = false;
@@ -328,7 +328,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         else
         {
             EditPkgBodys.DevicePointData.PointSettingType = 2;
-            arrow = arrow4;
+            arrow = arrowAll;
             lbl_entry_a.Text = "A";
             lbl_entry_b.IsVisible = true;
             entry_b.IsVisible = true;
@@ -351,10 +351,10 @@ public partial class OneMoreInfoEditPage : ContentPage
         // the typed values even when saving stops on a validation message.
         sItem.LinkagePoints = LinkagePoints;
         //判断不是空的数据则更新
-        foreach (var item2 in sItem.LinkagePoints)
+        foreach (var point in sItem.LinkagePoints)
         {
-            item2.ParamA = entry_a.Text;
-            item2.ParamB = entry_b.Text;
+            point.ParamA = entry_a.Text;
+            point.ParamB = entry_b.Text;
         }
 
         if (string.IsNullOrEmpty(entry_a.Text))
@@ -401,9 +401,9 @@ public partial class OneMoreInfoEditPage : ContentPage
             // stays checked.
             if (item.IsEnable)
             {
-                foreach (var item2 in EditPkgBodys.DevicePointData.SettiinRuleList.MetroItem)
+                foreach (var other in EditPkgBodys.DevicePointData.SettiinRuleList.MetroItem)
                 {
-                    item2.IsChecked = false;
+                    other.IsChecked = false;
                 }
                 item.IsChecked = true;
                 EditPkgBodys.DevicePointData.SelectPoint = item.Index;
@@ -414,13 +414,13 @@ public partial class OneMoreInfoEditPage : ContentPage
                 entry_b.IsVisible = item.MeasuringType != 1;
                 if (item.MeasuringType == 1)
                 {
-                    arrow = arrow3;
+                    arrow = arrowSingle;
                     lbl_entry_a.Text = "A >";
                     lbl_entry_b.IsVisible = false;
                 }
                 else
                 {
-                    arrow = arrow4;
+                    arrow = arrowAll;
                     lbl_entry_a.Text = "A";
                     lbl_entry_b.IsVisible = true;
                 }
