@@ -43,11 +43,11 @@ public partial class AddTriggerPage : ContentPage
                 lbl_Condition.TextColor = Colors.Black;
                 // showIndex sets how many value rows the chosen condition needs. If no operator
                 // matches, FirstOrDefault gives 0 and no rows are built.
-                var datas = (from c in Constants.ConditionalOperators where value.value.ToString() == c.value select c.showIndex).FirstOrDefault();
+                var rowCount = (from c in Constants.ConditionalOperators where value.value.ToString() == c.value select c.showIndex).FirstOrDefault();
                 // Clearing first keeps a second condition pick from stacking rows on top of the
                 // first pick's rows.
                 stack_value.Children.Clear();
-                for (int i = 0; i < datas; i++)
+                for (int i = 0; i < rowCount; i++)
                 {
                     // Labels run A, B, C… by row index; once a device point is picked, its id is
                     // shown in brackets, e.g. "A=[12]". A label built before the point is chosen
@@ -113,8 +113,8 @@ public partial class AddTriggerPage : ContentPage
     {
         // Maps 1→"A", 26→"Z" and wraps around, so 27→"A" again. An input of 0 gives (−1)%26 = −1,
         // which yields the character before 'A'.
-        int num = (i - 1) % 26;
-        return ((char)('A' + num)).ToString();
+        int offset = (i - 1) % 26;
+        return ((char)('A' + offset)).ToString();
     }
 
     private void InitAlertInfo()

@@ -12,14 +12,14 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// <summary>
         ///  设备列表（应用层）
         /// </summary>
-        public ObservableCollection<Triggers> observableCollection { get; set; }
+        public ObservableCollection<Triggers> contacts { get; set; }
 
         public TriggerDetailPage()
         {
             InitializeComponent();
             // Starts empty, so LinkList is saved as an empty string unless contacts are added to
             // this collection first.
-            this.observableCollection = new ObservableCollection<Triggers>();
+            this.contacts = new ObservableCollection<Triggers>();
         }
 
         /// <summary>
@@ -111,11 +111,11 @@ namespace AgriIotMaui.Pages.System.Trigger
             // Only contacts whose LinkID matches an employee ID are kept, and the IDs are joined
             // with ";". The separator goes before every ID but the first one written, so the
             // string never ends with ";". An employee listed twice appears twice.
-            for (int i = 0; i < this.observableCollection.Count; i++)
+            for (int i = 0; i < this.contacts.Count; i++)
             {
                 for (int j = 0; j < employees.Count; j++)
                 {
-                    if (employees[j].ID == this.observableCollection[i].LinkID)
+                    if (employees[j].ID == this.contacts[i].LinkID)
                     {
                         if (linkList == "")
                         {
@@ -135,7 +135,7 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// One popup field is shared by validation and delete, so the delete buttons close
         /// whichever popup was shown last.
         /// </summary>
-        Popup loadingPopup;
+        Popup popup;
         /// <summary>
         /// 保存
         /// </summary>
@@ -147,7 +147,7 @@ namespace AgriIotMaui.Pages.System.Trigger
             // (empty counts as 0). Only the first failing field gets a popup, and nothing is saved.
             if(lbl_entryName.Text == null || lbl_entryName.Text == "" )
             {
-                loadingPopup = new Popup
+                popup = new Popup
                 {
                     Content = new StackLayout
                     {
@@ -165,12 +165,12 @@ namespace AgriIotMaui.Pages.System.Trigger
                         }
                     }
                 };
-                this.ShowPopup(loadingPopup);
+                this.ShowPopup(popup);
                 return;
             }
             else if(lbl_condition.Text==null || lbl_condition.Text == "")
             {
-                loadingPopup = new Popup
+                popup = new Popup
                 {
                     Content = new StackLayout
                     {
@@ -188,12 +188,12 @@ namespace AgriIotMaui.Pages.System.Trigger
                         }
                     }
                 };
-                this.ShowPopup(loadingPopup);
+                this.ShowPopup(popup);
                 return;
             }
             else if (lbl_Level.Text == null || lbl_Level.Text == "")
             {
-                loadingPopup = new Popup
+                popup = new Popup
                 {
                     Content = new StackLayout
                     {
@@ -211,13 +211,13 @@ namespace AgriIotMaui.Pages.System.Trigger
                         }
                     }
                 };
-                this.ShowPopup(loadingPopup);
+                this.ShowPopup(popup);
                 return;
             }
             else if ((!string.IsNullOrEmpty(entry_a.Text) && !double.TryParse(entry_a.Text, out _)) || (!string.IsNullOrEmpty(entry_b.Text) && !double.TryParse(entry_b.Text, out _)))
             {
-                loadingPopup = new Popup { Content = new StackLayout { Padding = new Thickness(10, 5), Children = { new Label { Text = "请输入正确的触发值", TextColor = Colors.Black, FontSize = 14, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center } } } };
-                this.ShowPopup(loadingPopup);
+                popup = new Popup { Content = new StackLayout { Padding = new Thickness(10, 5), Children = { new Label { Text = "请输入正确的触发值", TextColor = Colors.Black, FontSize = 14, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center } } } };
+                this.ShowPopup(popup);
                 return;
             }
             // SaveData updates the rule object in memory; the data source then stores it on the server.
@@ -234,7 +234,7 @@ namespace AgriIotMaui.Pages.System.Trigger
         /// <param name="e"></param>
         private void Remove_Tapped(object sender, TappedEventArgs e)
         {
-            loadingPopup = new Popup
+            popup = new Popup
             {
                 Content = new StackLayout
                 {
@@ -260,7 +260,7 @@ namespace AgriIotMaui.Pages.System.Trigger
                                     BackgroundColor=Colors.Transparent,
                                     TextColor=Colors.Red,
                                     FontSize=14,
-                                    Command=new Command(()=>loadingPopup.Close())
+                                    Command=new Command(()=>popup.Close())
                                 },
                                 new Button
                                 {
@@ -268,7 +268,7 @@ namespace AgriIotMaui.Pages.System.Trigger
                                     TextColor=new Color(50, 172, 56, 255),
                                     BackgroundColor=Colors.Transparent,
                                     FontSize=14,
-                                    Command=new Command(()=>IbtnClicked())
+                                    Command=new Command(()=>DeleteRule())
                                 },
                             }
                         }),
@@ -278,18 +278,18 @@ namespace AgriIotMaui.Pages.System.Trigger
             };
             // The confirmation popup is shown, and the base back handling runs straight away
             // without waiting for an answer.
-            this.ShowPopup(loadingPopup);
+            this.ShowPopup(popup);
             base.OnBackButtonPressed();
         }
 
         /// <summary>
         /// 删除报警预警
         /// </summary>
-        async void IbtnClicked()
+        async void DeleteRule()
         {
             // The popup is closed before the delete call is awaited, so a failure leaves no dialog
             // open.
-            loadingPopup.Close();
+            popup.Close();
             BasicDataSource basicDataSource = new BasicDataSource();
             int value = await basicDataSource.CELLdeleteRuleSingle(this.rule.ID.ToString());
             // Only a result of exactly 1 leads back; any other value keeps the page open without a
