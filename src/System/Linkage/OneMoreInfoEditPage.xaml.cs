@@ -128,7 +128,7 @@ public partial class OneMoreInfoEditPage : ContentPage
         {
             // Contains relies on EditPageConditionMetroItem equality, so the items in list keep
             // their checked state only if they match existing entries.
-            item.IsChecked = dataList.Contains(item) ? true : false;
+            item.IsChecked = dataList.Contains(item);
         });
 
         // -1 means no point is selected. The first enabled item, if there is one, then becomes

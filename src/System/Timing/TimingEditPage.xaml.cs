@@ -159,8 +159,8 @@ public partial class TimingEditPage : ContentPage
             // Reads an existing span's "HH:mm" start back into minutes of the day, e.g. "07:30"
             // gives 7*60+30 = 450. The StartTime must have at least five characters with digits at
             // positions 0-1 and 3-4, or Substring/Convert throws.
-            int spanStart = Convert.ToInt32(Convert.ToInt32(item.StartTime.Substring(0, 2)) * 60 + Convert.ToInt32(item.StartTime.Substring(3, 2)));
-            int newEnd = Convert.ToInt32(Convert.ToInt32(time_point.Text) + Convert.ToInt32(time_len.Text));
+            int spanStart = Convert.ToInt32(item.StartTime.Substring(0, 2)) * 60 + Convert.ToInt32(item.StartTime.Substring(3, 2));
+            int newEnd = Convert.ToInt32(time_point.Text) + Convert.ToInt32(time_len.Text);
             // A span is rejected when the new start falls within the existing span [start, end], or
             // the existing start falls within the new span [new start, new end].
             if ((Convert.ToInt32(time_point.Text) >= spanStart && Convert.ToInt32(time_point.Text) <= spanStart + Convert.ToInt32(item.Duration))

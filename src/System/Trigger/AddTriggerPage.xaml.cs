@@ -190,11 +190,11 @@ public partial class AddTriggerPage : ContentPage
         // The picker labels keep the selected ids in StyleId, and the shown names are kept in
         // Text; an unset one goes as null and the check below refuses it.
         List<CommandParam> commandParams = new List<CommandParam>() {
-                CommandParam.Create("Org_ID", drapdownControl.StyleId?.ToString()),
-                CommandParam.Create("Name", lbl_entryName.Text?.ToString()),
-                CommandParam.Create("Type", lbl_Condition.StyleId?.ToString()),
-                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId?.ToString()),
-                CommandParam.Create("Exec_Level", lbl_Level.StyleId?.ToString()),
+                CommandParam.Create("Org_ID", drapdownControl.StyleId),
+                CommandParam.Create("Name", lbl_entryName.Text),
+                CommandParam.Create("Type", lbl_Condition.StyleId),
+                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId),
+                CommandParam.Create("Exec_Level", lbl_Level.StyleId),
                 CommandParam.Create("Describe",lbl_alert_content.Text),
                 CommandParam.Create("Message",check_mesg.IsChecked)
         };

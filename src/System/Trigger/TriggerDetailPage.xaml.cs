@@ -83,7 +83,7 @@ namespace AgriIotMaui.Pages.System.Trigger
                 // match wins; with no match, Level keeps its old value.
                 if (b_levelList[i].Name == this.rule.LevelStr)
                 {
-                    this.rule.Level = Convert.ToInt32(b_levelList[i].ID);
+                    this.rule.Level = b_levelList[i].ID;
                 }
             }
             if (this.entry_a.Text == null || this.entry_a.Text == "")
