@@ -172,10 +172,9 @@ public partial class TimingEditPage : ContentPage
         // The start minute is passed through TimeSortHelper before formatting. The result is shown
         // as zero-padded "HH:mm", e.g. 95 gives "01:35".
         int time = TimeSortHelper.TimeSplit(Convert.ToInt32(time_point.Text));
-        string str = (time / 60).ToString().PadLeft(2, '0') + ":" + (time % 60).ToString().PadLeft(2, '0');
         spans.Add(new TimespanModel
         {
-            StartTime = str,
+            StartTime = (time / 60).ToString().PadLeft(2, '0') + ":" + (time % 60).ToString().PadLeft(2, '0'),
             Duration = time_len.Text,
         });
         return null;

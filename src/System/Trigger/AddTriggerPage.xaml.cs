@@ -120,14 +120,12 @@ public partial class AddTriggerPage : ContentPage
     private void InitAlertInfo()
     {
         
-        DataTemplate groupTemp = Resources["groupDatalateSelector"] as DataTemplate;
-        lvw_liaison.ItemTemplate = groupTemp;
-        List<RoleEntity> result = GlobalData.TriggerAlert;
+        lvw_liaison.ItemTemplate = Resources["groupDatalateSelector"] as DataTemplate;
         // These are static settings on the selector, so they apply to every list that uses it, not
         // just this page.
         GroupDataTemplateSelector.HaschildNameKey = "Name";
         GroupDataTemplateSelector.HaschildChildKey = "Items";
-        GroupDataTemplateSelector.HashUserIdData = result;
+        GroupDataTemplateSelector.HashUserIdData = GlobalData.TriggerAlert;
         //没有发展人,直接转成通讯人
         lvw_liaison.ItemsSource = GroupDataTemplateSelector.ConvertRoleEntityItemsSourceData();
     }
@@ -135,8 +133,7 @@ public partial class AddTriggerPage : ContentPage
     private void InitOrgInfo() {
         // Only organisations with depth below 5 are offered. The parent id lets the picker build
         // the tree.
-        var result = (from o in GlobalData.OrgData where o.org_depth < 5 select new Ztree_Data { id = o.org_id, pid = o.org_parent_id, name = o.org_name }).ToList();
-        dropdownControl.ItemSource = result;
+        dropdownControl.ItemSource = (from o in GlobalData.OrgData where o.org_depth < 5 select new Ztree_Data { id = o.org_id, pid = o.org_parent_id, name = o.org_name }).ToList();
         dropdownControl.SetItemsSource();
     }
 
