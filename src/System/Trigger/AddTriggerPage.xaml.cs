@@ -43,11 +43,11 @@ public partial class AddTriggerPage : ContentPage
                 lbl_Condition.TextColor = Colors.Black;
                 // showIndex sets how many value rows the chosen condition needs. If no operator
                 // matches, FirstOrDefault gives 0 and no rows are built.
-                var datas = (from c in Constants.ConditionalOperators where value.value.ToString() == c.value select c.showIndex).FirstOrDefault();
+                var rowCount = (from c in Constants.ConditionalOperators where value.value.ToString() == c.value select c.showIndex).FirstOrDefault();
                 // Clearing first keeps a second condition pick from stacking rows on top of the
                 // first pick's rows.
                 stack_value.Children.Clear();
-                for (int i = 0; i < datas; i++)
+                for (int i = 0; i < rowCount; i++)
                 {
                     // Labels run A, B, C… by row index; once a device point is picked, its id is
                     // shown in brackets, e.g. "A=[12]". A label built before the point is chosen
@@ -113,21 +113,19 @@ public partial class AddTriggerPage : ContentPage
     {
         // Maps 1→"A", 26→"Z" and wraps around, so 27→"A" again. An input of 0 gives (−1)%26 = −1,
         // which yields the character before 'A'.
-        int num = (i - 1) % 26;
-        return ((char)('A' + num)).ToString();
+        int offset = (i - 1) % 26;
+        return ((char)('A' + offset)).ToString();
     }
 
     private void InitAlertInfo()
     {
         
-        DataTemplate groupTemp = Resources["groupDatalateSelector"] as DataTemplate;
-        lvw_liaison.ItemTemplate = groupTemp;
-        List<RoleEntity> result = GlobalData.TriggerAlert;
+        lvw_liaison.ItemTemplate = Resources["groupDatalateSelector"] as DataTemplate;
         // These are static settings on the selector, so they apply to every list that uses it, not
         // just this page.
         GroupDataTemplateSelector.HaschildNameKey = "Name";
         GroupDataTemplateSelector.HaschildChildKey = "Items";
-        GroupDataTemplateSelector.HashUserIdData = result;
+        GroupDataTemplateSelector.HashUserIdData = GlobalData.TriggerAlert;
         //没有发展人,直接转成通讯人
         lvw_liaison.ItemsSource = GroupDataTemplateSelector.ConvertRoleEntityItemsSourceData();
     }
@@ -135,8 +133,7 @@ public partial class AddTriggerPage : ContentPage
     private void InitOrgInfo() {
         // Only organisations with depth below 5 are offered. The parent id lets the picker build
         // the tree.
-        var result = (from o in GlobalData.OrgData where o.org_depth < 5 select new Ztree_Data { id = o.org_id, pid = o.org_parent_id, name = o.org_name }).ToList();
-        dropdownControl.ItemSource = result;
+        dropdownControl.ItemSource = (from o in GlobalData.OrgData where o.org_depth < 5 select new Ztree_Data { id = o.org_id, pid = o.org_parent_id, name = o.org_name }).ToList();
         dropdownControl.SetItemsSource();
     }
 
@@ -190,11 +187,11 @@ public partial class AddTriggerPage : ContentPage
         // The picker labels keep the selected ids in StyleId, and the shown names are kept in
         // Text; an unset one goes as null and the check below refuses it.
         List<CommandParam> commandParams = new List<CommandParam>() {
-                CommandParam.Create("Org_ID", drapdownControl.StyleId?.ToString()),
-                CommandParam.Create("Name", lbl_entryName.Text?.ToString()),
-                CommandParam.Create("Type", lbl_Condition.StyleId?.ToString()),
-                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId?.ToString()),
-                CommandParam.Create("Exec_Level", lbl_Level.StyleId?.ToString()),
+                CommandParam.Create("Org_ID", drapdownControl.StyleId),
+                CommandParam.Create("Name", lbl_entryName.Text),
+                CommandParam.Create("Type", lbl_Condition.StyleId),
+                CommandParam.Create("Device_ID", lbl_DevicePoint.StyleId),
+                CommandParam.Create("Exec_Level", lbl_Level.StyleId),
                 CommandParam.Create("Describe",lbl_alert_content.Text),
                 CommandParam.Create("Message",check_mesg.IsChecked)
         };
