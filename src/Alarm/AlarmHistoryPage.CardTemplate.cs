@@ -7,7 +7,7 @@ namespace AgriIotMaui.Pages.Alarm;
 
 public partial class AlarmHistoryPage : ContentPage
 {
-	private sealed partial class bcw
+	private sealed partial class AlarmCardTemplateLoader
 	{
 		/// <summary>
 		/// Builds one alarm card and is called once per item, so each card gets its own Grid and
