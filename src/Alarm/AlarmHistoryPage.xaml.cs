@@ -102,7 +102,7 @@ public partial class AlarmHistoryPage
         await Shell.Current.GoToAsync("..");
     }
 
-    private async void CustomEntry_Focused(object sender, FocusEventArgs e)
+    private async void CategoryEntry_Focused(object sender, FocusEventArgs e)
     {
         if (sender is CustomEntry entry)
         {
