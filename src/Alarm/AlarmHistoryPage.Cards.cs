@@ -21,7 +21,7 @@ public partial class AlarmHistoryPage : ContentPage
     {
         BindingContext = this;
 
-        _ = InitFirmwares();
+        _ = InitAlarmList();
 
         CollectionView.SelectionChanged += OnSelectionChanged;
 

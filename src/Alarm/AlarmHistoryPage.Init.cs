@@ -9,7 +9,7 @@ public partial class AlarmHistoryPage
     private CollectionView CollectionView => lvw_alarms;
 
     /// <summary>The list shows the alarms of the current page.</summary>
-    private Task InitFirmwares()
+    private Task InitAlarmList()
     {
         lvw_alarms.ItemsSource = _alarms;
         return Task.CompletedTask;
