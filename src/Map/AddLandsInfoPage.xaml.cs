@@ -562,10 +562,10 @@ namespace AgriIotMaui.Pages.Map
         {
             // Each option carries the hex code in soiltype and the display name in estVarss; the
             // picker shows estVarss and the callback writes soiltype into the colour label.
-            ObservableCollection<MyDatas> LandtypesItems = new ObservableCollection<MyDatas> { new MyDatas { soiltype = "#9ACD32" , estVarss="黄绿色" }, new MyDatas { soiltype = "#8B4513" , estVarss="马鞍棕色"}, new MyDatas { soiltype = "#20B2AA" , estVarss="浅海洋绿"}, new MyDatas { soiltype = "#8B008B", estVarss = "深洋红" }, new MyDatas { soiltype = "#FF69B4" , estVarss="热情的粉红" }, new MyDatas { soiltype = "#228B22" , estVarss="森林绿" }, new MyDatas { soiltype = "#FF7F50" , estVarss="珊瑚色" }, new MyDatas { soiltype = "#9932CC" , estVarss="暗紫罗兰色" }, new MyDatas { soiltype = "#483D8B" , estVarss="暗灰蓝色" }, new MyDatas { soiltype = "#008B8B" ,estVarss="深青色" } };
+            ObservableCollection<MyDatas> landColorItems = new ObservableCollection<MyDatas> { new MyDatas { soiltype = "#9ACD32" , estVarss="黄绿色" }, new MyDatas { soiltype = "#8B4513" , estVarss="马鞍棕色"}, new MyDatas { soiltype = "#20B2AA" , estVarss="浅海洋绿"}, new MyDatas { soiltype = "#8B008B", estVarss = "深洋红" }, new MyDatas { soiltype = "#FF69B4" , estVarss="热情的粉红" }, new MyDatas { soiltype = "#228B22" , estVarss="森林绿" }, new MyDatas { soiltype = "#FF7F50" , estVarss="珊瑚色" }, new MyDatas { soiltype = "#9932CC" , estVarss="暗紫罗兰色" }, new MyDatas { soiltype = "#483D8B" , estVarss="暗灰蓝色" }, new MyDatas { soiltype = "#008B8B" ,estVarss="深青色" } };
             var dropdown = new DropdownControl
             {
-                DataSource = LandtypesItems,
+                DataSource = landColorItems,
                 GetText = new Func<MyDatas, string>((m) =>
                 {
                     return m.estVarss;
