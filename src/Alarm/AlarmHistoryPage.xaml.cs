@@ -141,8 +141,7 @@ public partial class AlarmHistoryPage
     {
         try
         {
-            Action start = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true;
-            Dispatcher.Dispatch(start);
+            Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true);
 
             DeptRecords.DeptRecord dept = DeptRecords.GetCurrentDept();
 
@@ -186,8 +185,7 @@ public partial class AlarmHistoryPage
                 BuildPaginator();
             });
 
-            Action finish = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false;
-            Dispatcher.Dispatch(finish);
+            Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false);
         }
         catch (Exception e)
         {
