@@ -434,7 +434,7 @@ namespace AgriIotMaui.Pages.Map
             // The lower moisture-limit entry (wilting coefficient caption) is stored in treenum,
             // and the upper one (field capacity caption) in wiltingratio; the server-side meaning
             // follows these property names, not the captions.
-            aLands.treenum = entry_downdamp.Text; ;
+            aLands.treenum = entry_downdamp.Text;
             aLands.wiltingratio = entry_updamp.Text;
             aLands.area = entry_area.Text;
             aLands.yield = entry_lastYield.Text;
