@@ -102,7 +102,7 @@ public partial class AlarmHistoryPage
         await Shell.Current.GoToAsync("..");
     }
 
-    private async void CustomEntry_Focused(object sender, FocusEventArgs e)
+    private async void CategoryEntry_Focused(object sender, FocusEventArgs e)
     {
         if (sender is CustomEntry entry)
         {
@@ -141,8 +141,7 @@ public partial class AlarmHistoryPage
     {
         try
         {
-            Action start = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true;
-            Dispatcher.Dispatch(start);
+            Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = true);
 
             DeptRecords.DeptRecord dept = DeptRecords.GetCurrentDept();
 
@@ -186,8 +185,7 @@ public partial class AlarmHistoryPage
                 BuildPaginator();
             });
 
-            Action finish = () => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false;
-            Dispatcher.Dispatch(finish);
+            Dispatcher.Dispatch(() => indicator.IsEnabled = indicator.IsVisible = indicator.IsRunning = false);
         }
         catch (Exception e)
         {
