@@ -411,7 +411,7 @@ public partial class DeviceControlPage : ContentPage
         $"泵负载：{(_iotStart != null && _iotEnd != null ? $"{((int.Parse(_iotStart) - 999) * 0.1):F1}~{((int.Parse(_iotStart) - 3999) * 0.1):F1}~{((int.Parse(_iotEnd) - 9999) * 0.1):F1}" : "加载中...")}",
         $"信号强度：{_iotCapacity ?? "加载中..."}",
         $"卡物联号码：{_device?.DevCode ?? "加载中..."}",
-        $"卡所属人员：{_user?.Uiame ?? "加载中..."}"
+        $"卡所属人员：{_user?.UserName ?? "加载中..."}"
     };
         foreach (var text in equipmentTexts) StackSensor.Add(new Label { Text = text, FontSize = 13, TextColor = Colors.Black });
         StackSensor.Add(new Label { Text = $"湿度(%)：{_humidity0} / {_humidity20} / {_humidity40} / {_humidity60} / {_humidity80} / {_humidity100}", FontSize = 13, TextColor = Colors.Black });

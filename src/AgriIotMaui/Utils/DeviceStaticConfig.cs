@@ -14,7 +14,7 @@ namespace AgriIotMaui.Utils
     /// <summary>What the water-fertilizer device pages share: the signed-in user, their settings and their server clients.</summary>
     public static class DeviceStaticConfig
     {
-        public static AppUser LoginUser => MauiProgram.userInfos?.token == null ? null : new AppUser { Uiame = MauiProgram.userInfos.realName ?? MauiProgram.userInfos.userName };
+        public static AppUser LoginUser => MauiProgram.userInfos?.token == null ? null : new AppUser { UserName = MauiProgram.userInfos.realName ?? MauiProgram.userInfos.userName };
         public static DeviceSetting Setting { get; } = new DeviceSetting();
         public static SettingService SettingService { get; } = new SettingService();
         public static IotCardService IotCardService { get; } = new IotCardService();

@@ -3,7 +3,7 @@ namespace AgriIotMaui.Model.Devices
     /// <summary>The signed-in user as the device pages show it.</summary>
     public class AppUser
     {
-        public string Uiame { get; set; }
+        public string UserName { get; set; }
     }
 
     /// <summary>A water-fertilizer machine's settings: ADMode true is manual mode; ValveGroup0 the valve plan.</summary>
