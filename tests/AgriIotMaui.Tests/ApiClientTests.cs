@@ -72,7 +72,7 @@ namespace AgriIotMaui.Tests
             Assert.Contains("45", hist.Result.Select(v => v.Value));
             Assert.NotEqual(0, (await api.SetPointValueAsync(1001, "1")).Status);
 
-            Assert.Equal(new[] { "手动", "自动", "定时" }, (await api.GetunumMemberAsync(1005)).Result.Select(m => m.Name));
+            Assert.Equal(new[] { "手动", "自动", "定时" }, (await api.GetEnumMemberAsync(1005)).Result.Select(m => m.Name));
             Assert.Equal(0, (await api.SetPointValueAsync(1005, "2")).Status);
             var enumHist = await api.GetPointEnumHistAsync(1005, today + " 00:00:00", today + " 23:59:59");
             Assert.Equal("定时", enumHist.Result.Last().Name);

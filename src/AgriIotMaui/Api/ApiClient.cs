@@ -518,7 +518,7 @@ namespace AgriIotMaui.Api
         /// <summary>
         /// 获取指定点位枚举值
         /// </summary>
-        public async Task<ArrayResult<EnumMemberBasis>> GetunumMemberAsync(long pointId)
+        public async Task<ArrayResult<EnumMemberBasis>> GetEnumMemberAsync(long pointId)
         {
             try
             {

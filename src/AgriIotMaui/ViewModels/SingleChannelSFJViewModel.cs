@@ -49,7 +49,7 @@ namespace AgriIotMaui.ViewModels
             {
                 var tile = new AutoHandleControlModel { Id = p.Id, Name = p.Name, Unit = p.Unit, RwMode = p.RwMode, DataType = p.PointType, UpdateTime = p.Time };
                 NormalModel.Add(tile);
-                if (p.PointType == 2) Modes = (await App.ApiClient.GetunumMemberAsync(p.Id)).Result ?? new();
+                if (p.PointType == 2) Modes = (await App.ApiClient.GetEnumMemberAsync(p.Id)).Result ?? new();
                 Show(tile, p.Value);
             }
             AutoHandleControl = NormalModel.FirstOrDefault(t => t.RwMode == 1 && t.DataType == 1);

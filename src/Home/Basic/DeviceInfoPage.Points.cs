@@ -75,7 +75,7 @@ public partial class DeviceInfoPage
         if (point.PointType == 2)
         {
             lbl_num_title.Text = point.Name;
-            var res = await App.ApiClient.GetunumMemberAsync(point.Id);
+            var res = await App.ApiClient.GetEnumMemberAsync(point.Id);
             lvw_enums.ItemsSource = res.Result;
             popenum_view.IsVisible = true;
         }
